@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires every listed shooter when the AutoMove's Died event is raised.
+/// </summary>
+public class ShootOnDisable : MonoBehaviour
+{
+	[SerializeField] private AutoMove auto;
+
+	[SerializeField] private Shooter[] shooters;
+
+	private bool first = true;
+
+	private void OnEnable()
+	{
+		if ((bool)auto)
+		{
+			// Subscribes on every enable and never unsubscribes, so each re-enable adds another
+			// handler.
+			auto.Died += died;
+		}
+	}
+
+	private void died()
+	{
+		Debug.Log("???????");
+		Shooter[] array = shooters;
+		foreach (Shooter shooter in array)
+		{
+			shooter.ShootImmediate();
+		}
+	}
+}

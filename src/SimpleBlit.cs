@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class SimpleBlit : MonoBehaviour {
+	public Material TransitionMaterial;
+
+	/// <summary>
+	/// With no material the frame is not copied to dst.
+	/// </summary>
+	void OnRenderImage(RenderTexture src, RenderTexture dst){
+		if (TransitionMaterial != null) {
+			Graphics.Blit (src, dst, TransitionMaterial);
+		}
+	}
+}
