@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// The start: plays Unity's part. Registers the scenes, loads the first one, runs the frame loop at
+// 60 frames per second of game time, feeds the keyboard script and prints the text screen.
+public static class Program
+{
+	public const float FrameTime = 1f / 60f;
+
+	public static int Main(string[] args)
+	{
+		string scene = "0", prefs = null, input = null;
+		bool log = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			switch (args[i])
+			{
+				case "--scene": scene = args[++i]; break;
+				case "--prefs": prefs = args[++i]; break;
+				case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
+				case "--input": input = args[++i]; break;
+				case "--log": log = true; break;
+				case "--help": case "-h": Console.WriteLine(Help()); return 0;
+				default: Console.Error.WriteLine("unknown option " + args[i] + "\n" + Help()); return 2;
+			}
+		}
+		int index;
+		if (!int.TryParse(scene, out index) && !Scenes.Named.TryGetValue(scene, out index))
+		{
+			Console.Error.WriteLine("unknown scene " + scene + "\n" + Help());
+			return 2;
+		}
+		EngineLoop.PrefsFile = prefs;
+		TextReader reader = input != null ? new StreamReader(input) : Console.In;
+		var screen = new TextScreen(Console.Out, log);
+		Scenes.Install(screen);
+		EngineLoop.LoadScene(index);
+		screen.Refresh();
+		return new KeyScript(screen).Run(reader);
+	}
+
+	static string Help()
+	{
+		return "dotnet run --project host [-- --scene NAME|INDEX] [--prefs FILE] [--seed N] [--input FILE] [--log]\n"
+			+ "Keyboard script (standard input or --input FILE), one command a line:\n"
+			+ "  wait SECONDS | key KEY | hold KEY SECONDS | quit      (KEY: a Unity KeyCode name, e.g. Return, UpArrow, Z)\n"
+			+ "Scenes: 0 (the game) or " + string.Join(", ", Scenes.Named.Keys) + "\n"
+			+ "Key map (player 0):\n" + Rewired.ReInput.KeyMapText;
+	}
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+// The screen as text: prints each scene load and each new content of a visible text
+// (SuperTextMesh once it has finished typing, UI Text, TextMesh, CustomText); with --log, Debug lines too.
+public class TextScreen
+{
+	readonly TextWriter output;
+	readonly Dictionary<Component, string> shown = new Dictionary<Component, string>();
+
+	public TextScreen(TextWriter output, bool log)
+	{
+		this.output = output;
+		if (log)
+			EngineLoop.LogHandler = s => Print("log", s);
+	}
+
+	public void Print(string name, string text)
+	{
+		output.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0,7:0.00}] {1}: {2}", Time.realtimeSinceStartup, name, text));
+	}
+
+	public void SceneLoaded(int index)
+	{
+		shown.Clear();
+		Print("scene", index.ToString());
+	}
+
+	// Prints every visible text whose content changed since it was last printed.
+	public void Refresh()
+	{
+		foreach (GameObject go in EngineLoop.AllObjects)
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				string text = Visible(c);
+				string last;
+				if (text == null || (shown.TryGetValue(c, out last) && last == text))
+					continue;
+				shown[c] = text;
+				if (text.Trim().Length > 0)
+					Print(go.name, text.Replace("\n", " / "));
+			}
+		}
+	}
+
+	static string Visible(Component c)
+	{
+		var behaviour = c as Behaviour;
+		if (behaviour != null && !behaviour.enabled)
+			return null;
+		if (c is SuperTextMesh stm)
+			return stm.reading ? null : stm.visibleText;
+		if (c is UnityEngine.UI.Text text)
+			return text.text;
+		if (c is TextMesh mesh)
+			return mesh.text;
+		if (c is CustomText custom)
+			return custom.text;
+		return null;
+	}
+}
