@@ -94,7 +94,7 @@ public class E_VXXUnit : MonoBehaviour
     private void Me_onDestroyed(DestructibleComposite d)
     {
         Debug.Log("VXX UNIT: Destroyed!");
-        explosionSequence.Activate();
+        explosionSequence.Activate(true);
     }
 
     private void Cutscene_Ended()

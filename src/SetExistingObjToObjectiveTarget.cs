@@ -34,7 +34,7 @@ public class SetExistingObjToObjectiveTarget : MonoBehaviour
 				{
 					d.enabled = true;
 					d.gameObject.SetActive(value: true);
-					d.SetTarget(on: true);
+					d.SetTarget(t: true);
 				}
 			}
 		}

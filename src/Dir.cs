@@ -1,0 +1,1 @@
+public enum Dir { none, up, down, left, right };

@@ -1,0 +1,1 @@
+public enum EnemyRequestCriteria { none, objectiveIndex };

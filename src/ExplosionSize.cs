@@ -1,0 +1,1 @@
+public enum ExplosionSize { small, medium, big, hurtEverything, hurtPlayers, superstructureBoom };

@@ -1,0 +1,1 @@
+public enum FadeDir { toIn, toOut };

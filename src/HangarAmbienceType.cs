@@ -1,0 +1,2 @@
+// Values index HangarController's ambience array.
+public enum HangarAmbienceType { normal, emergency };

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks what can be damaged and destroyed; Destructible is the one implementation.
+/// </summary>
+public interface IDestructible
+{
+}

@@ -1,0 +1,1 @@
+public enum JusticeRayConfig { neutral, antiAir, antiDepth };

@@ -1,0 +1,2 @@
+// Values index GameMaster's songs array; none (-1) stops the music.
+public enum MissionSong { none = -1, mainTheme, combat, credits };

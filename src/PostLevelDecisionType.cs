@@ -1,0 +1,1 @@
+public enum PostLevelDecisionType { retry, next, hangar, menu };

@@ -1,0 +1,1 @@
+public enum ScreenTransitions { wipe, toCredits };

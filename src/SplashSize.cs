@@ -1,0 +1,1 @@
+public enum SplashSize { small, medium, large };

@@ -1,0 +1,1 @@
+public enum TargetType { air, surface, submerged, structure };

@@ -1,0 +1,1 @@
+public enum UnitType { enemy, allies, player, whale };

@@ -1,0 +1,1 @@
+public enum WingmanStingerType { assist, killed, lowHealth, playerLowHealth, playerKilled, playerKill, killedAce };

@@ -1,0 +1,15 @@
+// Stand-in for Unity's RectTransform: anchors, pivot and size as state; anchoredPosition is the local x/y.
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 anchoredPosition
+        {
+            get => new Vector2(localPosition.x, localPosition.y);
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+    }
+}

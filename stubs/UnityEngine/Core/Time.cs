@@ -1,0 +1,34 @@
+// Stand-in for Unity's Time: advanced only by EngineLoop.Step, so game time is deterministic.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            deltaTime = dt * timeScale;
+            fixedDeltaTime = deltaTime;
+            time += deltaTime;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Unity's MeshFilter and TextMesh: the mesh / text a renderer shows.
+namespace UnityEngine
+{
+    public class MeshFilter : Component
+    {
+        public Mesh mesh;
+        public Mesh sharedMesh { get => mesh; set => mesh = value; }
+    }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for XInputDotNetPure's PlayerIndex; the game only names the namespace, no gamepad is driven.
+namespace XInputDotNetPure
+{
+    public enum PlayerIndex
+    {
+        One,
+        Two,
+        Three,
+        Four,
+    }
+}
