@@ -31,13 +31,20 @@ public static class Program
 			Console.Error.WriteLine("unknown scene " + scene + "\n" + Help());
 			return 2;
 		}
-		EngineLoop.PrefsFile = prefs;
 		TextReader reader = input != null ? new StreamReader(input) : Console.In;
-		var screen = new TextScreen(Console.Out, log);
+		return Run(index, prefs, reader, Console.Out, log);
+	}
+
+	// Starts at a scene and plays the keyboard script; tests start the game the same way.
+	public static int Run(int scene, string prefs, TextReader script, TextWriter output, bool log = false)
+	{
+		EngineLoop.Reset();
+		EngineLoop.PrefsFile = prefs;
+		var screen = new TextScreen(output, log);
 		Scenes.Install(screen);
-		EngineLoop.LoadScene(index);
+		EngineLoop.LoadScene(scene);
 		screen.Refresh();
-		return new KeyScript(screen).Run(reader);
+		return new KeyScript(screen).Run(script);
 	}
 
 	static string Help()

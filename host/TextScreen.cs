@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 
 // The screen as text: prints each scene load and each new content of a visible text
-// (SuperTextMesh once it has finished typing, UI Text, TextMesh, CustomText); with --log, Debug lines too.
+// (SuperTextMesh once it has finished typing or waits for Continue, UI Text, TextMesh, CustomText); with --log, Debug lines too.
 public class TextScreen
 {
 	readonly TextWriter output;
@@ -13,8 +13,7 @@ public class TextScreen
 	public TextScreen(TextWriter output, bool log)
 	{
 		this.output = output;
-		if (log)
-			EngineLoop.LogHandler = s => Print("log", s);
+		EngineLoop.LogHandler = log ? s => Print("log", s) : (System.Action<string>)null;
 	}
 
 	public void Print(string name, string text)
@@ -54,7 +53,7 @@ public class TextScreen
 		if (behaviour != null && !behaviour.enabled)
 			return null;
 		if (c is SuperTextMesh stm)
-			return stm.reading ? null : stm.visibleText;
+			return stm.reading && !stm.waiting ? null : stm.visibleText;
 		if (c is UnityEngine.UI.Text text)
 			return text.text;
 		if (c is TextMesh mesh)

@@ -25,9 +25,13 @@ public class SuperTextMesh : MonoBehaviour
     private float timer;
     private bool paused;
 
-    // For the host: the part of the text revealed so far, and whether a read is still going on.
-    public string visibleText => _text.Substring(0, Math.Min(shown, _text.Length));
+    // A read stops at this tag until Continue(); the tag itself is not shown.
+    private const string PauseTag = "<pause>";
+
+    // For the host: the part of the text revealed so far, whether a read is still going on, and whether it waits for Continue().
+    public string visibleText => _text.Substring(0, Math.Min(shown, _text.Length)).Replace(PauseTag, "");
     public bool reading { get; private set; }
+    public bool waiting => reading && paused;
 
     // Assigning the text rebuilds it: read from the start when autoRead is on, otherwise shown whole.
     public string text
@@ -116,6 +120,12 @@ public class SuperTextMesh : MonoBehaviour
             if (shown >= _text.Length)
             {
                 Finish();
+                return;
+            }
+            if (string.CompareOrdinal(_text, shown, PauseTag, 0, PauseTag.Length) == 0)
+            {
+                shown += PauseTag.Length;
+                paused = true;
                 return;
             }
             shown = NextStop();

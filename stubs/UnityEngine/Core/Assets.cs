@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset loading and serialization: JSON assets (see RULES.md), ScriptableObject, TextAsset, Resources, JsonUtility.
+// Stand-in for Unity's asset loading and serialization: JSON assets (see README, Game data), ScriptableObject, TextAsset, Resources, JsonUtility.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,6 +142,13 @@ namespace UnityEngine
                     list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .Where(f => Cloner.IsSerialized(f) && !typeof(Delegate).IsAssignableFrom(f.FieldType)));
                 return list;
+            }
+            // Unity makes serialized classes without calling a constructor when they have no parameterless one.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (c.DefaultCreator == null && !objectType.IsAbstract) c.DefaultCreator = () => Cloner.New(objectType);
+                return c;
             }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's Selectable, Button and Slider: interactable flag; no pointer input here.
+// Stand-in for Unity UI's Selectable, Button and Slider: interactable flag, Button.onClick; no pointer input here (the host presses buttons).
 namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
@@ -8,6 +8,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        public Events.UnityEvent onClick = new Events.UnityEvent();
     }
 
     public class Slider : Selectable
