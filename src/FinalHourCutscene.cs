@@ -97,6 +97,7 @@ public class FinalHourCutscene : MonoBehaviour
         }
         else if((Time.time - timeCutsceneStarted) > endTime)
         {
+            showCam(camindex = shots.Length); // the end path of showCam (camera off, Ended), which nothing reached
             gameObject.SetActive(false);
         }
     }

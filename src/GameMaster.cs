@@ -321,6 +321,7 @@ public class GameMaster : MonoBehaviour {
     }
 
     public void SetAA(int level) {
+        aaLevel = level;
         saveSettings();
     }
 
@@ -866,6 +867,7 @@ public class GameMaster : MonoBehaviour {
         PlayerFlyer.ToggleControls += PlayerFlyer_ToggleControls;
         WingmanUI.Killed += WingmanUI_Killed;
         PilotFlyer.PilotKilled += PilotFlyer_PilotKilled;
+        PlayerUIController.MissionRanked += receiveRanking;
     }
     private void OnDisable() {
         PostMissionDecider.PostLevelDecision -= PostMissionDecider_PostLevelDecision;
@@ -875,6 +877,7 @@ public class GameMaster : MonoBehaviour {
         PlayerFlyer.ToggleControls -= PlayerFlyer_ToggleControls;
         WingmanUI.Killed -= WingmanUI_Killed;
         PilotFlyer.PilotKilled -= PilotFlyer_PilotKilled;
+        PlayerUIController.MissionRanked -= receiveRanking;
     }
 
     void OnLevelWasLoaded(int level) {
@@ -911,6 +914,7 @@ public class GameMaster : MonoBehaviour {
         // In the editor no save is loaded and no scene switch happens, so any scene can be played
         // directly.
         if(!Application.isEditor && !blockLoad) {
+            loadSettings();
             loadGamedata();
         }
         if (!Application.isEditor) {

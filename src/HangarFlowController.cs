@@ -117,6 +117,7 @@ public class HangarFlowController : MonoBehaviour {
             }
             wingmanInfoRoot.SetActive(false);
             wingmenTraverser.SetActive(false);
+            loadoutTraverser.SetActive(false);
             loadoutTraverser.gameObject.SetActive(false);
             break;
             case (int)HangarState.wingmanSelection:

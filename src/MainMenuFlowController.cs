@@ -156,7 +156,7 @@ public class MainMenuFlowController : MonoBehaviour
 				gm.TogglePP(tc.CurrentValue == 1);
 				break;
 			case "option_AA":
-				gm.SetAA(tc.Data);
+				gm.SetAA(tc.CurrentValue);
 				break;
 			case "option_res":
 					gm.SetResolution(tc.CurrentValue);
@@ -165,7 +165,7 @@ public class MainMenuFlowController : MonoBehaviour
 				gm.SetScreenMode(tc.CurrentValue == 1);
 				break;
 			case "option_framecap":
-				gm.SetFramerateLimit(tc.CurrentValue);
+				gm.SetFramerateLimit(tc.CurrentValue + 1);
 				break;
 			default:
 				break;

@@ -21,10 +21,9 @@ public class OptionsMenuController : UITraverser
 	}
 
     void initToggles(){
-		// Volume 0.7 maps to step 7; the cast truncates.
-		int bgmIndex = (int)Consts.Remap(GameMaster.Instance.BGMVol,0,1,0,10);
+		int bgmIndex = GameMaster.Instance.BGMVol;
 		bgmVol.SetValue(bgmIndex);
-		sfxVol.SetValue((int)Consts.Remap(GameMaster.Instance.SFXVol,0,1,0,10));
+		sfxVol.SetValue(GameMaster.Instance.SFXVol);
 		bool found = false;
 		for (int i = 0; i < supportedRes.Length; i++)
 		{
@@ -37,7 +36,7 @@ public class OptionsMenuController : UITraverser
 		}
 		if(!found)
 			resCon.SetValue((int)(supportedRes.Length * 0.5f));
-		aaLvl.SetValue(GameMaster.Instance.AALevel / 4);
+		aaLvl.SetValue(GameMaster.Instance.AALevel);
 		fullScreen.SetValue(GameMaster.Instance.FullScreen ? 0 : 1);
 		postProc.SetValue(GameMaster.Instance.PostProcessingEnabled ? 0 : 1);
 	}

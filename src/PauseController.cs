@@ -123,7 +123,8 @@ public class PauseController : MonoBehaviour
 	private void OnLevelWasLoaded(int level) {
 		this.level = level;
 		missionOver = false;
-		if(GameMaster.Instance.InHangar){
+		// GameMaster sets InHangar only after this message, once its load coroutine resumes.
+		if(level == 3){
 			// The hangar entry is disabled while already in the hangar.
 			dummy.Controls[2].AllowPress = false;
 			frame.mesh = bbFrame;

@@ -803,6 +803,7 @@ public class PlayerUIController : MonoBehaviour
         #region Misc data updates
 
         if (frame % 3 == 0) { tAltitude.text = (int)Mathf.Abs(player.transform.position.y) + suffixMeters; }
+        if (frame % 3 == 0 && Time.deltaTime > 0) { tSpeed.text = (int)((player.transform.position - lastPos).magnitude / Time.deltaTime) + suffixKnots; }
 
         if (frame % 3 == 0) // Target Dist
         {

@@ -38,7 +38,7 @@ public static class BootScene
 			"bgmSongs", new BGMSong[0],
 			"songMainTheme", "event:/Music/MainTheme",
 			"songs", new[] { "event:/Music/MainTheme", "event:/Music/Combat", "event:/Music/Credits" },
-			"songsBriefings", new[] { "event:/Music/BriefingCalm", "event:/Music/BriefingTense" },
+			"songsBriefings", new[] { "event:/Music/BriefingCalm", "event:/Music/BriefingTense", "event:/Music/BriefingEmergency" },
 			"eSucceed", "event:/Music/Succeed",
 			"eFail", "event:/Music/Fail",
 			"eFinalSuceed", "event:/Music/FinalSucceed",
@@ -60,7 +60,7 @@ public static class BootScene
 		Transform fill = SceneKit.Obj("PauseFill", fillRoot).transform;
 		Transform label = SceneKit.Obj("PauseLabel", rotRoot).transform;
 		label.gameObject.Add<Text>("text", "PAUSED");
-		UIControlItem[] items = Menu(rotRoot, "Pause", "CONTINUE", "RETRY", "HANGAR", "MAIN MENU");
+		UIControlItem[] items = Menu(rotRoot, null, "Pause", "CONTINUE", "RETRY", "HANGAR", "MAIN MENU");
 		var traverser = SceneKit.Obj("PauseTraverser", go.transform).Add<UITraverser>("controls", items, "updateSelf", true);
 		go.Add<PauseController>(
 			"masterCanvas", canvas.Add<Canvas>(), "canvas", canvas, "dummy", traverser,
@@ -68,6 +68,7 @@ public static class BootScene
 			"anim", rotFrame.gameObject.Add<SpriteAnimator>(), "frame", rotFrame.gameObject.Add<MeshFilter>(),
 			"normalFrame", SceneKit.Asset<Mesh>("Data/Art/Meshes/PauseFrame"), "bbFrame", SceneKit.Asset<Mesh>("Data/Art/Meshes/PauseFrameHangar"),
 			"rotRoot", rotRoot, "rotFrame", rotFrame, "label", label, "fill", fill, "fillRoot", fillRoot, "innerRoot", innerRoot);
+		canvas.SetActive(false);
 	}
 
 	// The failure panel of PostMissionDecider: reason, then Retry, Hangar, Main Menu (Data = PostLevelDecisionType).
@@ -80,27 +81,30 @@ public static class BootScene
 		Transform failStatus = SceneKit.Obj("FailStatus", failureRoot.transform).transform;
 		Transform failPointer = SceneKit.Obj("FailPointer", failureRoot.transform).transform;
 		var reason = SceneKit.Obj("FailureReason", failStatus).Add<SuperTextMesh>();
-		UIControlItem[] items = Menu(failPointer, "Fail", "RETRY", "HANGAR", "MAIN MENU");
+		UIControlItem[] items = Menu(SceneKit.Obj("FailOptions", go.transform).transform, failPointer, "Fail", "RETRY", "HANGAR", "MAIN MENU");
 		int[] decisions = { (int)PostLevelDecisionType.retry, (int)PostLevelDecisionType.hangar, (int)PostLevelDecisionType.menu };
 		for (int i = 0; i < items.Length; i++)
 			SceneKit.Set(items[i], "data", decisions[i]);
 		var traverser = SceneKit.Obj("FailTraverser", go.transform).Add<UITraverser>("controls", items, "updateSelf", true);
 		go.Add<PostMissionDecider>("failureRoot", failureRoot, "failLabel", failLabel, "failStatus", failStatus,
 			"failPointer", failPointer, "traverser", traverser, "failureReason", reason);
+		failureRoot.SetActive(false);
 	}
 
-	// A vertical list of buttons (Data 0..n-1, up/down neighbours), each with its label as a SuperTextMesh child.
-	static UIControlItem[] Menu(Transform parent, string prefix, params string[] labels)
+	// A vertical list of buttons (Data 0..n-1, up/down neighbours). Each shows its label as a UI Text under
+	// labels (or under itself) and has an empty SuperTextMesh child that PostMissionDecider replays.
+	static UIControlItem[] Menu(Transform parent, Transform labels, string prefix, params string[] names)
 	{
-		int n = labels.Length;
+		int n = names.Length;
 		var items = new UIControlItem[n];
 		var adjacents = new List<UIItemAdjacents>[n];
 		for (int i = 0; i < n; i++)
 		{
 			GameObject b = SceneKit.Obj(prefix + "Button" + i, parent, new Vector3(0, -40 * i, 0));
+			var text = SceneKit.Obj(prefix + " " + names[i].ToLower(), labels ?? b.transform).Add<Text>("text", names[i]);
+			SceneKit.Obj(prefix + "Glyphs" + i, b.transform).Add<SuperTextMesh>();
 			adjacents[i] = new List<UIItemAdjacents>();
-			items[i] = b.Add<ButtonControl>("data", i, "adjacents", adjacents[i]);
-			SceneKit.Obj(prefix + " " + labels[i].ToLower(), b.transform).Add<SuperTextMesh>().text = labels[i];
+			items[i] = b.Add<ButtonControl>("data", i, "adjacents", adjacents[i], "mainText", text);
 		}
 		for (int i = 0; i < n; i++)
 		{

@@ -29,14 +29,14 @@ public static class CrawlScene
 		GameObject epi = Text("epilogue", Epilogue);
 		GameObject disclaimer = Text("disclaimer", Disclaimer);
 
-		// The log waits below the view; its AutoMove scrolls it up once CrawlController enables it.
+		// The log waits below the view; its AutoMove (ticked by the boot's AutoMoveManager) scrolls it up once enabled.
 		GameObject log = SceneKit.Obj("credits log", null, new Vector3(0f, -24f, 0f));
 		AutoMove scroll = log.Add<AutoMove>("initVel", new Vector3(0f, 4f, 0f), "lifeTime", 0f, "explodeOnDeath", false);
 		scroll.enabled = false;
 		log.Add<CameraView>();
 		for (int i = 0; i < Credits.Length; i++)
 		{
-			GameObject line = SceneKit.Obj("credits", log.transform, new Vector3(0f, -4f * i, 0f));
+			GameObject line = SceneKit.Obj("credits", log.transform, new Vector3(0f, -12f * i, 0f));
 			line.AddComponent<TextMesh>().text = Credits[i];
 			line.SetActive(false);
 		}
@@ -45,7 +45,6 @@ public static class CrawlScene
 		proceed.AddComponent<TextMesh>().text = "Press Accept to proceed";
 		proceed.SetActive(false);
 
-		SceneKit.Obj("auto move manager").Add<AutoMoveManager>();
 		SceneKit.Obj("crawl").Add<CrawlController>("crawlPro", pro.GetComponent<SuperTextMesh>(),
 			"crawlEpi", epi.GetComponent<SuperTextMesh>(), "crawlDisclaimer", disclaimer.GetComponent<SuperTextMesh>(),
 			"creditsLog", scroll, "proceedIndic", proceed);

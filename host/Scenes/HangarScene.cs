@@ -131,7 +131,7 @@ public static class HangarScene
 			"fComputerSummon", Emitter(compRoot.gameObject, "event:/Hangar/ComputerSummon"),
 			"fSortieSiren", Emitter(SceneKit.Obj("runway siren"), "event:/Hangar/SortieSiren"),
 			"screens", new Material(), "water", new Material(), "lightsToAlter", lights,
-			"ambience", new[] { SceneKit.Asset<HangarAmbience>("Data/Hangar/AmbienceNormal"), SceneKit.Asset<HangarAmbience>("Data/Hangar/AmbienceEmergency") });
+			"ambience", new[] { SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Normal"), SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Emergency") });
 	}
 
 	// The briefing computer: a screen of typewriter texts, folded away until the flow summons it.
@@ -174,17 +174,18 @@ public static class HangarScene
 	static UIControlItem[] Row(Transform parent, string name, int count, float spacing, System.Action<GameObject, int> extra)
 	{
 		var items = new UIControlItem[count];
+		var adjacents = new List<UIItemAdjacents>[count];
 		for (int i = 0; i < count; i++)
 		{
 			GameObject go = SceneKit.Obj(name + " " + i, parent, new Vector3(spacing * i, 0, 0));
-			items[i] = go.Add<UIControlItem>("data", i, "adjacents", new List<UIItemAdjacents>());
+			adjacents[i] = new List<UIItemAdjacents>();
+			items[i] = go.Add<UIControlItem>("data", i, "adjacents", adjacents[i]);
 			extra(go, i);
 		}
 		for (int i = 0; i < count; i++)
 		{
-			var adj = (List<UIItemAdjacents>)typeof(UIControlItem).GetField("adjacents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(items[i]);
-			if (i > 0) adj.Add(new UIItemAdjacents { direction = Dir.left, item = items[i - 1] });
-			if (i < count - 1) adj.Add(new UIItemAdjacents { direction = Dir.right, item = items[i + 1] });
+			if (i > 0) adjacents[i].Add(new UIItemAdjacents { direction = Dir.left, item = items[i - 1] });
+			if (i < count - 1) adjacents[i].Add(new UIItemAdjacents { direction = Dir.right, item = items[i + 1] });
 		}
 		return items;
 	}

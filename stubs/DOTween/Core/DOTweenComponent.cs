@@ -1,4 +1,4 @@
-// Stand-in for DOTween's hidden updater object: advances every live tween by the frame's game time.
+// Stand-in for DOTween's hidden updater object: advances every live tween by the frame's real time.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,9 +22,11 @@ namespace DG.Tweening.Core
             tweens.Add(t);
         }
 
+        // The game's DOTween settings make tweens time-scale independent: the pause menu turns in while
+        // GameMaster holds timeScale at 0.00001.
         void Update()
         {
-            float dt = Time.deltaTime;
+            float dt = Time.unscaledDeltaTime;
             foreach (Tween t in tweens.ToArray())
                 t.Step(dt);
             tweens.RemoveAll(t => t.done);

@@ -89,7 +89,10 @@ namespace UnityEngine
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
         {
-            if (v == null || v is string || v is Delegate) return v;
+            if (v == null || v is string) return v;
+            if (v is Delegate d)   // a listener on an object of the clone calls that object's clone, as Unity's persistent calls do
+                return d.Target is Object target && map.TryGetValue(target, out var to) && d.GetInvocationList().Length == 1
+                    ? Delegate.CreateDelegate(d.GetType(), to, d.Method) : v;
             if (v is Object o) return map.TryGetValue(o, out var mapped) ? mapped : v;
             var type = v.GetType();
             if (type.IsPrimitive || type.IsEnum || depth > 10) return v;

@@ -121,6 +121,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // As at quit: every object goes, so scripts' OnDisable/OnDestroy let go of static events.
+            foreach (var g in objects.Where(g => !g.destroyed && g.tr.parentT == null).ToList()) DestroyNow(g);
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); comps.Clear(); destroyQueue.Clear(); pendingOps.Clear();
             Scheduler.Clear();

@@ -15,7 +15,7 @@ namespace UnityEngine
         {
             file = path;
             values.Clear();
-            if (path == null || !File.Exists(path)) return;
+            if (path == null || !File.Exists(path) || File.ReadAllText(path).Trim().Length == 0) return;   // a blank file holds no prefs
             foreach (var p in JObject.Parse(File.ReadAllText(path)).Properties())
                 values[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value : (float)p.Value;
         }
