@@ -58,8 +58,8 @@ public static class BootScene
 		Transform rotFrame = SceneKit.Obj("PauseFrame", rotRoot).transform;
 		Transform fillRoot = SceneKit.Obj("PauseFillRoot", rotRoot).transform;
 		Transform fill = SceneKit.Obj("PauseFill", fillRoot).transform;
-		Transform label = SceneKit.Obj("PauseLabel", rotRoot).transform;
-		label.gameObject.Add<Text>("text", "PAUSED");
+		// A UI Text makes its object's Transform a RectTransform: take the transform after adding it.
+		Transform label = SceneKit.Obj("PauseLabel", rotRoot).Add<Text>("text", "PAUSED").transform;
 		UIControlItem[] items = Menu(rotRoot, null, "Pause", "CONTINUE", "RETRY", "HANGAR", "MAIN MENU");
 		var traverser = SceneKit.Obj("PauseTraverser", go.transform).Add<UITraverser>("controls", items, "updateSelf", true);
 		go.Add<PauseController>(
@@ -71,18 +71,17 @@ public static class BootScene
 		canvas.SetActive(false);
 	}
 
-	// The failure panel of PostMissionDecider: reason, then Retry, Hangar, Main Menu (Data = PostLevelDecisionType).
+	// The failure panel of PostMissionDecider: reason, then Retry, Next, Hangar, Main Menu (Data = PostLevelDecisionType).
 	static void BuildFailurePanel(Transform parent)
 	{
 		GameObject go = SceneKit.Obj("PostMission", parent);
 		GameObject failureRoot = SceneKit.Obj("FailurePanel", go.transform);
-		Transform failLabel = SceneKit.Obj("FailLabel", failureRoot.transform).transform;
-		failLabel.gameObject.Add<Text>("text", "MISSION FAILED");
+		Transform failLabel = SceneKit.Obj("FailLabel", failureRoot.transform).Add<Text>("text", "MISSION FAILED").transform;
 		Transform failStatus = SceneKit.Obj("FailStatus", failureRoot.transform).transform;
 		Transform failPointer = SceneKit.Obj("FailPointer", failureRoot.transform).transform;
 		var reason = SceneKit.Obj("FailureReason", failStatus).Add<SuperTextMesh>();
-		UIControlItem[] items = Menu(SceneKit.Obj("FailOptions", go.transform).transform, failPointer, "Fail", "RETRY", "HANGAR", "MAIN MENU");
-		int[] decisions = { (int)PostLevelDecisionType.retry, (int)PostLevelDecisionType.hangar, (int)PostLevelDecisionType.menu };
+		UIControlItem[] items = Menu(SceneKit.Obj("FailOptions", go.transform).transform, failPointer, "Fail", "RETRY", "NEXT", "HANGAR", "MAIN MENU");
+		int[] decisions = { (int)PostLevelDecisionType.retry, (int)PostLevelDecisionType.next, (int)PostLevelDecisionType.hangar, (int)PostLevelDecisionType.menu };
 		for (int i = 0; i < items.Length; i++)
 			SceneKit.Set(items[i], "data", decisions[i]);
 		var traverser = SceneKit.Obj("FailTraverser", go.transform).Add<UITraverser>("controls", items, "updateSelf", true);

@@ -8,7 +8,8 @@ using UnityEngine.UI;
 
 // Scenes 3 + m, mission m: the MissionController with GameMaster's mission m, the PlayerSpawner with the player ship,
 // wingman and HUD prefabs, NPCManager, VFX pools, the navigation grid, the sea (water trigger on layer 28 above a
-// seabed on layer 9), the ambience, the intro titles and the mission's layout (turrets, waypoint, sonar nets).
+// seabed on layer 9), the ambience, the intro titles and the mission's layout (turrets, waypoint, sonar nets),
+// then the mission's set pieces (SetPieces) and radio (RadioScene).
 // The player starts at (0, -300, 0) heading +z; the ship never stops, so everything lies ahead along +z.
 public static class MissionScene
 {
@@ -55,6 +56,8 @@ public static class MissionScene
 			"location", Stm(introRoot.transform, "intro location"));
 
 		Layout(m);
+		SetPieces.Build(m);
+		RadioScene.Build(m);
 	}
 
 	// What each mission holds along the player's way (+z), matching its objectives in src/Data/Missions.
@@ -136,7 +139,7 @@ public static class MissionScene
 
 	// A gun emplacement (ETurret): locks whoever of layers 17-19 enters its 1500 radius and fires a shell
 	// every 0.5 s; 12 HP, 100 points. Tagged ObjectiveTarget when it is a target from the start.
-	static Destructible Turret(string name, Vector3 pos, bool target)
+	public static Destructible Turret(string name, Vector3 pos, bool target)
 	{
 		GameObject go = SceneKit.Obj(name, null, pos);
 		go.layer = Enemies;
@@ -161,12 +164,12 @@ public static class MissionScene
 	}
 
 	// Tags the given units as objective targets when objective `objective` is assigned.
-	static void TargetsFrom(int objective, params Destructible[] targets)
+	public static void TargetsFrom(int objective, params Destructible[] targets)
 	{
 		SceneKit.Obj("targets of objective " + objective).Add<SetExistingObjToObjectiveTarget>("targets", targets, "objective", objective);
 	}
 
-	static GameObject Trigger(string name, Vector3 pos, Vector3 size, string tag)
+	public static GameObject Trigger(string name, Vector3 pos, Vector3 size, string tag)
 	{
 		GameObject go = SceneKit.Obj(name, null, pos);
 		go.tag = tag;

@@ -14,7 +14,7 @@ public static class RadioScene
 	{
 		// Plot only: wingman chatter goes to the wingman panels. Fire1 goes on, except in the tutorial, which waits for
 		// the auto-proceed end of each of its trees.
-		DialogueController radio = Radio("radio", null, "receivePlotChatter", true, "allowButton", m != 0);
+		DialogueController radio = Radio("radio", null, "receivePlotChatter", true, "allowButton", m != 0, "allowSpeedRead", false);
 		if (m != 0)
 			SceneKit.Set(radio, "readyToProceedIndic", Label(radio.transform, "radio ready", "[Z] next"));
 		SceneKit.Obj("ConversationManager").Add<ConversationManager>();
@@ -77,10 +77,12 @@ public static class RadioScene
 		return SceneKit.Obj(name, parent).Add<SuperTextMesh>("_text", text, "readDelay", 0.02f);
 	}
 
+	// Hidden until its script shows it.
 	static GameObject Label(Transform parent, string name, string text)
 	{
 		GameObject go = SceneKit.Obj(name, parent);
 		go.AddComponent<TextMesh>().text = text;
+		go.SetActive(false);
 		return go;
 	}
 

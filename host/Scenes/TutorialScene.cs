@@ -8,18 +8,17 @@ public static class TutorialScene
 	public static void Build()
 	{
 		MissionScene.Build(GameMaster.Instance.GetMission(0), 0);
-		// TEMP radio until the mission scene has one.
-		GameObject box = SceneKit.Obj("radio");
-		box.Add<DialogueController>("speaker", SceneKit.Obj("radio speaker", box.transform).Add<SuperTextMesh>(),
-			"line", SceneKit.Obj("radio line", box.transform).Add<SuperTextMesh>(), "choiceLines", new SuperTextMesh[0],
-			"readyToMakeChoiceIndic", SceneKit.Obj("choice", box.transform), "autoProceed", true, "receivePlotChatter", true);
-
 		SceneKit.Obj("probe").Add<W8Probe>();
-		// Objective 2: the waypoint, behind the player once the ship meets the edge (it holds the ship at z 24000).
-		// Objective 3: the practice drones further back, met as the combat lessons end.
-		Call("Trigger", "waypoint", new Vector3(0, -400, 20000), new Vector3(5000, 2000, 400), "GoalWaypoint");
-		Call("TargetsFrom", 3, new[] { (Destructible)Call("Turret", "DRONE 1", new Vector3(0, -450, -2000), false),
-			(Destructible)Call("Turret", "DRONE 2", new Vector3(0, -450, -3500), false), (Destructible)Call("Turret", "DRONE 3", new Vector3(0, -450, -5000), false) });
+		// Objective 2: the waypoint, on the far edge (the tutorial holds the ship inside z 24000) 2000 to the right.
+		// Objective 3: practice drones in a row past the edge beyond it; their lock zones are off, so they never fire.
+		MissionScene.Trigger("waypoint", new Vector3(2000, -400, 23500), new Vector3(2000, 2000, 2000), "GoalWaypoint");
+		var drones = new Destructible[3];
+		for (int i = 0; i < drones.Length; i++)
+		{
+			drones[i] = MissionScene.Turret("DRONE " + (i + 1), new Vector3(4000 + 500 * i, -450, 25500), false);
+			drones[i].GetComponentInChildren<SphereCollider>().enabled = false;
+		}
+		MissionScene.TargetsFrom(3, drones);
 
 		GameObject panel = SceneKit.Obj("TutorialController");
 		GameObject root = SceneKit.Obj("lesson panel", panel.transform);
@@ -29,8 +28,6 @@ public static class TutorialScene
 			"story", GameMaster.Instance.GameStory, "tutorialCamera", Tutorial("Camera"), "tutorialVirtuoso", Tutorial("Virtuoso"),
 			"tutorialSimplified", Tutorial("Simplified"), "tutorialNav", Tutorial("Nav"), "tutorialCombat", Tutorial("Combat"));
 	}
-
-	static object Call(string m, params object[] a) => typeof(MissionScene).GetMethod(m, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, a);
 
 	static Tutorial Tutorial(string name)
 	{

@@ -52,7 +52,6 @@ public class HangarTests
 			+ "key RightArrow\nwait 1\nkey Return\nwait 2\nkey RightArrow\nwait 1\nkey Return\nwait 3\nkey RightArrow\nwait 2\nkey Return\nwait 12\n",
 			0, Prefs("{ \"currentMission\": 2 }"));
 
-		File.WriteAllText("/tmp/w6-out1.txt", output);
 		string[] expected =
 		{
 			"scene: 3", "line: The blockade is broken and the flotilla is out. Good flying.",
@@ -128,7 +127,7 @@ public class HangarTests
 	[Fact]
 	public void LastLevel_DoorSoundsTheEmergency_WingmenAcceptByThemselves()
 	{
-		File.WriteAllText("/tmp/w6-out4.txt", Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 3, \"wingman2alive\": 0 }")));
+		Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 3, \"wingman2alive\": 0 }"));
 		// The door to the main room turned the hangar to the emergency ambience.
 		Assert.Equal(SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Emergency").fogColor, RenderSettings.fogColor);
 		// The dead wingman is hidden, on the line and on deck.

@@ -65,6 +65,7 @@ public class W10Scratch
 	static string Probe(string name)
 	{
 		if (name == "player") { var p = GameMaster.Instance.players[0]; return p ? $"player t={Time.time:0.0} pos={p.transform.position} hp={p.Me.HP}" : "no player"; }
+		if (name.StartsWith("count ")) return name + " = " + EngineLoop.AllObjects.Count(g => g.name == name.Substring(6)) + " comps " + UnityEngine.Object.FindObjectsOfType<DestructibleComposite>().Length;
 		var go = EngineLoop.AllObjects.FirstOrDefault(g => g.name == name);
 		if (go == null) return name + ": none";
 		var d = go.GetComponent<Destructible>();
