@@ -27,9 +27,10 @@ public class TextScreen
 		Print("scene", index.ToString());
 	}
 
-	// Prints every visible text whose content changed since it was last printed.
+	// Prints every visible text whose content changed since it was last printed; a text hidden meanwhile counts as new.
 	public void Refresh()
 	{
+		var hidden = new HashSet<Component>(shown.Keys);
 		foreach (GameObject go in EngineLoop.AllObjects)
 		{
 			if (!go.activeInHierarchy)
@@ -38,6 +39,8 @@ public class TextScreen
 			{
 				string text = Visible(c);
 				string last;
+				if (text != null)
+					hidden.Remove(c);
 				if (text == null || (shown.TryGetValue(c, out last) && last == text))
 					continue;
 				shown[c] = text;
@@ -45,6 +48,8 @@ public class TextScreen
 					Print(go.name, text.Replace("\n", " / "));
 			}
 		}
+		foreach (Component c in hidden)
+			shown.Remove(c);
 	}
 
 	static string Visible(Component c)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The enemy kinds that SetPieces places besides MissionScene's turrets: the hover tank, the surface bomber with its
 // depth charges, the enemy ace (a PilotFlyer flying for the other side), and the blast of a depth charge (the pooled
-// eProj_depthChargeExplosion: a sphere on the enemy shot layer that hurts whoever is inside for half a second).
+// eProj_depthChargeExplosion: a sphere on the enemy shot layer that hurts whoever is within 1000 for half a second).
 public static class EnemyKinds
 {
 	public const int IgnoreRaycast = 2, Enemies = 8, Ground = 9, PlayerShots = 10, PlayerTwoShots = 11, EnemyShots = 12,
@@ -33,7 +33,7 @@ public static class EnemyKinds
 		GameObject bay = SceneKit.Obj("bomb bay", go.transform, new Vector3(0, -10, 0));
 		Shooter drop = bay.Add<Shooter>("Bullet", charge, "Ammo", 100000, "BarrelWait", 0.2f);
 		drop.shootPoints = new[] { bay.transform };
-		GameObject rack = SceneKit.Obj("depth charge", go.transform);
+		GameObject rack = SceneKit.Obj("depth charge rack", go.transform);
 		GameObject telegraph = SceneKit.Obj("depth charge telegraph", rack.transform);
 		Rend(telegraph);
 		go.Add<ESurfaceBomber>("me", d, "locker", go.GetComponent<EnemyLocker>(), "shooters", new[] { drop }, "weaponLayer", EnemyShots,
@@ -87,7 +87,7 @@ public static class EnemyKinds
 		// The blast's still AutoMove switches it off after half a second, back into the pool.
 		blast = EngineLoop.Prefab(SceneKit.Obj(PooledType.eProj_depthChargeExplosion.ToString()));
 		blast.layer = EnemyShots;
-		Sphere(blast, 400);
+		Sphere(blast, 1000);
 		blast.Add<PooledObj>("particles", new[] { blast.Add<ParticleSystem>() }, "audio", blast.Add<AudioSource>());
 		blast.Add<AutoMove>("initVel", Vector3.zero, "maxVel", Vector3.zero, "lifeTime", 0.5f, "explodeOnDeath", false);
 	}

@@ -77,8 +77,8 @@ public static class MissionScene
 			case 2:
 				// Pass under the sonar net (its top at y = -100, its bottom at -700) to the waypoint; then the
 				// listening posts and the gate's weak link become targets.
-				GameObject net = Trigger("sonar net", new Vector3(0, -400, 4000), new Vector3(4000, 600, 200), "StealthDetect");
-				Trigger("net gap", new Vector3(0, -1200, 8000), new Vector3(1000, 1000, 400), "GoalWaypoint");
+				GameObject net = Trigger("sonar net", new Vector3(0, -400, 6000), new Vector3(4000, 600, 200), "StealthDetect");
+				Trigger("net gap", new Vector3(0, -1200, 9500), new Vector3(1000, 1000, 400), "GoalWaypoint");
 				SceneKit.Obj("net off").Add<DeactivateSpecificWithObjective>("targets", new[] { net.transform }, "objective", 1);
 				TargetsFrom(1, Turret("LISTENING POST A", new Vector3(0, -1200, 13000), false), Turret("LISTENING POST B", new Vector3(0, -1200, 16000), false));
 				TargetsFrom(2, Turret("WEAK LINK", new Vector3(0, -1200, 20000), false));
@@ -317,13 +317,14 @@ public static class MissionScene
 
 		Transform objectiveRoot = SceneKit.Obj("objective", topRight).transform;
 		GameObject rank = SceneKit.Obj("rank", topRight, new Vector3(0, -2, 0));
-		var ranks = "SABCDEF".Select(r => new RankingDisplay()).ToArray();
-		for (int i = 0; i < ranks.Length; i++)
+		// Rank meshes from S (index 0) to F: PlayerUIController shows mesh 6 - rank.
+		RankingDisplay[] ranks = "SABCDEF".Select(letter =>
 		{
-			string letter = "SABCDEF"[i].ToString();
-			SceneKit.Set(ranks[i], "split", SceneKit.Asset<Mesh>("Data/Art/Meshes/Rank" + letter + "Split"));
-			SceneKit.Set(ranks[i], "whole", SceneKit.Asset<Mesh>("Data/Art/Meshes/Rank" + letter));
-		}
+			var r = new RankingDisplay();
+			SceneKit.Set(r, "split", SceneKit.Asset<Mesh>("Data/Art/Meshes/Rank" + letter + "Split"));
+			SceneKit.Set(r, "whole", SceneKit.Asset<Mesh>("Data/Art/Meshes/Rank" + letter));
+			return r;
+		}).ToArray();
 		GameObject wingmen = SceneKit.Obj("wingmen", left, new Vector3(0, 8, 0));
 		var reticules = new[] { MakeReticule(center, "reticule inner"), MakeReticule(center, "reticule outer") };
 
@@ -357,12 +358,11 @@ public static class MissionScene
 	static GameObject Marker()
 	{
 		GameObject go = SceneKit.Obj("marker");
-		string[] meshes = { "locked", "unlocked", "lockedInRange", "targetLocked", "targetUnlocked", "targetInRange" };
+		MeshRenderer mr = Rend(go);
 		var fields = new List<object> { "tName", Stm(go.transform, "marker name"), "tNickname", Stm(go.transform, "marker nickname"),
-			"tDistance", Stm(go.transform, "marker distance"), "image", go.Add<Image>(), "mr", Rend(go), "mf", go.Add<MeshFilter>(),
+			"tDistance", Stm(go.transform, "marker distance"), "image", go.Add<Image>(), "mr", mr, "renderer", mr, "mf", go.Add<MeshFilter>(),
 			"ar", go.Add<AutoRotate>(), "trans", go.Add<SuperCameraAnchor>() };
-		fields.AddRange(new object[] { "renderer", go.GetComponent<MeshRenderer>() });
-		foreach (string mesh in meshes)
+		foreach (string mesh in new[] { "locked", "unlocked", "lockedInRange", "targetLocked", "targetUnlocked", "targetInRange" })
 			fields.AddRange(new object[] { mesh, SceneKit.Asset<Mesh>("Data/Art/Meshes/Marker_" + mesh) });
 		go.Add<HUDEnemyMarker>(fields.ToArray());
 		return go;
@@ -372,11 +372,7 @@ public static class MissionScene
 	static GameObject WingmanPanel()
 	{
 		GameObject go = SceneKit.Obj("wingman panel");
-		GameObject radio = SceneKit.Obj("wingman radio", go.transform);
-		GameObject choice = SceneKit.Obj("choice indicator", radio.transform);
-		var dialogue = radio.Add<DialogueController>("speaker", Stm(radio.transform, "wingman speaker"), "line", Stm(radio.transform, "wingman line"),
-			"choiceLines", new SuperTextMesh[0], "readyToMakeChoiceIndic", choice);
-		go.Add<WingmanUI>("dialogue", dialogue, "portrait", SceneKit.Obj("portrait", go.transform).Add<SpriteRenderer>(),
+		go.Add<WingmanUI>("dialogue", RadioScene.WingmanRadio(go.transform), "portrait", SceneKit.Obj("portrait", go.transform).Add<SpriteRenderer>(),
 			"anchor", go.Add<SuperCameraAnchor>(), "nameText", Stm(go.transform, "wingman"), "mr", Rend(go, 2),
 			"health", Bar(go.transform, "wingman health"));
 		return go;

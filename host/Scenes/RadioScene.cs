@@ -29,10 +29,10 @@ public static class RadioScene
 				// Across the way before the sonar net: one trigger per wingman who has a line here (Virgo, Pisces).
 				foreach (int w in new[] { 0, 3 })
 				{
-					GameObject go = SceneKit.Obj("net ahead " + w, null, new Vector3(0, -300, 2000));
+					GameObject go = SceneKit.Obj("net ahead " + w, null, new Vector3(0, -300, 3300));
 					go.layer = 2;
 					BoxCollider box = go.Add<BoxCollider>();
-					box.size = new Vector3(4000, 2000, 200);
+					box.size = new Vector3(4000, 4000, 200);
 					box.isTrigger = true;
 					go.Add<JumperTrigger>("jumper", new Jumper { id = 40240 + w }, "plot", false, "limitToWingman", w);
 				}

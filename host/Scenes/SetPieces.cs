@@ -49,13 +49,13 @@ public static class SetPieces
 		SceneKit.Obj("harbour boom", null, new Vector3(0, 0, 15500)).Add<ForceDisableOnObjectiveChange>().objective = 1;
 
 		// Objective 2's wave comes in when it is assigned (SetExistingObjToObjectiveTarget wakes them as targets).
-		GameObject shallows = SceneKit.Obj("shallows", null, new Vector3(1200, -100, 9000));
+		GameObject shallows = SceneKit.Obj("shallows", null, new Vector3(-1200, -100, 9000));
 		shallows.layer = Ground;
 		Box(shallows, new Vector3(1600, 100, 8000), false);
 		var wave = new List<Destructible>
 		{
-			HoverTank("HOVER TANK 1", new Vector3(900, 15, 12000)), HoverTank("HOVER TANK 2", new Vector3(1500, 15, 9000)),
-			HoverTank("HOVER TANK 3", new Vector3(900, 15, 6000)),
+			HoverTank("HOVER TANK 1", new Vector3(-900, 15, 12000)), HoverTank("HOVER TANK 2", new Vector3(-1500, 15, 9000)),
+			HoverTank("HOVER TANK 3", new Vector3(-900, 15, 6000)),
 			SurfaceBomber("SURFACE BOMBER", new Vector3(0, 3000, 9000)),
 			Ace("ACE FIGHTER", GameMaster.Instance.Aces[0], new Vector3(-2000, -300, 14000)),
 		};

@@ -8,14 +8,13 @@ public static class TutorialScene
 	public static void Build()
 	{
 		MissionScene.Build(GameMaster.Instance.GetMission(0), 0);
-		SceneKit.Obj("probe").Add<W8Probe>();
-		// Objective 2: the waypoint, on the far edge (the tutorial holds the ship inside z 24000) 2000 to the right.
-		// Objective 3: practice drones in a row past the edge beyond it; their lock zones are off, so they never fire.
-		MissionScene.Trigger("waypoint", new Vector3(2000, -400, 23500), new Vector3(2000, 2000, 2000), "GoalWaypoint");
+		// Objective 2: the waypoint, on the far edge (the tutorial holds the ship inside z 24000), 3000 to the right.
+		// Objective 3: three practice drones in a row past the edge ahead of it; their lock zones are off: they never fire.
+		MissionScene.Trigger("waypoint", new Vector3(3000, -300, 23500), new Vector3(1000, 1000, 2000), "GoalWaypoint");
 		var drones = new Destructible[3];
 		for (int i = 0; i < drones.Length; i++)
 		{
-			drones[i] = MissionScene.Turret("DRONE " + (i + 1), new Vector3(4000 + 500 * i, -450, 25500), false);
+			drones[i] = MissionScene.Turret("DRONE " + (i + 1), new Vector3(3000, -300, 25000 + 400 * i), false);
 			drones[i].GetComponentInChildren<SphereCollider>().enabled = false;
 		}
 		MissionScene.TargetsFrom(3, drones);
@@ -32,16 +31,5 @@ public static class TutorialScene
 	static Tutorial Tutorial(string name)
 	{
 		return EngineLoop.LoadAsset<Tutorial>("Data/Tutorial/" + name);
-	}
-}
-public class W8Probe : MonoBehaviour
-{
-	float next;
-	void Update()
-	{
-		if (Time.unscaledTime < next) return;
-		next = Time.unscaledTime + 0.25f;
-		var p = FindObjectOfType<PlayerFlyer>();
-		if (p) Debug.Log("PROBE pos " + p.transform.position + " fwd " + p.transform.forward + " ts " + Time.timeScale);
 	}
 }

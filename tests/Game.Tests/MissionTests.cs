@@ -1,43 +1,207 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-public class MissionTests
+// Missions flown from the boot: a save at mission m, then GameMaster.ToCurrentMission (what the hangar's sortie
+// calls); scene 3 + m loads at about 6 s of script time and the first objective (and the controls) come 5 s later.
+public class MissionTests : IDisposable
 {
-	readonly ITestOutputHelper log;
-	public MissionTests(ITestOutputHelper log) { this.log = log; }
+	// Ten presses of Fire1 a little over the cannon's 0.15 s barrel wait apart.
+	static readonly string Volley = string.Concat(Enumerable.Repeat("key Z\nwait 0.2\n", 10));
 
-	[Fact]
-	public void Scratch()
+	readonly string prefs = Path.GetTempFileName();
+	StringWriter output;
+	TextScreen screen;
+
+	// Boots with the save, calls the sortie, then plays the script.
+	string Sortie(int mission, string script, Action<GameMaster> setup = null)
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "w7prefs.json");
-		File.WriteAllText(prefs, "{\"currentMission\": 1}");
-		var output = new StringWriter();
+		TearDown();
+		File.WriteAllText(prefs, "{ \"currentMission\": " + mission + " }");
+		output = new StringWriter();
 		EngineLoop.Reset();
 		EngineLoop.PrefsFile = prefs;
-		var screen = new TextScreen(output, true);
+		screen = new TextScreen(output, true);
 		Scenes.Install(screen);
 		EngineLoop.LoadScene(0);
 		EngineLoop.Step(1 / 60f);
+		setup?.Invoke(GameMaster.Instance);
 		GameMaster.Instance.ToCurrentMission();
-		string script = File.Exists("/tmp/w7/script.txt") ? File.ReadAllText("/tmp/w7/script.txt") : "wait 20\n";
-		var ks = new KeyScript(screen);
-		bool hooked = false;
-		foreach (string line in script.Split('\n'))
+		return Play(script);
+	}
+
+	// Goes on with the same game.
+	string Play(string script)
+	{
+		new KeyScript(screen).Run(new StringReader(script));
+		return output.ToString();
+	}
+
+	// Unloads what is left (with OnDisable, so the game's static events lose their listeners) before the next game.
+	static void TearDown()
+	{
+		foreach (GameObject go in EngineLoop.AllObjects.Where(g => g && g.transform.parent == null).ToList())
+			UnityEngine.Object.DestroyImmediate(go);
+	}
+
+	public void Dispose()
+	{
+		TearDown();
+		EngineLoop.Reset();
+		File.Delete(prefs);
+	}
+
+	static Mission Mission => UnityEngine.Object.FindObjectOfType<MissionController>().CurrentMission;
+
+	static void InOrder(string output, params string[] lines)
+	{
+		int at = 0;
+		foreach (string line in lines)
 		{
-			if (!hooked && UnityEngine.Object.FindObjectsOfType<ETurret>().Length > 0) { hooked = true; foreach (var t in UnityEngine.Object.FindObjectsOfType<ETurret>()) { var tt = t; tt.Me.onDestroyed += (dd, l) => output.WriteLine("   ## HIT " + tt.name + " layer " + l + " at " + Time.time + "\n" + string.Join(",", Physics.OverlapSphere(tt.transform.position, 30).Select(c => c.name + "/" + c.gameObject.layer + "/" + c.isTrigger + "/" + c.gameObject.activeSelf))); } }
-			ks.Run(new StringReader(line));
-			var p = GameMaster.Instance.players[0];
-			var tur = UnityEngine.Object.FindObjectsOfType<ETurret>();
-			output.WriteLine("   ## turrets: " + string.Join(", ", tur.Select(t => t.name + " lock=" + (t.tLocker.Target ? t.tLocker.Target.name : "-") + " hp=" + t.Me.HP)) + " shells=" + EngineLoop.AllObjects.Count(g => g.name.StartsWith("shell")) + " rounds=" + EngineLoop.AllObjects.Count(g => g.name.StartsWith("round")) + " exc=" + EngineLoop.Exceptions.Count);
-			foreach (var sh in EngineLoop.AllObjects.Where(g => g.name.StartsWith("shell") && g.activeSelf).Take(3)) output.WriteLine("   ## shell " + sh.transform.position + " fwd " + sh.transform.forward + " layer " + sh.layer + " tgt " + (sh.GetComponent<AutoMove>().target ? sh.GetComponent<AutoMove>().target.name : "-"));
-			if (p) output.WriteLine($"   ## t={Time.time:0.0} pos={p.transform.position} fwd={p.transform.forward} hp={p.Me.HP} sub={p.Submersed} : {line}");
+			int found = output.IndexOf(line, at);
+			Assert.True(found >= 0, "missing in order: " + line);
+			at = found;
 		}
-		File.WriteAllText("/tmp/w7/out.txt", output.ToString());
+	}
+
+	[Fact]
+	public void FiringAtABlockadeGunSinksItForPoints_AndAnEmptyLauncherFiresNothing()
+	{
+		string output = Sortie(1, "wait 11.2\n" + Volley + "wait 1\n" + string.Concat(Enumerable.Repeat("key X\nwait 0.6\n", 25)));
+
+		foreach (string hud in new[] { "objective: DESTROY THE BLOCKADE SHIPS", "weapon 1: CANNON", "ammo 1: 900", "weapon 2: MISSILES", "ammo 2: 24", "hp: 100% / _status: optimal" })
+			Assert.Contains(hud, output);
+		InOrder(output, "scene: 4", "intro mission: Harbour Breakout", "target: BLOCKADE GUN A", "hit status: HIT", "score: 0000100", "target: BLOCKADE GUN B", "ammo 2: 1", "ammo 2: 0");
+		Assert.Contains("hit status: SUNK", output);
+		Assert.Matches(@"target distance: \d+m", output);
+		Assert.Matches(@"speed: \d+KN", output);
+		Assert.Matches(@"altitude: \d+M", output);
+		Assert.Matches(@"time: 04:\d\d\.\d\d", output);
+		Assert.Null(GameObject.Find("BLOCKADE GUN A"));
+		// Ten shots (two rounds each); the kill and the hits asked the pool for explosions.
+		Assert.Contains("ammo 1: 890", output);
+		Assert.Contains(EngineLoop.AllObjects, g => g.name == "boom_mid(Clone)" && g.activeSelf);
+		// The 25th press of Fire2 found the launcher empty: 24 missiles, no more.
+		Assert.Equal(24, EngineLoop.AllObjects.Count(g => g.name == "missile(Clone)"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void WinningHarbourBreakout_RanksIt_SavesMission2_LevelsTheWingman_AndOpensTheHangar()
+	{
+		// Sink both guns; fly on to the harbour mouth; U-turn right onto the harbour guns; circle until the clock ends.
+		string output = Sortie(1, "wait 11.2\n" + Volley + Volley + Volley + "wait 14\nhold D 2.8\n"
+			+ string.Concat(Enumerable.Repeat(Volley, 7)) + "hold D 50\nwait 30\n");
+
+		InOrder(output, "objective: DESTROY THE BLOCKADE SHIPS", "Objective Ranking:", "objective: COMPLETE",
+			"objective: REACH THE HARBOUR MOUTH", "arrived at waypoint", "objective: COMPLETE", "score goal: GOAL: 300",
+			"objective: COVER THE FLOTILLA: SCORE POINTS", "Timed out", "objective: COMPLETE", "Ranking:",
+			"Next Level...", "scene: 3");
+		// The mission's rank is the ceiling of the objectives' ranks summed over their count plus one, and the
+		// wingman earns (rank + 5) * 2 XP from it.
+		int[] ranks = Regex.Matches(output, @"Objective Ranking: (\w)").Select(m => (int)Enum.Parse<Ranking>(m.Groups[1].Value)).ToArray();
+		Ranking rank = Enum.Parse<Ranking>(Regex.Match(output, @"log: Ranking: (\w)").Groups[1].Value);
+		Assert.Equal(3, ranks.Length);
+		Assert.Equal((int)Math.Ceiling(ranks.Sum() / 4.0), (int)rank);
+		GameMaster gm = GameMaster.Instance;
+		Assert.Equal(2, gm.CurrentMissionIndex);
+		Assert.Equal(((int)rank + 5) * 2, gm.Squadron[0].XP);
+		Assert.Equal(2, PlayerPrefs.GetInt("currentMission"));
+		Assert.Contains("\"currentMission\": 2", File.ReadAllText(prefs));
+		Assert.True(gm.PostActionReviewQueued);
+		Assert.Equal(3, Application.loadedLevel);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// Each way of losing shows its reason on the failure panel (none for a blown cover), and the decision picked
+	// there (Retry, Next, Hangar, Main menu from the top; Down moves) is carried out by GameMaster.
+	[Theory]
+	[InlineData("death", 1, "hold R 0.5\nwait 9\n", "Cause of failure: death.", "", 4)]
+	[InlineData("cover", 2, "wait 6\n", null, "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\n", 2)]
+	[InlineData("ammo", 1, "hold D 1.4\nhold Z 1.5\nwait 1.5\nhold Z 1.5\nwait 1.5\nhold Z 1.5\nwait 1.5\nhold Z 1.5\nwait 1\n", "Cause of failure: out of ammo. Prepare better next time.", "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\n", 3)]
+	public void LosingShowsTheReasonAndTheDecisionIsCarriedOut(string cause, int mission, string script, string reason, string pick, int scene)
+	{
+		// Out of ammo: the Wraith (laser 60, missiles 16) empties both weapons, facing away from the targets.
+		Action<GameMaster> wraith = gm => gm.SetShip(2);
+		if (cause == "ammo")
+			script += string.Concat(Enumerable.Repeat("key X\nwait 0.6\n", 16));
+		string output = Sortie(mission, "wait 11.2\n" + script + "wait 2\n", cause == "ammo" ? wraith : null);
+
+		Assert.Contains("FailLabel: MISSION FAILED", output);
+		Assert.Equal(mission, GameMaster.Instance.CurrentMissionIndex);
+		if (reason != null)
+			Assert.Contains("FailureReason: " + reason, output);
+		else
+			Assert.DoesNotContain("FailureReason:", output);
+		Assert.DoesNotContain("objective: COMPLETE", output);
+
+		output = Play(pick + "key Return\nwait 8\n");
+		string after = output.Substring(output.LastIndexOf("FailLabel: MISSION FAILED"));
+		Assert.Contains("scene: " + scene, after);
+		Assert.Equal(scene, Application.loadedLevel);
+		Assert.Equal(mission, GameMaster.Instance.CurrentMissionIndex);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ReachingTheWaypointWithinTwoSecondsOfItsObjectiveIsIgnored()
+	{
+		bool assigned = false;
+		MissionController.ObjectiveAssigner heard = (id, o) => assigned |= id == 1;
+		MissionController.ObjectiveUpdate += heard;
+		try
+		{
+			Sortie(1, "wait 11.2\n" + Volley + Volley);
+			for (int i = 0; i < 400 && !assigned; i++)
+				Play("wait 0.02\n");
+			Assert.True(assigned);
+			Transform ship = GameMaster.Instance.players[0].transform;
+			Vector3 goal = GameObject.Find("harbour mouth").transform.position;
+
+			// Objective 1 came just now: touching the waypoint does not count.
+			ship.position = goal - ship.forward * 10;
+			Play("wait 0.5\n");
+			Assert.Equal(1, Mission.CurrentObjectiveID);
+
+			// Out, and in again once two seconds have passed.
+			ship.position = goal - ship.forward * 3000;
+			Play("wait 2\n");
+			ship.position = goal - ship.forward * 10;
+			string output = Play("wait 1\n");
+			Assert.Equal(2, Regex.Matches(output, "arrived at waypoint").Count);
+			Assert.Equal(2, Mission.CurrentObjectiveID);
+		}
+		finally
+		{
+			MissionController.ObjectiveUpdate -= heard;
+		}
+	}
+
+	[Fact]
+	public void BlowingCoverInAnOptionalStealthObjectiveAdvancesItOnce()
+	{
+		// Mission 2: under the net to its gap (objective 0, stealth required), then the listening posts (objective 1,
+		// stealth_optional with optional stealth): a blown cover schedules two advances; the 2 s guard drops one.
+		Sortie(2, "wait 11.2\n");
+		Transform ship = GameMaster.Instance.players[0].transform;
+		ship.position = GameObject.Find("net gap").transform.position - Vector3.forward * 600;
+		Play("wait 8\n");
+		Assert.Equal(1, Mission.CurrentObjectiveID);
+
+		var alarm = new GameObject("alarm") { tag = "StealthDetect", layer = 2 };
+		BoxCollider box = alarm.AddComponent<BoxCollider>();
+		box.size = new Vector3(400, 400, 400);
+		box.isTrigger = true;
+		alarm.transform.position = ship.position + ship.forward * 100;
+		string output = Play("wait 6\n");
+
+		Assert.Equal(2, Mission.CurrentObjectiveID);
+		string after = output.Substring(output.IndexOf("log: Blown cover"));
+		Assert.Equal(2, Regex.Matches(after, "advancing mission").Count);
+		Assert.Single(Regex.Matches(after, "Objective Ranking"));
+		Assert.DoesNotContain("FailLabel", output);
 	}
 }
-
-public class Spy : MonoBehaviour { public TextWriter log; void OnTriggerEnter(Collider c) { log.WriteLine("   ## SPY " + name + " <- " + c.name + " layer " + c.gameObject.layer + " at " + Time.time); } }

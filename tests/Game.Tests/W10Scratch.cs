@@ -28,6 +28,8 @@ public class W10Scratch
 		EngineLoop.Step(1 / 60f);
 		GameMaster.Instance.ToCurrentMission();
 		var ks = new KeyScript(screen);
+		E_DepthChargeProjectile.Exploder ex = (p, e) => { var pl = GameMaster.Instance.players[0]; var b = UnityEngine.Object.FindObjectOfType<ESurfaceBomber>(); output.WriteLine($"   ## blast {p} player {pl.transform.position} dist {Vector3.Distance(p, pl.transform.position):0} target {(b && b.locker.Target ? b.locker.Target.name : "-")}"); };
+		E_DepthChargeProjectile.Exploded += ex;
 		foreach (string line in File.ReadAllLines("/tmp/w10/script.txt"))
 		{
 			if (line.StartsWith("probe"))
@@ -57,6 +59,7 @@ public class W10Scratch
 			}
 			ks.Run(new StringReader(line));
 		}
+		E_DepthChargeProjectile.Exploded -= ex;
 		output.WriteLine("exceptions: " + EngineLoop.Exceptions.Count);
 		foreach (var e in EngineLoop.Exceptions.Take(5)) output.WriteLine(e.ToString());
 		File.WriteAllText("/tmp/w10/out.txt", output.ToString());

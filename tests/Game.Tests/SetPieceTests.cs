@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The missions' set pieces (host/Scenes/SetPieces.cs) in the mission scenes the host builds, played through the loop
+// from a saved game's Continue. Objectives are reached as a player gets there: targets die to player shots (layer 10),
+// the ship touches the waypoint.
+public class SetPieceTests : IDisposable
+{
+	int objective = -1;
+	float loaded;
+	readonly List<string> log = new List<string>();
+	readonly List<(JusticeRayConfig stance, float at)> stances = new List<(JusticeRayConfig, float)>();
+	readonly List<Vector3> blasts = new List<Vector3>();
+
+	public SetPieceTests()
+	{
+		MissionController.ObjectiveUpdate += Assigned;
+		JusticeRayFirer.Prepared += Prepared;
+		E_DepthChargeProjectile.Exploded += Exploded;
+	}
+
+	public void Dispose()
+	{
+		MissionController.ObjectiveUpdate -= Assigned;
+		JusticeRayFirer.Prepared -= Prepared;
+		E_DepthChargeProjectile.Exploded -= Exploded;
+	}
+
+	void Assigned(int id, MissionObjective o) => objective = id;
+	void Prepared(JusticeRayConfig c) => stances.Add((c, Time.time - loaded));
+	void Exploded(Vector3 p, ExplosionSize e) => blasts.Add(p);
+
+	// Boots with a save at mission m (and more saved keys) and goes on to it; returns once objective `until` is
+	// assigned (-1: the scene is up).
+	void Fly(int m, int until = -1, string save = "")
+	{
+		string prefs = Path.GetTempFileName();
+		File.WriteAllText(prefs, "{\"currentMission\": " + m + save + "}");
+		objective = -1;
+		Start.Play("wait 0.1\n", 0, prefs);
+		EngineLoop.LogHandler = log.Add;
+		GameMaster.Instance.ToCurrentMission();
+		Until(() => Application.loadedLevel == 3 + m, 10);
+		loaded = Time.time;
+		Until(() => objective == until, 40);
+	}
+
+	static void Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && !done(); i++)
+			EngineLoop.Step(Program.FrameTime);
+		Assert.True(done(), "timed out");
+	}
+
+	static void Wait(float seconds)
+	{
+		for (int i = 0; i < Math.Round(seconds * 60); i++)
+			EngineLoop.Step(Program.FrameTime);
+	}
+
+	static Destructible D(string name) => GameObject.Find(name).GetComponent<Destructible>();
+
+	static void Kill(Destructible d) => d.Hit(d.HP + 1, 10);
+
+	// The ship touches the waypoint, then is put back behind the start and under the nets (it never stops and would
+	// leave the area).
+	static void Reach(string waypoint)
+	{
+		Transform ship = GameMaster.Instance.players[0].transform;
+		ship.position = GameObject.Find(waypoint).transform.position;
+		Wait(0.1f);
+		ship.position = new Vector3(0, -1000, -3000);
+	}
+
+	void ToObjective2OfMission1(string save = "")
+	{
+		Fly(1, 0, save);
+		Wait(0.5f);
+		Kill(D("BLOCKADE GUN A"));
+		Kill(D("BLOCKADE GUN B"));
+		Until(() => objective == 1, 10);
+		Wait(2.5f);
+		Reach("harbour mouth");
+		Until(() => objective == 2, 10);
+		Wait(0.5f);
+	}
+
+	[Fact]
+	public void TheDrillShaftGroupMakesAtLeastFourOfItsShaftsAugers()
+	{
+		ToObjective2OfMission1();
+		var shafts = Object.FindObjectsOfType<E_DrillShafter>();
+		var augers = shafts.Where(s => s.target.name == "auger").ToList();
+		Assert.Equal(6, shafts.Length);
+		Assert.InRange(augers.Count, 4, 6);
+		Assert.All(augers, s => Assert.True(s.target.CompareTag("ObjectiveTarget") && s.augerVis.activeSelf && !s.decoyVis.activeSelf));
+		Assert.All(shafts.Except(augers), s => Assert.True(s.target.name == "decoy" && !s.target.CompareTag("ObjectiveTarget") && s.decoyVis.activeSelf));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheSurfaceBomberDropsTelegraphedDepthChargesThatBlowUpUnderWaterAndHurt()
+	{
+		ToObjective2OfMission1();
+		GameObject telegraph = Object.FindObjectOfType<E_DepthCharge>().sonarTelegraph;
+		PlayerFlyer ship = GameMaster.Instance.players[0];
+		Until(() => telegraph.activeSelf, 20);
+		Destructible aim = Object.FindObjectOfType<ESurfaceBomber>().locker.Target;   // the player or a wingman near
+		Assert.InRange(Vector3.Distance(telegraph.transform.position, aim.transform.position), 0, 30);   // marks where it aims
+		float dropped = Time.time;
+		Until(() => blasts.Count == 1, 10);
+		Assert.True(blasts[0].y < 0);
+		Until(() => !telegraph.activeSelf, 10);
+		Assert.Equal(5, Time.time - dropped, 1);
+		Until(() => blasts.Count == 2, 15);
+		int hp = ship.Me.HP;
+		ship.transform.position = blasts[1];   // into the blast
+		Wait(0.05f);
+		Assert.True(ship.Me.HP < hp);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AnAceShotDownStaysDeadOnceTheMissionIsWon()
+	{
+		ToObjective2OfMission1();
+		Destructible ace = D("ACE FIGHTER");
+		Assert.Equal("Shrike", ace.nickname);
+		Kill(ace);
+		GameMaster.Instance.NextLevel();   // where a won mission ends
+		Assert.False(GameMaster.Instance.Aces[0].Alive);
+		Assert.Equal(0, PlayerPrefs.GetInt("ace0alive"));
+
+		ToObjective2OfMission1(", \"ace0alive\": 0");
+		Assert.NotNull(GameObject.Find("SURFACE BOMBER"));   // the wave is up, without its ace
+		Assert.Null(GameObject.Find("ACE FIGHTER"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheBlockadeFallsWhenBothGunsDieOrWhenItsBridgeDies()
+	{
+		Fly(1, 0);
+		Destructible bridge = D("BLOCKADE BRIDGE");
+		Kill(D("BLOCKADE GUN A"));
+		Wait(1);
+		Assert.DoesNotContain("composite destroyed()", log);
+		Kill(D("BLOCKADE GUN B"));
+		Wait(3);
+		Assert.Single(log, "composite destroyed()");
+		Assert.True(bridge == null && GameObject.Find("blockade") == null);
+
+		log.Clear();
+		Fly(1, 0);
+		Kill(D("BLOCKADE BRIDGE"));
+		Wait(3);
+		Assert.Single(log, "composite destroyed()");
+		Assert.Contains("Trying to explode", log);   // the bridge's own explosion sequence
+		Assert.Null(GameObject.Find("BLOCKADE GUN A"));
+		Assert.Null(GameObject.Find("BLOCKADE GUN B"));
+		Until(() => objective == 1, 10);   // the guns were objective 0's targets
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheTrenchGateGoesDownThenUpThenItsWeakLinkSlidesOut()
+	{
+		Fly(2, 0);
+		Transform gate = GameObject.Find("gate").transform, link = GameObject.Find("gate weak link").transform;
+		Assert.Equal(-750, gate.localPosition.y, 1);
+		Wait(2.5f);
+		Reach("net gap");
+		Until(() => objective == 1, 10);
+		Wait(11);
+		Assert.Equal(556, gate.localPosition.y, 1);
+		Assert.Equal(0, link.localPosition.z, 1);
+		foreach (GameObject t in GameObject.FindGameObjectsWithTag("ObjectiveTarget"))
+			Kill(t.GetComponent<Destructible>());
+		Until(() => objective == 2, 10);
+		Wait(11);
+		Assert.Equal(-860, link.localPosition.z, 1);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheFinalHourCutsceneCutsAtItsCuesAndThenEnds()
+	{
+		Fly(3);
+		var cutscene = Object.FindObjectOfType<FinalHourCutscene>();
+		var shots = new List<(int shot, float at)>();
+		float ended = -1;
+		cutscene.SetToShot += i => shots.Add((i, Time.time - loaded));
+		cutscene.Ended += () => ended = Time.time - loaded;
+		Transform vxx = GameObject.Find("VXX").transform;
+		Wait(34);
+		Assert.Equal(new[] { 1, 2, 3, 4 }, shots.Select(s => s.shot));
+		Assert.Equal(new[] { 5f, 12f, 19f, 26f }, shots.Select(s => (float)Math.Round(s.at)));
+		Assert.InRange(ended, 33, 33.1f);
+		Assert.False(cutscene.gameObject.activeSelf);
+		float z = vxx.position.z;
+		Wait(1);
+		Assert.Equal(-40, vxx.position.z - z, 0);   // the VXX comes on once the cutscene has ended
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheJusticeRayTakesAStanceFiresAndReturnsToNeutral()
+	{
+		Fly(3);
+		var ray = Object.FindObjectOfType<JusticeRayFirer>();
+		Assert.Single(stances);
+		JusticeRayConfig first = stances[0].stance;
+		Assert.NotEqual(JusticeRayConfig.neutral, first);
+		Assert.Equal(first == JusticeRayConfig.antiAir, ray.telegraphAA.activeSelf);
+		Assert.Equal(first == JusticeRayConfig.antiDepth, ray.telegraphBelow.activeSelf);
+		Wait(12);   // 5.5 s to move, 5 s to raise the antennae, then a 3 s burn
+		Assert.True(ray.lightOfJustice.enabled);
+		Wait(3);
+		Assert.False(ray.lightOfJustice.enabled);
+		Wait(35);
+		Assert.Equal(new[] { first, JusticeRayConfig.neutral, JusticeRayConfig.neutral }, stances.Select(s => s.stance));
+		Assert.Equal(15.5f, stances[1].at, 0);
+		Assert.InRange(stances[2].at, 35.5f, 44.6f);   // after a rest of 10 to 19 s
+		Assert.False(ray.telegraphAA.activeSelf || ray.telegraphBelow.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+}
