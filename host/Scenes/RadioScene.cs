@@ -13,7 +13,8 @@ public static class RadioScene
 	public static void Build(int m)
 	{
 		// Plot only: wingman chatter goes to the wingman panels. Fire1 goes on, except in the tutorial, which waits for
-		// the auto-proceed end of each of its trees.
+		// the auto-proceed end of each of its trees; no speed-read here, as the typewriter's SpeedRead ends the line at
+		// once and the same press would then skip it.
 		DialogueController radio = Radio("radio", null, "receivePlotChatter", true, "allowButton", m != 0, "allowSpeedRead", false);
 		if (m != 0)
 			SceneKit.Set(radio, "readyToProceedIndic", Label(radio.transform, "radio ready", "[Z] next"));

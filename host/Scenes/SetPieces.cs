@@ -111,6 +111,8 @@ public static class SetPieces
 			lightning.Add<LineRenderer>();
 		}
 		var parts = Find<SetExistingObjToObjectiveTarget>("targets of objective 1");
+		// The ship flies on through the 33 s cutscene before it takes input: it starts far enough south to stay inside.
+		GameObject.Find("PlayerSpawner").transform.position = new Vector3(0, -300, -22000);
 
 		// The VXX unit rises at sea level above the storm engine and comes on at 40 once the cutscene has ended.
 		GameObject vxx = SceneKit.Obj("VXX", null, new Vector3(0, 0, 15000));

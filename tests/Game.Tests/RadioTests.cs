@@ -1,40 +1,123 @@
 using System;
-using System.IO;
 using System.Linq;
+using System.Reflection;
+using Fleece;
 using UnityEngine;
 using Xunit;
 
 public class RadioTests
 {
+	// Main menu → Level select → Harbour Breakout (ends at ~20 s): scene 4 loads at ~26 s, the HUD shows at ~31 s,
+	// objective 0 is set at ~32.5 s.
+	const string ToHarbour = "wait 18.5\nkey DownArrow\nwait 0.5\nkey Return\nwait 1\nkey Return\n";
+
+	// Mission 1's first conversation, 2 s after objective 0: AWACS, then Anders asks; Y takes the first answer.
 	[Fact]
-	public void Scratch()
+	public void ConversationRunsFromItsObjectiveToItsLastLine()
 	{
-		string prefs = "/tmp/w11/prefs.json";
-		if (!File.Exists(prefs)) File.WriteAllText(prefs, "{\"currentMission\": 1}");
-		var output = new StringWriter();
-		EngineLoop.Reset();
-		EngineLoop.PrefsFile = prefs;
-		var screen = new TextScreen(output, true);
-		Scenes.Install(screen);
-		var b = EngineLoop.SceneBuilder;
-		EngineLoop.SceneBuilder = i =>
+		string screen = Start.Play(ToHarbour + "wait 19.5\nkey Y\nwait 5\n");
+
+		InOrder(screen, "objective: DESTROY THE BLOCKADE SHIPS", "radio speaker: A.W.A.C.S Zenith",
+			"radio line: All wings, blockade ahead. Weapons free.", "radio speaker: Admiral Anders",
+			"radio line: Aries, two guns hold the channel. Can you take them before the flotilla moves?",
+			"radio button Y: [Y] assent", "radio line: Good. The flotilla waits for your signal.");
+		Assert.DoesNotContain("I'll draw their fire", screen);
+		Assert.False(Radio("radio").Displaying);
+	}
+
+	// A wingman may remark only after the first objective update, 5 s after the latest one, and while alive.
+	[Fact]
+	public void AllowedToTryWaitsForTheObjectiveAndAWingmanAlive()
+	{
+		Start.Play(ToHarbour + "wait 7\n");
+		var cm = UnityEngine.Object.FindObjectOfType<ConversationManager>();
+		Func<bool> allowed = () => (bool)typeof(ConversationManager).GetMethod("allowedToTry", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cm, new object[] { 0 });
+
+		Assert.False(allowed());
+		Run(6.5f);
+		Assert.Equal(0, (int)typeof(ConversationManager).GetField("obj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cm));
+		Assert.False(allowed());
+		Run(5);
+		Assert.True(allowed());
+		UnityEngine.Object.FindObjectOfType<PilotFlyer>().Me.Hit(1000);
+		Run(0.1f);
+		Assert.False(allowed());
+	}
+
+	// Plot lines reach the HUD radio, a wingman's lines only that wingman's radio; a dead wingman's radio only says its
+	// own last words (as "......", no name); a failed mission starts no line.
+	[Fact]
+	public void RadiosHearOnlyTheirOwnChatter()
+	{
+		Start.Play(ToHarbour + "wait 11.5\n");   // the HUD is up, objective 0 not yet set
+		DialogueController hud = Radio("radio"), virgo = Radio("wingman radio");
+		Assert.Equal(0, virgo.wingmanToListenFor);
+		Pilot[] squadron = GameMaster.Instance.Squadron;
+
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40101 }, false, 1, false);
+		Raise(typeof(ConversationManager), "WingmanStinger", WingmanStingerType.assist, squadron[1]);
+		Assert.False(hud.Displaying || virgo.Displaying);
+
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40100 }, true, -1, false);
+		Assert.True(hud.Displaying);
+		Assert.False(virgo.Displaying);
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40101 }, false, 0, false);
+		Assert.True(virgo.Displaying);
+		Assert.Equal("Virgo", virgo.speaker.text);
+		Assert.Equal("All wings, blockade ahead. Weapons free.", hud.line.text);
+		Run(4.5f);
+		Assert.False(virgo.Displaying);
+
+		UnityEngine.Object.FindObjectOfType<PilotFlyer>().Me.Hit(1000);
+		Assert.True(virgo.Displaying);
+		Assert.Equal("......", virgo.line.text);
+		Assert.Equal("", virgo.speaker.text);
+		Run(4.5f);
+		Raise(typeof(ConversationManager), "WingmanStinger", WingmanStingerType.assist, squadron[0]);
+		Assert.False(virgo.Displaying);
+
+		Raise(typeof(MissionController), "MissionComplete", false);
+		string said = hud.line.text;
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40102 }, true, -1, true);
+		Assert.Equal(said, hud.line.text);
+	}
+
+	// An unanswered choice takes its second answer after 4 s.
+	[Fact]
+	public void UnansweredChoiceTakesTheDefault()
+	{
+		string screen = Start.Play(ToHarbour + "wait 25\n");
+
+		InOrder(screen, "radio line: Aries, two guns hold the channel.", "radio speaker: Virgo", "radio line: I'll draw their fire, Aries. Go!");
+		Assert.DoesNotContain("The flotilla waits", screen);
+	}
+
+	static DialogueController Radio(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<DialogueController>().Single(d => d.name == name);
+	}
+
+	static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += Program.FrameTime)
+			EngineLoop.Step(Program.FrameTime);
+	}
+
+	// Raises a static event of the game as its class would.
+	static void Raise(Type type, string name, params object[] args)
+	{
+		var handlers = (Delegate)type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		handlers?.DynamicInvoke(args);
+	}
+
+	static void InOrder(string screen, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts)
 		{
-			b(i);
-			if (i >= 4 && i <= 6)
-			{
-				RadioScene.Build(i - 3);
-				var ui = (GameObject)typeof(MissionScene).GetField("uiPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-				var pc = ui.GetComponent<PlayerUIController>();
-				var panel = (GameObject)typeof(PlayerUIController).GetField("wingmanUIPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).GetValue(pc);
-				if (panel.GetComponentInChildren<DialogueController>(true).name != "wingman radio")
-					SceneKit.Set(panel.GetComponent<WingmanUI>(), "dialogue", RadioScene.WingmanRadio(panel.transform));
-			}
-		};
-		EngineLoop.LoadScene(0);
-		EngineLoop.Step(1 / 60f);
-		GameMaster.Instance.ToCurrentMission();
-		string script = File.Exists("/tmp/w11/script.txt") ? File.ReadAllText("/tmp/w11/script.txt") : "wait 20\n";
-		new KeyScript(screen).Run(new StringReader(script));
-		File.WriteAllText("/tmp/w11/out.txt", output.ToString() + "\nEXC:\n" + string.Join("\n", EngineLoop.Exceptions));
+			int i = screen.IndexOf(part, at, StringComparison.Ordinal);
+			Assert.True(i >= 0, "missing, or out of order: " + part);
+			at = i + part.Length;
+		}
 	}
 }
