@@ -43,7 +43,7 @@ public static class SetPieces
 			"ignore", Mask(Enemies, EnemyShots, Obstacles, Jammer, Water, NavMesh), "explosionPoints", new[] { Vector3.zero },
 			"explosionSize", ExplosionSize.medium, "finalExplosionSize", ExplosionSize.big, "meshParts", new List<MeshPart>(), "meshPartsSlashed", new List<MeshPart>());
 		blockade.Add<DestructibleComposite>("parts", guns.Where(g => g != null).ToList(), "criticalPart", critical,
-			"explosionPoints", new[] { new Vector3(0, 30, 0), new Vector3(0, 30, 1500), new Vector3(0, 30, -1500) },
+			"explosionPoints", new[] { new Vector3(0, 30, 0), new Vector3(1500, 30, -1500), new Vector3(1500, 30, 1500) },
 			"esCriticalPart", Blasts("bridge blasts", blockade.transform.position, ExplosionSize.big, 2, 2));
 
 		SceneKit.Obj("harbour boom", null, new Vector3(0, 0, 15500)).Add<ForceDisableOnObjectiveChange>().objective = 1;

@@ -113,10 +113,10 @@ public class SetPieceTests : IDisposable
 		Destructible aim = Object.FindObjectOfType<ESurfaceBomber>().locker.Target;   // the player or a wingman near
 		Assert.InRange(Vector3.Distance(telegraph.transform.position, aim.transform.position), 0, 30);   // marks where it aims
 		float dropped = Time.time;
-		Until(() => blasts.Count == 1, 10);
-		Assert.True(blasts[0].y < 0);
 		Until(() => !telegraph.activeSelf, 10);
 		Assert.Equal(5, Time.time - dropped, 1);
+		Until(() => blasts.Count == 1, 10);
+		Assert.True(blasts[0].y < 0);
 		Until(() => blasts.Count == 2, 15);
 		int hp = ship.Me.HP;
 		ship.transform.position = blasts[1];   // into the blast
