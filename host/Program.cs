@@ -39,7 +39,6 @@ public static class Program
 	public static int Run(int scene, string prefs, TextReader script, TextWriter output, bool log = false)
 	{
 		EngineLoop.Reset();
-		Fleece.Story.settings = null;  // loaded afresh, as at a new start
 		EngineLoop.PrefsFile = prefs;
 		var screen = new TextScreen(output, log);
 		Scenes.Install(screen);

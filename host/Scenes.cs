@@ -27,6 +27,7 @@ public static class Scenes
 
 	public static void Install(TextScreen screen)
 	{
+		Fleece.Story.settings = null;  // loaded afresh, as at a new start (a sample scene may have set its own)
 		EngineLoop.SceneBuilder = index =>
 		{
 			if (screen != null)

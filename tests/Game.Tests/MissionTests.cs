@@ -19,7 +19,6 @@ public class MissionTests : IDisposable
 	// Boots with the save, calls the sortie, then plays the script.
 	string Sortie(int mission, string script, Action<GameMaster> setup = null)
 	{
-		TearDown();
 		File.WriteAllText(prefs, "{ \"currentMission\": " + mission + " }");
 		output = new StringWriter();
 		EngineLoop.Reset();
@@ -40,16 +39,8 @@ public class MissionTests : IDisposable
 		return output.ToString();
 	}
 
-	// Unloads what is left (with OnDisable, so the game's static events lose their listeners) before the next game.
-	static void TearDown()
-	{
-		foreach (GameObject go in EngineLoop.AllObjects.Where(g => g && g.transform.parent == null).ToList())
-			UnityEngine.Object.DestroyImmediate(go);
-	}
-
 	public void Dispose()
 	{
-		TearDown();
 		EngineLoop.Reset();
 		File.Delete(prefs);
 	}

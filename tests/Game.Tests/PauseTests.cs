@@ -13,10 +13,6 @@ public class PauseTests
 	const string ToMission1 = ToLevelSelect + "key Return\nwait 12\n";
 	const string Pause = "key Escape\nwait 1\n";
 
-	// A fresh start as in a new process: the Fleece sample scenes leave their settings (and active story) in Story's
-	// static field, which the game's radio would then read.
-	public PauseTests() { Fleece.Story.settings = null; }
-
 	static string Prefs()
 	{
 		string path = Path.Combine(Path.GetTempPath(), "w9-" + System.Guid.NewGuid() + ".json");
