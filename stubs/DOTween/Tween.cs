@@ -68,14 +68,6 @@ namespace DG.Tweening
             Finish();
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (complete) Complete();
-            done = true;
-        }
-
-        public bool IsPlaying() => !done;
-
         public bool IsComplete() => completed;
     }
 }

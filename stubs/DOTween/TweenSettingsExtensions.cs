@@ -14,11 +14,5 @@ namespace DG.Tweening
             t.delay = delay;
             return t;
         }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
     }
 }

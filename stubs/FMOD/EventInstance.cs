@@ -5,7 +5,6 @@ namespace FMOD.Studio
     {
         internal sealed class State
         {
-            public string Path;
             public bool Playing;
             public float Pitch = 1f;
         }

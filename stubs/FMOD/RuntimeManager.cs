@@ -25,7 +25,7 @@ namespace FMODUnity
 
         public static EventInstance CreateInstance(string path)
         {
-            return new EventInstance { state = new EventInstance.State { Path = path } };
+            return new EventInstance { state = new EventInstance.State() };
         }
 
         // One-shots play out on their own and are released at once, so nothing is kept.

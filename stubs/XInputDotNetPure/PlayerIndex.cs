@@ -3,9 +3,5 @@ namespace XInputDotNetPure
 {
     public enum PlayerIndex
     {
-        One,
-        Two,
-        Three,
-        Four,
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         string current;
 
-        public bool isPlaying => current != null;
-
         public bool Play(string animation) { current = animation; return true; }
         public void CrossFade(string animation, float fadeLength) => current = animation;
         public void Stop() => current = null;

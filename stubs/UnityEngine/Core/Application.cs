@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
@@ -32,11 +31,10 @@ namespace UnityEngine
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
-        // The screen keeps its fixed size; only the mode is recorded.
-        public static void SetResolution(int width, int height, bool fullscreen) => fullScreen = fullscreen;
+        public static void SetResolution(int width, int height, bool fullscreen) { }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { Confined = 2 }
 
     public static class Cursor
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset loading and serialization: JSON assets (see README, Game data), ScriptableObject, TextAsset, Resources, JsonUtility.
+// Stand-in for Unity's asset loading and serialization: JSON assets (see README, Game data), ScriptableObject, TextAsset, Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,37 +26,13 @@ namespace UnityEngine
         readonly string content;
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
-        public string text => content;
         public override string ToString() => content;
     }
 
     public static class Resources
     {
         public static Object Load(string path) => Assets.Load("Resources/" + path, null, false) as Object;
-        public static T Load<T>(string path) where T : Object => Assets.Load("Resources/" + path, typeof(T), false) as T;
         public static T[] LoadAll<T>(string path) where T : Object => Assets.LoadAll("Resources/" + path, typeof(T)).Cast<T>().ToArray();
-    }
-
-    public static class JsonUtility
-    {
-        public static string ToJson(object obj, bool prettyPrint = false)
-        {
-            if (obj == null) return "";
-            var s = JsonSerializer.Create(Assets.Settings);
-            var token = new JObject();   // the root's own fields, even for an Object (which is a path when nested)
-            foreach (var p in ((JsonObjectContract)s.ContractResolver.ResolveContract(obj.GetType())).Properties)
-                token[p.PropertyName] = p.ValueProvider.GetValue(obj) is object v ? JToken.FromObject(v, s) : JValue.CreateNull();
-            return token.ToString(prettyPrint ? Formatting.Indented : Formatting.None);
-        }
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            var obj = typeof(Object).IsAssignableFrom(type) ? Cloner.New(type) : JsonConvert.DeserializeObject(json, type, Assets.Settings);
-            if (obj is Object) FromJsonOverwrite(json, obj);
-            return obj;
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
-            JsonConvert.PopulateObject(json, objectToOverwrite, Assets.Settings);
     }
 
     internal static class Assets

@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Type[] coreTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(RectTransform), typeof(ScriptableObject) };
         static readonly Assembly stubs = typeof(Object).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcGo = original as GameObject ?? (original as Component)?.go;
@@ -31,7 +31,6 @@ namespace UnityEngine
             root.activeFlag = srcGo.isPrefab ? srcGo.templateActive : srcGo.activeFlag;
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
-            if (parent != null) root.tr.Reparent(parent, worldStays);
             if (pos.HasValue) root.tr.position = pos.Value;
             if (rot.HasValue) root.tr.rotation = rot.Value;
             EngineLoop.SyncTree(root);

@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string name;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, stopped;
@@ -39,15 +38,13 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     internal static class Scheduler
     {
         internal enum Wait { Frame, Seconds, Realtime, EndOfFrame, Routine, Async }
 
-        class Invocation { public MonoBehaviour target; public string name; public float due, rate; public bool cancelled; }
+        class Invocation { public MonoBehaviour target; public string name; public float due; public bool cancelled; }
 
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
@@ -62,7 +59,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, root = routine, name = name };
+            var co = new Coroutine { owner = mb, name = name };
             co.stack.Push(routine);
             running.Add(co);
             Resume(co);
@@ -137,9 +134,9 @@ namespace UnityEngine
                 if (!co.stopped) Resume(co);
         }
 
-        internal static void Invoke(MonoBehaviour mb, string name, float time, float rate)
+        internal static void Invoke(MonoBehaviour mb, string name, float time)
         {
-            invokes.Add(new Invocation { target = mb, name = name, due = Time.time + time, rate = rate });
+            invokes.Add(new Invocation { target = mb, name = name, due = Time.time + time });
         }
 
         internal static void RunInvokes()
@@ -148,19 +145,16 @@ namespace UnityEngine
             {
                 if (inv.cancelled || inv.due > Time.time) continue;
                 if (inv.target.destroyed) { inv.cancelled = true; continue; }
-                if (inv.rate > 0f) inv.due += inv.rate; else inv.cancelled = true;
+                inv.cancelled = true;
                 if (EngineLoop.FindMethod(inv.target.GetType(), inv.name, 0) is var m && m != null) EngineLoop.Invoke(inv.target, m, null);
                 else Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.name + " couldn't be called.");
             }
             invokes.RemoveAll(i => i.cancelled);
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
+        internal static void CancelInvoke(MonoBehaviour mb)
         {
-            foreach (var i in invokes) if (i.target == (object)mb && (name == null || i.name == name)) i.cancelled = true;
+            foreach (var i in invokes) if (i.target == (object)mb) i.cancelled = true;
         }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name) =>
-            invokes.Any(i => !i.cancelled && i.target == (object)mb && (name == null || i.name == name));
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) => Input.Set(key, down);
         public static IEnumerable<GameObject> AllObjects => objects.Where(g => !g.destroyed && !g.tr.root.go.isPrefab).ToList();
         public static T LoadAsset<T>(string path) => (T)Assets.Load(path, typeof(T), true);
-        public static Object LoadAsset(string path, Type type = null) => Assets.Load(path, type, true) as Object;
 
         public static GameObject Prefab(GameObject go)
         {
@@ -194,7 +193,7 @@ namespace UnityEngine
         static void Retire(Component c)
         {
             if (c.enabledState) { c.enabledState = false; Call(c, "OnDisable"); }
-            if (c is MonoBehaviour mb) { Scheduler.Stop(mb, co => true); Scheduler.CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) { Scheduler.Stop(mb, co => true); Scheduler.CancelInvoke(mb); }
         }
 
         // ---- messages by reflection ----

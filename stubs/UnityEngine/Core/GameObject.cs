@@ -19,10 +19,6 @@ namespace UnityEngine
             components.Add(tr);
             EngineLoop.objects.Add(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject Check()
         {
@@ -31,7 +27,6 @@ namespace UnityEngine
         }
 
         public Transform transform => Check().tr;
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => activeFlag;
@@ -103,15 +98,9 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Tree().ToArray()) g.SendMessage(methodName, parameter, g == this ? options : SendMessageOptions.DontRequireReceiver);
-        }
 
         static IEnumerable<GameObject> Live => EngineLoop.objects.Where(g => g.activeInHierarchy);
         public static GameObject Find(string name) => Live.FirstOrDefault(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag).ToArray();
     }
 

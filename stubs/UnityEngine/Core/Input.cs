@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => now.Contains(key);
         public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !before.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && before.Contains(key);
     }
 
     public enum KeyCode

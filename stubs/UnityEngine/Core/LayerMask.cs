@@ -1,6 +1,4 @@
 // Stand-in for Unity's LayerMask: a bit mask plus the project's layer-name table.
-using System.Linq;
-
 namespace UnityEngine
 {
     public struct LayerMask
@@ -21,8 +19,5 @@ namespace UnityEngine
         public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 }

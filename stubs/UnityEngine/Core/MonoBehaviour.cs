@@ -12,16 +12,9 @@ namespace UnityEngine
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Scheduler.Start(this, EngineLoop.Invoke(this, m, value) as IEnumerator, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, c => c == routine);
         public void StopCoroutine(string methodName) => Scheduler.Stop(this, c => c.name == methodName);
         public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
 
-        public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
+        public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time);
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => id;
@@ -29,23 +28,17 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o);
 
         public static void Destroy(Object obj, float t = 0f) => EngineLoop.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.go;
             if (go != null) go.transform.root.gameObject.persistent = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();

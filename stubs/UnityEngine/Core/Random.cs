@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float value => (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));   // 0..1 inclusive
         public static float Range(float min, float max) => min + (max - min) * value;
         public static int Range(int min, int max) => min >= max ? min : rng.Next(min, max);
-        public static float RandomRange(float min, float max) => Range(min, max);
         public static int RandomRange(int min, int max) => Range(min, max);
 
         public static Vector3 onUnitSphere

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -17,7 +16,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
-            fixedDeltaTime = deltaTime;
             time += deltaTime;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
@@ -28,7 +26,6 @@ namespace UnityEngine
             time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }

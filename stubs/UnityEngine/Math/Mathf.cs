@@ -13,7 +13,6 @@ namespace UnityEngine
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int v) => Math.Abs(v);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;

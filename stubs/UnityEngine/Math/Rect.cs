@@ -15,9 +15,6 @@ namespace UnityEngine
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
         public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
 
         public void Set(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 

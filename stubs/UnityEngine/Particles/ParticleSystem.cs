@@ -1,7 +1,7 @@
 // Stand-in for Unity's ParticleSystem: no particles; playing state and start lifetime only.
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear }
 
     public class ParticleSystem : Component
     {

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Camera: perspective projection from its transform, field of view, rect and Screen's size; the rest is state.
 namespace UnityEngine
 {
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { Depth = 1 }
 
     public class Camera : Behaviour
     {

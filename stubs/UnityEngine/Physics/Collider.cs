@@ -41,8 +41,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
 
     public class BoxCollider : Collider

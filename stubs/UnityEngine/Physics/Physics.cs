@@ -70,7 +70,6 @@ namespace UnityEngine
                 {
                     point = b.ClosestPoint(origin + dir * tIn),
                     normal = new Vector3(axis == 0 ? s : 0, axis == 1 ? s : 0, axis == 2 ? s : 0),
-                    distance = tIn,
                     collider = c,
                 };
             }

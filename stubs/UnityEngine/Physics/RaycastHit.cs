@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider ? collider.transform : null;
-        public Rigidbody rigidbody => collider ? collider.attachedRigidbody : null;
     }
 }

@@ -30,12 +30,8 @@ namespace UnityEngine
         public Color color { get => Colors.TryGetValue("_Color", out var c) ? c : Color.white; set => Colors["_Color"] = value; }
 
         public void SetColor(string name, Color value) => Colors[name] = value;
-        public Color GetColor(string name) => Colors.TryGetValue(name, out var c) ? c : name == "_Color" ? Color.white : default;
         public void SetFloat(string name, float value) => Floats[name] = value;
-        public float GetFloat(string name) => Floats.TryGetValue(name, out var f) ? f : 0f;
         public void SetTexture(string name, Texture value) => Textures[name] = value;
-        public Texture GetTexture(string name) => Textures.TryGetValue(name, out var t) ? t : null;
         public void SetVector(string name, Vector4 value) => Vectors[name] = value;
-        public Vector4 GetVector(string name) => Vectors.TryGetValue(name, out var v) ? v : default;
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public class TextMesh : Component

@@ -25,6 +25,5 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's VideoPlayer: prepares at once but never plays, so isPlaying stays false.
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
+    public enum VideoSource { Url = 1 }
 
     public class VideoPlayer : Behaviour
     {
