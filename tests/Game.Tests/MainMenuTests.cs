@@ -12,7 +12,7 @@ public class MainMenuTests
 
 	static string NewPrefs(string json = null)
 	{
-		string path = Path.Combine(Path.GetTempPath(), "w4-" + System.Guid.NewGuid() + ".json");
+		string path = Path.Combine(Path.GetTempPath(), "menu-" + System.Guid.NewGuid() + ".json");
 		if (json != null)
 			File.WriteAllText(path, json);
 		return path;

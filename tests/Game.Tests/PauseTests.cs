@@ -15,7 +15,7 @@ public class PauseTests
 
 	static string Prefs()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "w9-" + System.Guid.NewGuid() + ".json");
+		string path = Path.Combine(Path.GetTempPath(), "pause-" + System.Guid.NewGuid() + ".json");
 		File.WriteAllText(path, "{ \"currentMission\": 1, \"bgmVol\": 0.4, \"sfxVol\": 0.6 }");
 		return path;
 	}
