@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static SceneKit;
 
 // The enemy kinds that SetPieces places besides MissionScene's turrets: the hover tank, the surface bomber with its
 // depth charges, the enemy ace (a PilotFlyer flying for the other side), and the blast of a depth charge (the pooled
@@ -106,30 +107,10 @@ public static class EnemyKinds
 		return d;
 	}
 
-	public static MeshRenderer Rend(GameObject go)
-	{
-		var mr = go.Add<MeshRenderer>();
-		mr.sharedMaterials = new[] { new Material { name = go.name } };
-		return mr;
-	}
-
-	public static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
-	{
-		var box = go.Add<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return box;
-	}
-
 	static void Sphere(GameObject go, float radius)
 	{
 		var s = go.Add<SphereCollider>();
 		s.radius = radius;
 		s.isTrigger = true;
-	}
-
-	public static LayerMask Mask(params int[] layers)
-	{
-		return layers.Aggregate(0, (mask, l) => mask | 1 << l);
 	}
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using FMODUnity;
 using Kino;
 using UnityEngine;
+using static SceneKit;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 
@@ -392,13 +393,6 @@ public static class MissionScene
 		return SceneKit.Obj(name, parent).Add<SuperTextMesh>();
 	}
 
-	static MeshRenderer Rend(GameObject go, int materials = 1)
-	{
-		var mr = go.Add<MeshRenderer>();
-		mr.sharedMaterials = Enumerable.Range(0, materials).Select(i => new Material { name = go.name }).ToArray();
-		return mr;
-	}
-
 	// Ten segments (child renderers) switched between two materials.
 	static SegmentedBar Bar(Transform parent, string name)
 	{
@@ -422,19 +416,5 @@ public static class MissionScene
 	static Transform[] Points(GameObject parent, int n, float forward)
 	{
 		return Enumerable.Range(0, n).Select(i => SceneKit.Obj("muzzle " + i, parent.transform, new Vector3((i - (n - 1) * 0.5f) * 8, 0, forward)).transform).ToArray();
-	}
-
-	static BoxCollider Box(GameObject go, Vector3 size, bool trigger, Vector3 center = default(Vector3))
-	{
-		var box = go.Add<BoxCollider>();
-		box.size = size;
-		box.center = center;
-		box.isTrigger = trigger;
-		return box;
-	}
-
-	static LayerMask Mask(params int[] layers)
-	{
-		return layers.Aggregate(0, (mask, l) => mask | 1 << l);
 	}
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
 using UnityEngine;
+using static SceneKit;
 using static EnemyKinds;
 
 // Each mission's set pieces and enemy kinds, built after MissionScene's layout (whose objects they find by name):
