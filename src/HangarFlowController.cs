@@ -198,6 +198,7 @@ public class HangarFlowController : MonoBehaviour {
         statHull.SetValue(gm.Ships[ship].StatIntegrity);
         statManeuver.SetValue(gm.Ships[ship].StatManeuver);
         statSpeed.SetValue(gm.Ships[ship].StatSpeed);
+        statStealth.SetValue(gm.Ships[ship].StatStealth);
     }
     private void setWingmanStatText(int id) {
         if (!gm) return;
@@ -292,6 +293,7 @@ public class HangarFlowController : MonoBehaviour {
         for (int i = 0; i < gm.Squadron.Length; i++) {
             if (!gm.Squadron[i].Alive) {
                 wingmanRoots[i].SetActive(false);
+                wingmenTraverser.Controls[i].AllowPress = false;
             }
         }
         for (int i = 0; i < gm.Ships.Length; i++) {

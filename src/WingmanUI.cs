@@ -33,7 +33,7 @@ public class WingmanUI : MonoBehaviour {
         dialogue.wingmanToListenFor = id;
 
         pos = transform.localPosition;
-        nameText.text = p.GetPilot.name;
+        nameText.text = p.GetPilot.Name;
         nameText.Rebuild();
         ship.Me.onDestroyed += Me_onDestroyed;
         ship.Me.onHit += Me_onHit;

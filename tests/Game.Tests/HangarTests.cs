@@ -88,9 +88,9 @@ public class HangarTests
 	}
 
 	[Fact]
-	public void LockedShipIsRefused_DeclinesStepBack()
+	public void LockedShipAndFallenWingmanAreRefused_DeclinesStepBack()
 	{
-		Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 2 }"));
+		Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 2, \"wingman1alive\": 0 }"));
 		Assert.Equal(HangarState.craftSelection, State());
 
 		// Ship 2 (Wraith) is locked: Accept does nothing.
@@ -119,6 +119,11 @@ public class HangarTests
 		Assert.False(Shown("loadout selection"));
 		Press(KeyCode.Return);
 		Assert.True(Shown("loadout selection"));
+		Press(KeyCode.Return);
+		Assert.Equal(HangarState.wingmanSelection, State());
+
+		// Wingman 1 has fallen: the cursor reaches him, but Accept does nothing.
+		Press(KeyCode.RightArrow);
 		Press(KeyCode.Return);
 		Assert.Equal(HangarState.wingmanSelection, State());
 		Assert.Empty(EngineLoop.Exceptions);
