@@ -12,8 +12,8 @@ public class MissileLauncher : Shooter
 
     IEnumerator launch(int i)
     {
-        // Spawned with identity rotation, not the shoot point's rotation.
-        GameObject m = Instantiate(Bullet, shootPoints[i].transform.position, Quaternion.identity);
+        // Spawned facing along the shoot point.
+        GameObject m = Instantiate(Bullet, shootPoints[i].transform.position, shootPoints[i].rotation);
         yield return new WaitForSeconds(dropWait);
         // After the drop delay, physics falling stops and the particle effect starts.
         m.GetComponent<Rigidbody>().isKinematic = true;

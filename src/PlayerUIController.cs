@@ -266,9 +266,8 @@ public class PlayerUIController : MonoBehaviour
         if (objRankings != null)
         {
             float rankAvg = 0;
-            // n starts at 1, not 0, so the divisor is one more than the count: ranks 3 and 4 give
-            // ceil(7 / 3) = 3. With an empty list the result is 0 / 1 = 0.
-            int n = 1;
+            // The average rounds up: ranks 3 and 4 give ceil(7 / 2) = 4.
+            int n = 0;
             foreach (Ranking r in objRankings)
             {
                 rankAvg += (int)r;

@@ -81,7 +81,7 @@ public static class MissionScene
 				GameObject net = Trigger("sonar net", new Vector3(0, -400, 6000), new Vector3(4000, 600, 200), "StealthDetect");
 				Trigger("net gap", new Vector3(0, -1200, 9500), new Vector3(1000, 1000, 400), "GoalWaypoint");
 				SceneKit.Obj("net off").Add<DeactivateSpecificWithObjective>("targets", new[] { net.transform }, "objective", 1);
-				TargetsFrom(1, Turret("LISTENING POST A", new Vector3(0, -1200, 13000), false), Turret("LISTENING POST B", new Vector3(0, -1200, 16000), false));
+				TargetsFrom(1, ListeningPost("LISTENING POST A", new Vector3(0, -1200, 13000)), ListeningPost("LISTENING POST B", new Vector3(0, -1200, 16000)));
 				TargetsFrom(2, Turret("WEAK LINK", new Vector3(0, -1200, 20000), false));
 				break;
 			case 3:
@@ -162,6 +162,18 @@ public static class MissionScene
 		zone.GetComponent<SphereCollider>().isTrigger = true;
 		go.Add<ETurret>("me", d, "shooters", new[] { shooter }, "locker", locker, "tLocker", zone.Add<TriggerLocker>(), "weaponLayer", EnemyShots);
 		return d;
+	}
+
+	// A gun emplacement that hears whoever comes within 1000: a StealthDetect zone on an AI control layer, which hulls ignore.
+	static Destructible ListeningPost(string name, Vector3 pos)
+	{
+		Destructible post = Turret(name, pos, false);
+		GameObject ears = SceneKit.Obj("listening zone", post.transform);
+		ears.tag = "StealthDetect";
+		ears.layer = AIControl;
+		ears.Add<SphereCollider>().radius = 1000;
+		ears.GetComponent<SphereCollider>().isTrigger = true;
+		return post;
 	}
 
 	// Tags the given units as objective targets when objective `objective` is assigned.

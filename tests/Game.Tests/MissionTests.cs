@@ -89,14 +89,13 @@ public class MissionTests : IDisposable
 
 		InOrder(output, "objective: DESTROY THE BLOCKADE SHIPS", "Objective Ranking:", "objective: COMPLETE",
 			"objective: REACH THE HARBOUR MOUTH", "arrived at waypoint", "objective: COMPLETE", "score goal: GOAL: 300",
-			"objective: COVER THE FLOTILLA: SCORE POINTS", "Timed out", "objective: COMPLETE", "Ranking:",
-			"Next Level...", "scene: 3");
-		// The mission's rank is the ceiling of the objectives' ranks summed over their count plus one, and the
-		// wingman earns (rank + 5) * 2 XP from it.
+			"objective: COVER THE FLOTILLA: SCORE POINTS", "wingman radio speaker: A.W.A.C.S Zenith", "wingman radio line: We're running out of time!",
+			"Timed out", "objective: COMPLETE", "Ranking:", "Next Level...", "scene: 3");
+		// The mission's rank is the ceiling of the objectives' average rank, and the wingman earns (rank + 5) * 2 XP from it.
 		int[] ranks = Regex.Matches(output, @"Objective Ranking: (\w)").Select(m => (int)Enum.Parse<Ranking>(m.Groups[1].Value)).ToArray();
 		Ranking rank = Enum.Parse<Ranking>(Regex.Match(output, @"log: Ranking: (\w)").Groups[1].Value);
 		Assert.Equal(3, ranks.Length);
-		Assert.Equal((int)Math.Ceiling(ranks.Sum() / 4.0), (int)rank);
+		Assert.Equal((int)Math.Ceiling(ranks.Sum() / 3.0), (int)rank);
 		GameMaster gm = GameMaster.Instance;
 		Assert.Equal(2, gm.CurrentMissionIndex);
 		Assert.Equal(((int)rank + 5) * 2, gm.Squadron[0].XP);
@@ -105,6 +104,20 @@ public class MissionTests : IDisposable
 		Assert.True(gm.PostActionReviewQueued);
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MissilesLeaveAlongTheShipsHeading_AndTheMantaTakesShellDamage()
+	{
+		// The Manta at z 8500 heading south: gun A stands 2500 ahead, gun B 500 behind (and fires on it).
+		Sortie(1, "wait 11.2\n", gm => gm.SetShip(1));
+		Destructible me = GameMaster.Instance.players[0].GetComponent<Destructible>();
+		me.transform.SetPositionAndRotation(new Vector3(0, -300, 8500), Quaternion.Euler(0, 180, 0));
+		string output = Play("key X\nwait 3\n");
+
+		Assert.Contains("Target acquired: BLOCKADE GUN A", output);
+		Assert.DoesNotContain("Target acquired: BLOCKADE GUN B", output);
+		Assert.InRange(me.HP, 1, 99);
 	}
 
 	// Each way of losing shows its reason on the failure panel (none for a blown cover), and the decision picked
@@ -174,22 +187,16 @@ public class MissionTests : IDisposable
 	[Fact]
 	public void BlowingCoverInAnOptionalStealthObjectiveAdvancesItOnce()
 	{
-		// Mission 2: under the net to its gap (objective 0, stealth required), then the listening posts (objective 1,
-		// stealth_optional with optional stealth): a blown cover schedules two advances; the 2 s guard drops one.
-		Sortie(2, "wait 11.2\n");
+		// Mission 2: under the net to its gap (objective 0, stealth required), then on into listening post A's
+		// zone (objective 1, stealth_optional with optional stealth): a blown cover schedules two advances; the
+		// 2 s guard drops one.
+		Sortie(2, "wait 15\n");
 		Transform ship = GameMaster.Instance.players[0].transform;
 		ship.position = GameObject.Find("net gap").transform.position - Vector3.forward * 600;
-		Play("wait 8\n");
-		Assert.Equal(1, Mission.CurrentObjectiveID);
-
-		var alarm = new GameObject("alarm") { tag = "StealthDetect", layer = 2 };
-		BoxCollider box = alarm.AddComponent<BoxCollider>();
-		box.size = new Vector3(400, 400, 400);
-		box.isTrigger = true;
-		alarm.transform.position = ship.position + ship.forward * 100;
-		string output = Play("wait 6\n");
+		string output = Play("wait 14\n");
 
 		Assert.Equal(2, Mission.CurrentObjectiveID);
+		InOrder(output, "touched waypoint", "objective: COMPLETE", "log: Blown cover", "radio line: Cover blown!");
 		string after = output.Substring(output.IndexOf("log: Blown cover"));
 		Assert.Equal(2, Regex.Matches(after, "advancing mission").Count);
 		Assert.Single(Regex.Matches(after, "Objective Ranking"));
