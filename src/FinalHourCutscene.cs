@@ -97,7 +97,8 @@ public class FinalHourCutscene : MonoBehaviour
         }
         else if((Time.time - timeCutsceneStarted) > endTime)
         {
-            showCam(camindex = shots.Length); // the end path of showCam (camera off, Ended), which nothing reached
+            camindex = shots.Length; // past the last shot, so showCam turns the camera off and raises Ended
+            showCam(camindex);
             gameObject.SetActive(false);
         }
     }

@@ -122,8 +122,8 @@ public class GameMaster : MonoBehaviour {
 
     private void loadGamedata() {
         bool hasSavedGame = PlayerPrefs.HasKey(savekey_currentMission);
-        // A stored mission index of 0 counts as no save, so settings, pilots and control schemes
-        // are loaded only once the campaign has moved past mission 0.
+        // A stored mission index of 0 counts as no save, so pilots and control schemes are loaded
+        // only once the campaign has moved past mission 0; Awake loads settings on every start.
         firstLoad = !hasSavedGame || PlayerPrefs.GetInt(savekey_currentMission) == 0;
         if(!firstLoad) {
             firstLoad = false;

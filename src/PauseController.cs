@@ -123,7 +123,7 @@ public class PauseController : MonoBehaviour
 	private void OnLevelWasLoaded(int level) {
 		this.level = level;
 		missionOver = false;
-		// GameMaster sets InHangar only after this message, once its load coroutine resumes.
+		// Level 3 is the hangar; GameMaster sets InHangar after this message.
 		if(level == 3){
 			// The hangar entry is disabled while already in the hangar.
 			dummy.Controls[2].AllowPress = false;
