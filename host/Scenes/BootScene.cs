@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // projectile ticker, screen transition, FMOD controller). GameMaster.Awake loads the save and scene 1.
 public static class BootScene
 {
-	// Scene indices (DATA.md): 3 + m is mission m for m >= 1; the crawl and the tutorial follow the missions.
+	// Scene indices (README, The start and the brand): 3 + m is mission m for m >= 1; the crawl and the tutorial follow the missions.
 	public const int Hangar = 3, Crawl = 7, Tutorial = 8;
 	public static readonly string[] Missions = { "Mission0", "Mission1", "Mission2", "Mission3" };
 
