@@ -23,10 +23,6 @@ namespace UnityEngine
         public static Action<string> LogHandler;
         /// <summary>Exceptions thrown by game code inside engine calls: logged and collected, the frame goes on (as in Unity).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Runs each frame after the Update pass (for stand-ins that tick, e.g. tweens).</summary>
-        public static event Action AfterUpdate;
-        /// <summary>Runs at the end of Reset, so stand-ins can clear their static state.</summary>
-        public static event Action OnReset;
         /// <summary>Folder that holds Data/ and Resources/ (the build output by default).</summary>
         public static string AssetRoot = AppContext.BaseDirectory;
         public static string PrefsFile { get => PlayerPrefs.file; set => PlayerPrefs.Open(value); }
@@ -61,7 +57,6 @@ namespace UnityEngine
             }
             Pass("FixedUpdate");
             Pass("Update");
-            AfterUpdate?.Invoke();
             Scheduler.RunInvokes();
             Scheduler.RunCoroutines();
             Pass("LateUpdate");
@@ -129,7 +124,6 @@ namespace UnityEngine
             deferring = quitSent = QuitRequested = false;
             Time.Reset(); Input.Reset(); Assets.Clear();
             Exceptions.Clear();
-            OnReset?.Invoke();
         }
 
         // ---- lifecycle ----
