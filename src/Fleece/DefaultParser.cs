@@ -291,11 +291,11 @@ namespace Fleece
 			return value is int ? (int)value != 0 : value.ToString().Length > 0;
 		}
 
-		// "=" and "to" assign; "+=", "-=", "*=", "/=" combine; "++" and "--" step by one.
+		// "=" and "to" assign; "+=", "-=", "*=", "/=" combine; "++" steps up by one.
 		private void Set(string variable, string op, string right)
 		{
 			object value = right.Length > 0 ? Value(right) : 1;
-			if (op == "++" || op == "--")
+			if (op == "++")
 				value = Evaluate(variable, op.Substring(1), "1");
 			else if (op.Length == 2 && op[1] == '=')
 				value = Evaluate(variable, op.Substring(0, 1), right);
