@@ -5,13 +5,6 @@ using Xunit;
 // The start: boot (scene 0) loads the save and settings, the brand sequence (scene 1), then the main menu (scene 2).
 public class BootTests
 {
-	static string Prefs(string json)
-	{
-		string path = Path.GetTempFileName();
-		File.WriteAllText(path, json);
-		return path;
-	}
-
 	[Fact]
 	public void TheGameStartsShowsItsBrandAndReachesTheMenu()
 	{
@@ -39,7 +32,7 @@ public class BootTests
 	[Fact]
 	public void ASavedGameAndItsSettingsComeBackFromPlayerPrefs()
 	{
-		string prefs = Prefs("{ \"currentMission\": 2, \"controlScheme1\": 1, \"wingman1alive\": 0, \"wingman3xp\": 45, \"ace0alive\": 0,"
+		string prefs = Start.Prefs("{ \"currentMission\": 2, \"controlScheme1\": 1, \"wingman1alive\": 0, \"wingman3xp\": 45, \"ace0alive\": 0,"
 			+ " \"bgmVol\": 0.3, \"sfxVol\": 0.5, \"fullScreen\": 0, \"postProcessing\": 0, \"aaLevel\": 3 }");
 		string screen = Start.Play("wait 1\nquit\n", 0, prefs);
 
@@ -66,9 +59,7 @@ public class BootTests
 	[InlineData("{ \"currentMission\": 0, \"wingman1alive\": 0, \"bgmVol\": 0.2 }")]
 	public void NoSaveOrMissionZeroStartsAFreshCampaign(string json)
 	{
-		string prefs = json == null ? Path.Combine(Path.GetTempPath(), "boot-missing-prefs.json") : Prefs(json);
-		if (json == null)
-			File.Delete(prefs);
+		string prefs = Start.Prefs(json);
 		Start.Play("wait 1\nquit\n", 0, prefs);
 
 		GameMaster gm = GameMaster.Instance;

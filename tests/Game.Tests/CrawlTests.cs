@@ -7,17 +7,6 @@ public class CrawlTests
 	// Branding ends in the menu at ~17.7 s; the cursor starts on Campaign.
 	const string ToMenu = "wait 19\n";
 
-	static void InOrder(string screen, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts)
-		{
-			int found = screen.IndexOf(part, at);
-			Assert.True(found >= 0, "missing after " + at + ": " + part + "\n" + screen);
-			at = found + part.Length;
-		}
-	}
-
 	[Fact]
 	public void NewGamePlaysPrologueThenAcceptGoesToHangar()
 	{
@@ -25,7 +14,7 @@ public class CrawlTests
 		string screen = Start.Play(ToMenu + "key Return\nwait 1\nkey Return\nwait 1\nkey Return\nwait 1\nkey DownArrow\nwait 0.5\nkey Return\n"
 			+ "wait 9\nhold Return 4\nwait 8\nquit\n");
 
-		InOrder(screen, "scene: 7", "prologue: Year 2089", "proceed indicator: Press Accept", "scene: 3");
+		Start.InOrder(screen, "scene: 7", "prologue: Year 2089", "proceed indicator: Press Accept", "scene: 3");
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.Equal(1, GameMaster.Instance.CurrentMissionIndex);
 		Assert.Equal(1, PlayerPrefs.GetInt("currentMission"));
@@ -36,8 +25,7 @@ public class CrawlTests
 	[Fact]
 	public void WinningLastMissionPlaysEpilogueCreditsDisclaimerThenMenuAtMissionZero()
 	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "{ \"currentMission\": 3 }");
+		string prefs = Start.Prefs("{ \"currentMission\": 3 }");
 		Start.Play(ToMenu + "quit\n", 0, prefs);
 		Assert.True(GameMaster.Instance.LastLevel);
 
@@ -49,7 +37,7 @@ public class CrawlTests
 		new KeyScript(screen).Run(new StringReader("wait 80\nquit\n"));
 		File.Delete(prefs);
 
-		InOrder(output.ToString(), "scene: 7", "epilogue: The enemy fleet is broken", "credits: CREDITS",
+		Start.InOrder(output.ToString(), "scene: 7", "epilogue: The enemy fleet is broken", "credits: CREDITS",
 			"credits: Thank you for playing", "disclaimer: This is a work of fiction", "scene: 2");
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(0, GameMaster.Instance.CurrentMissionIndex);
@@ -62,7 +50,7 @@ public class CrawlTests
 		string screen = Start.Play(ToMenu + "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey Return\nwait 50\nquit\n");
 
 		// The log is reset to y -4.9, inside the view, so its first line shows as the scene loads.
-		InOrder(screen, "scene: 7\n", "credits: CREDITS", "credits: Thank you for playing", "disclaimer:", "scene: 2");
+		Start.InOrder(screen, "scene: 7\n", "credits: CREDITS", "credits: Thank you for playing", "disclaimer:", "scene: 2");
 		int load = screen.IndexOf("scene: 7\n");
 		Assert.Equal(screen.Substring(load - 9, 7), screen.Substring(screen.IndexOf("credits: CREDITS") - 9, 7));
 		Assert.DoesNotContain("prologue:", screen);

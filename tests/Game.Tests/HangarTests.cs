@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -12,31 +11,18 @@ public class HangarTests
 	// Reads a two-line review (Z), then the three briefing pages (Return): craft selection at about hangar + 32 s.
 	const string ReviewAndBriefing = "wait 4.5\nkey Z\nwait 3\nkey Z\nwait 10\nkey Return\nwait 5\nkey Return\nwait 5\nkey Return\nwait 5\nkey Return\nwait 4\n";
 
-	static string Prefs(string json)
-	{
-		string path = Path.GetTempFileName();
-		File.WriteAllText(path, json);
-		return path;
-	}
-
 	static HangarState State()
 	{
 		var flow = Object.FindObjectOfType<HangarFlowController>();
 		return (HangarState)typeof(HangarFlowController).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flow);
 	}
 
-	static void Wait(float seconds)
-	{
-		for (int i = 0; i < (int)System.Math.Round(seconds * 60); i++)
-			EngineLoop.Step(1f / 60f);
-	}
-
 	static void Press(KeyCode key)
 	{
 		EngineLoop.SetKey(key, true);
-		Wait(1f / 60f);
+		Start.Wait(1f / 60f);
 		EngineLoop.SetKey(key, false);
-		Wait(1f);
+		Start.Wait(1f);
 	}
 
 	static bool Shown(string name)
@@ -50,7 +36,7 @@ public class HangarTests
 	{
 		string output = Start.Play(ToHangar + ReviewAndBriefing
 			+ "key RightArrow\nwait 1\nkey Return\nwait 2\nkey RightArrow\nwait 1\nkey Return\nwait 3\nkey RightArrow\nwait 2\nkey Return\nwait 12\n",
-			0, Prefs("{ \"currentMission\": 2 }"));
+			0, Start.Prefs("{ \"currentMission\": 2 }"));
 
 		string[] expected =
 		{
@@ -59,13 +45,7 @@ public class HangarTests
 			"craft name: Skate", "craft name: Manta", "stat armor: armor ########--", "weapon 2: MISSILES", "weapon 2: BEAM", "ammo 2: 6",
 			"wingman name: Vera Lindqvist", "wingman bio: Former dock foreman.", "Loading current mission: 2", "scene: 5",
 		};
-		int at = 0;
-		foreach (string e in expected)
-		{
-			int found = output.IndexOf(e, at);
-			Assert.True(found >= 0, "missing in order: " + e);
-			at = found;
-		}
+		Start.InOrder(output, expected);
 		GameMaster gm = GameMaster.Instance;
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { gm.CurrentShips[0], gm.CurrentLoadouts[0], gm.CurrentWingmanID });
 		Assert.Equal(5, Application.loadedLevel);
@@ -76,7 +56,7 @@ public class HangarTests
 	public void OpeningSpeechChoiceOneLeavesToTheMenu()
 	{
 		// Mission 1 saved: the review is mission 0's, the opening speech; N answers "Not today."
-		string output = Start.Play(ToHangar + "wait 4.5\nkey Z\nwait 3\nkey Z\nwait 3\nkey N\nwait 3\nkey Z\nwait 8\n", 0, Prefs("{ \"currentMission\": 1 }"));
+		string output = Start.Play(ToHangar + "wait 4.5\nkey Z\nwait 3\nkey Z\nwait 3\nkey N\nwait 3\nkey Z\nwait 8\n", 0, Start.Prefs("{ \"currentMission\": 1 }"));
 
 		Assert.Contains("line: I will not order anyone to fly this. Are you with us?", output);
 		Assert.Contains("line: Then go. The door is behind you.", output);
@@ -90,7 +70,7 @@ public class HangarTests
 	[Fact]
 	public void LockedShipAndFallenWingmanAreRefused_DeclinesStepBack()
 	{
-		Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 2, \"wingman1alive\": 0 }"));
+		Start.Play(ToHangar + ReviewAndBriefing, 0, Start.Prefs("{ \"currentMission\": 2, \"wingman1alive\": 0 }"));
 		Assert.Equal(HangarState.craftSelection, State());
 
 		// Ship 2 (Wraith) is locked: Accept does nothing.
@@ -132,7 +112,7 @@ public class HangarTests
 	[Fact]
 	public void LastLevel_DoorSoundsTheEmergency_WingmenAcceptByThemselves()
 	{
-		Start.Play(ToHangar + ReviewAndBriefing, 0, Prefs("{ \"currentMission\": 3, \"wingman2alive\": 0 }"));
+		Start.Play(ToHangar + ReviewAndBriefing, 0, Start.Prefs("{ \"currentMission\": 3, \"wingman2alive\": 0 }"));
 		// The door to the main room turned the hangar to the emergency ambience.
 		Assert.Equal(SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Emergency").fogColor, RenderSettings.fogColor);
 		// The dead wingman is hidden, on the line and on deck.
@@ -144,15 +124,15 @@ public class HangarTests
 		Press(KeyCode.Return);
 		// Wingman selection is skipped: the living wingmen step out one by one, the player runs once they all have.
 		Assert.Equal(HangarState.runway, State());
-		Wait(3f);
+		Start.Wait(3f);
 		foreach (int i in new[] { 0, 1, 3, 4, 5 })
 			Assert.True(GameObject.Find("wingman " + i).transform.position.z > 27f, "wingman " + i + " did not leave");
 
 		// The runway's goal trigger: the mission loads, and the stored state stays at runway (fin is never kept).
-		Wait(5f);
+		Start.Wait(5f);
 		Assert.True(GameObject.Find("player").GetComponent<HangarRunner>().Ready);
 		Assert.Equal(HangarState.runway, State());
-		Wait(7f);
+		Start.Wait(7f);
 		Assert.Equal(6, Application.loadedLevel);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
@@ -10,14 +9,6 @@ public class MainMenuTests
 	const string ToMenu = "wait 18.5\n";
 	const string ToOptions = ToMenu + "key DownArrow\nwait 0.3\nkey DownArrow\nwait 0.5\nkey Return\nwait 1\n";
 
-	static string NewPrefs(string json = null)
-	{
-		string path = Path.Combine(Path.GetTempPath(), "menu-" + System.Guid.NewGuid() + ".json");
-		if (json != null)
-			File.WriteAllText(path, json);
-		return path;
-	}
-
 	static T Find<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
@@ -28,7 +19,7 @@ public class MainMenuTests
 	{
 		// Decline at the top menu leaves it there; then Campaign, New game, Virtuoso, Skip training.
 		string screen = Start.Play(ToMenu + "key Backspace\nwait 0.5\nkey Return\nwait 1\nkey Return\nwait 1\nkey Return\nwait 1\n"
-			+ "key DownArrow\nwait 0.6\nkey Return\nwait 8\n", 0, NewPrefs());
+			+ "key DownArrow\nwait 0.6\nkey Return\nwait 8\n", 0, Start.Prefs());
 		Assert.Contains("log: main menu0False", screen);
 		Assert.Contains("subtitle: Skip training and begin", screen);
 		Assert.Contains("log: iToHangar", screen);
@@ -43,7 +34,7 @@ public class MainMenuTests
 	public void ContinueIsGreyedAndRefusedOnAFirstRunAndResumesASave()
 	{
 		// First run: the cursor starts on New game; Up reaches Continue, whose Accept does nothing.
-		string screen = Start.Play(ToMenu + "key Return\nwait 1\nkey UpArrow\nwait 0.5\nkey Return\nwait 8\n", 0, NewPrefs());
+		string screen = Start.Play(ToMenu + "key Return\nwait 1\nkey UpArrow\nwait 0.5\nkey Return\nwait 8\n", 0, Start.Prefs());
 		Assert.Contains("subtitle: Begin a new game (overwrites existing data)", screen);
 		Assert.Contains("subtitle: Continue current playthrough", screen);
 		Assert.Equal(2, Application.loadedLevel);
@@ -51,7 +42,7 @@ public class MainMenuTests
 		Assert.Equal(new Color(0.3f, 0.3f, 0.3f, 1), Find<MeshRenderer>("campaign_continue").material.color);
 
 		// A saved game: the cursor starts on Continue, which goes to the hangar.
-		Start.Play(ToMenu + "key Return\nwait 1\nkey Return\nwait 8\n", 0, NewPrefs("{ \"currentMission\": 2 }"));
+		Start.Play(ToMenu + "key Return\nwait 1\nkey Return\nwait 8\n", 0, Start.Prefs("{ \"currentMission\": 2 }"));
 		Assert.Equal(BootScene.Hangar, Application.loadedLevel);
 		Assert.Equal(2, GameMaster.Instance.CurrentMissionIndex);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -60,7 +51,7 @@ public class MainMenuTests
 	[Fact]
 	public void OptionsAreAppliedSavedAndShownAgainAtTheNextStart()
 	{
-		string prefs = NewPrefs();
+		string prefs = Start.Prefs();
 		// Music 7 -> 3; post-processing off; anti-aliasing medium -> high; frame cap 60 -> 30.
 		Start.Play(ToOptions + "key LeftArrow\nwait 0.3\nkey LeftArrow\nwait 0.3\nkey LeftArrow\nwait 0.3\nkey LeftArrow\nwait 0.3\n"
 			+ "key DownArrow\nwait 0.3\nkey DownArrow\nwait 0.3\nkey LeftArrow\nwait 0.3\nkey DownArrow\nwait 0.3\nkey RightArrow\nwait 0.3\n"
@@ -89,7 +80,7 @@ public class MainMenuTests
 		// Post-processing: right from "on" (the last value) wraps round to "off", then to "on".
 		string screen = Start.Play(ToOptions + "key LeftArrow\nwait 0.1\nkey LeftArrow\nwait 0.5\n"
 			+ "key DownArrow\nwait 0.3\nhold LeftArrow 2.5\nwait 0.3\n"
-			+ "key DownArrow\nwait 0.3\nkey RightArrow\nwait 0.3\nkey RightArrow\nwait 0.5\n", 0, NewPrefs());
+			+ "key DownArrow\nwait 0.3\nkey RightArrow\nwait 0.3\nkey RightArrow\nwait 0.5\n", 0, Start.Prefs());
 		Assert.Equal(6, Find<ToggleControl>("option_bgm").CurrentValue);
 		Assert.DoesNotContain("music volume: 50%", screen);
 		Assert.Equal(0, Find<ToggleControl>("option_sfx").CurrentValue);

@@ -47,17 +47,6 @@ public class MissionTests : IDisposable
 
 	static Mission Mission => UnityEngine.Object.FindObjectOfType<MissionController>().CurrentMission;
 
-	static void InOrder(string output, params string[] lines)
-	{
-		int at = 0;
-		foreach (string line in lines)
-		{
-			int found = output.IndexOf(line, at);
-			Assert.True(found >= 0, "missing in order: " + line);
-			at = found;
-		}
-	}
-
 	[Fact]
 	public void FiringAtABlockadeGunSinksItForPoints_AndAnEmptyLauncherFiresNothing()
 	{
@@ -65,7 +54,7 @@ public class MissionTests : IDisposable
 
 		foreach (string hud in new[] { "objective: DESTROY THE BLOCKADE SHIPS", "weapon 1: CANNON", "ammo 1: 900", "weapon 2: MISSILES", "ammo 2: 24", "hp: 100% / _status: optimal" })
 			Assert.Contains(hud, output);
-		InOrder(output, "scene: 4", "intro mission: Harbour Breakout", "target: BLOCKADE GUN A", "hit status: HIT", "score: 0000100", "target: BLOCKADE GUN B", "ammo 2: 1", "ammo 2: 0");
+		Start.InOrder(output, "scene: 4", "intro mission: Harbour Breakout", "target: BLOCKADE GUN A", "hit status: HIT", "score: 0000100", "target: BLOCKADE GUN B", "ammo 2: 1", "ammo 2: 0");
 		Assert.Contains("hit status: SUNK", output);
 		Assert.Matches(@"target distance: \d+m", output);
 		Assert.Matches(@"speed: \d+KN", output);
@@ -87,7 +76,7 @@ public class MissionTests : IDisposable
 		string output = Sortie(1, "wait 11.2\n" + Volley + Volley + Volley + "wait 14\nhold D 2.8\n"
 			+ string.Concat(Enumerable.Repeat(Volley, 7)) + "hold D 50\nwait 30\n");
 
-		InOrder(output, "objective: DESTROY THE BLOCKADE SHIPS", "Objective Ranking:", "objective: COMPLETE",
+		Start.InOrder(output, "objective: DESTROY THE BLOCKADE SHIPS", "Objective Ranking:", "objective: COMPLETE",
 			"objective: REACH THE HARBOUR MOUTH", "arrived at waypoint", "objective: COMPLETE", "score goal: GOAL: 300",
 			"objective: COVER THE FLOTILLA: SCORE POINTS", "wingman radio speaker: A.W.A.C.S Zenith", "wingman radio line: We're running out of time!",
 			"Timed out", "objective: COMPLETE", "Ranking:", "Next Level...", "scene: 3");

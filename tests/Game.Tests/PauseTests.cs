@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -13,12 +12,7 @@ public class PauseTests
 	const string ToMission1 = ToLevelSelect + "key Return\nwait 12\n";
 	const string Pause = "key Escape\nwait 1\n";
 
-	static string Prefs()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "pause-" + System.Guid.NewGuid() + ".json");
-		File.WriteAllText(path, "{ \"currentMission\": 1, \"bgmVol\": 0.4, \"sfxVol\": 0.6 }");
-		return path;
-	}
+	const string Save = "{ \"currentMission\": 1, \"bgmVol\": 0.4, \"sfxVol\": 0.6 }";
 
 	static float Bus(string path)
 	{
@@ -36,7 +30,7 @@ public class PauseTests
 	public void PauseAndResumeRestoreTimeAndBusVolumes()
 	{
 		// Paused: time all but stops, the buses are muted, the menu has turned in (the tweens run on real time).
-		string screen = Start.Play(ToMission1 + Pause, 0, Prefs());
+		string screen = Start.Play(ToMission1 + Pause, 0, Start.Prefs(Save));
 		var pause = Object.FindObjectOfType<PauseController>();
 		Assert.Contains("Pause retry: RETRY", screen);
 		Assert.Equal(0.00001f, Time.timeScale);
@@ -53,7 +47,7 @@ public class PauseTests
 		Assert.True(pause.canvas.activeSelf);
 
 		// Continue (the first item) resumes: time and the saved volumes come back, the menu hides.
-		Start.Play(ToMission1 + Pause + "key Return\nwait 0.5\n", 0, Prefs());
+		Start.Play(ToMission1 + Pause + "key Return\nwait 0.5\n", 0, Start.Prefs(Save));
 		pause = Object.FindObjectOfType<PauseController>();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0.4f, Bus("bus:/BGM"), 3);
@@ -66,7 +60,7 @@ public class PauseTests
 	[Fact]
 	public void RetryReloadsTheMissionsScene()
 	{
-		string screen = Start.Play(ToMission1 + Pause + "key DownArrow\nwait 0.5\nkey Return\nwait 10\n", 0, Prefs());
+		string screen = Start.Play(ToMission1 + Pause + "key DownArrow\nwait 0.5\nkey Return\nwait 10\n", 0, Start.Prefs(Save));
 		Assert.Contains("log: Retry...", screen);
 		Assert.Equal(2, Count(screen, "scene: 4"));
 		Assert.Equal(4, Application.loadedLevel);
@@ -81,7 +75,7 @@ public class PauseTests
 		// Mission → Hangar; in the hangar Hangar does nothing, Main Menu goes to the menu, where Pause does nothing.
 		string toHangar = ToMission1 + Pause + "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey Return\nwait 10\n";
 		string screen = Start.Play(toHangar + Pause + "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey Return\nwait 1\n"
-			+ "key DownArrow\nwait 0.5\nkey Return\nwait 8\n" + Pause, 0, Prefs());
+			+ "key DownArrow\nwait 0.5\nkey Return\nwait 8\n" + Pause, 0, Start.Prefs(Save));
 		var pause = Object.FindObjectOfType<PauseController>();
 		Assert.Contains("log: To Hangar: currentMission = ...1", screen);
 		Assert.Equal(1, Count(screen, "scene: 3"));
@@ -97,7 +91,7 @@ public class PauseTests
 	public void PausingIsRefusedAfterTheMissionEndsAndBelowScene3()
 	{
 		// Silent Trench: flying straight through the sonar net blows cover and fails the mission.
-		string screen = Start.Play(ToLevelSelect + "key DownArrow\nwait 0.5\nkey Return\nwait 20\n" + Pause, 0, Prefs());
+		string screen = Start.Play(ToLevelSelect + "key DownArrow\nwait 0.5\nkey Return\nwait 20\n" + Pause, 0, Start.Prefs(Save));
 		var pause = Object.FindObjectOfType<PauseController>();
 		Assert.Contains("FailLabel: MISSION FAILED", screen);
 		Assert.Equal(5, Application.loadedLevel);
@@ -105,7 +99,7 @@ public class PauseTests
 		Assert.False(pause.canvas.activeSelf);
 
 		// The main menu has no pause source of its own; a pause request there is refused too.
-		Start.Play("wait 18.5\n", 0, Prefs());
+		Start.Play("wait 18.5\n", 0, Start.Prefs(Save));
 		pause = Object.FindObjectOfType<PauseController>();
 		pause.SendMessage("playerHitPause", 0);
 		EngineLoop.Step(Program.FrameTime);

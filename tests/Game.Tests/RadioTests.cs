@@ -17,7 +17,7 @@ public class RadioTests
 	{
 		string screen = Start.Play(ToHarbour + "wait 19.5\nkey Y\nwait 5\n");
 
-		InOrder(screen, "objective: DESTROY THE BLOCKADE SHIPS", "radio speaker: A.W.A.C.S Zenith",
+		Start.InOrder(screen, "objective: DESTROY THE BLOCKADE SHIPS", "radio speaker: A.W.A.C.S Zenith",
 			"radio line: All wings, blockade ahead. Weapons free.", "radio speaker: Admiral Anders",
 			"radio line: Aries, two guns hold the channel. Can you take them before the flotilla moves?",
 			"radio button Y: [Y] assent", "radio line: Good. The flotilla waits for your signal.");
@@ -34,13 +34,13 @@ public class RadioTests
 		Func<bool> allowed = () => (bool)typeof(ConversationManager).GetMethod("allowedToTry", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cm, new object[] { 0 });
 
 		Assert.False(allowed());
-		Run(6.5f);
+		Start.Wait(6.5f);
 		Assert.Equal(0, (int)typeof(ConversationManager).GetField("obj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cm));
 		Assert.False(allowed());
-		Run(5);
+		Start.Wait(5);
 		Assert.True(allowed());
 		UnityEngine.Object.FindObjectOfType<PilotFlyer>().Me.Hit(1000);
-		Run(0.1f);
+		Start.Wait(0.1f);
 		Assert.False(allowed());
 	}
 
@@ -65,14 +65,14 @@ public class RadioTests
 		Assert.True(virgo.Displaying);
 		Assert.Equal("Virgo", virgo.speaker.text);
 		Assert.Equal("All wings, blockade ahead. Weapons free.", hud.line.text);
-		Run(4.5f);
+		Start.Wait(4.5f);
 		Assert.False(virgo.Displaying);
 
 		UnityEngine.Object.FindObjectOfType<PilotFlyer>().Me.Hit(1000);
 		Assert.True(virgo.Displaying);
 		Assert.Equal("......", virgo.line.text);
 		Assert.Equal("", virgo.speaker.text);
-		Run(4.5f);
+		Start.Wait(4.5f);
 		Raise(typeof(ConversationManager), "WingmanStinger", WingmanStingerType.assist, squadron[0]);
 		Assert.False(virgo.Displaying);
 
@@ -88,7 +88,7 @@ public class RadioTests
 	{
 		string screen = Start.Play(ToHarbour + "wait 25\n");
 
-		InOrder(screen, "radio line: Aries, two guns hold the channel.", "radio speaker: Virgo", "radio line: I'll draw their fire, Aries. Go!");
+		Start.InOrder(screen, "radio line: Aries, two guns hold the channel.", "radio speaker: Virgo", "radio line: I'll draw their fire, Aries. Go!");
 		Assert.DoesNotContain("The flotilla waits", screen);
 	}
 
@@ -97,27 +97,10 @@ public class RadioTests
 		return UnityEngine.Object.FindObjectsOfType<DialogueController>().Single(d => d.name == name);
 	}
 
-	static void Run(float seconds)
-	{
-		for (float t = 0; t < seconds; t += Program.FrameTime)
-			EngineLoop.Step(Program.FrameTime);
-	}
-
 	// Raises a static event of the game as its class would.
 	static void Raise(Type type, string name, params object[] args)
 	{
 		var handlers = (Delegate)type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		handlers?.DynamicInvoke(args);
-	}
-
-	static void InOrder(string screen, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts)
-		{
-			int i = screen.IndexOf(part, at, StringComparison.Ordinal);
-			Assert.True(i >= 0, "missing, or out of order: " + part);
-			at = i + part.Length;
-		}
 	}
 }

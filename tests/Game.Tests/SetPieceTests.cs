@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,28 +38,13 @@ public class SetPieceTests : IDisposable
 	// assigned (-1: the scene is up).
 	void Fly(int m, int until = -1, string save = "")
 	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "{\"currentMission\": " + m + save + "}");
 		objective = -1;
-		Start.Play("wait 0.1\n", 0, prefs);
+		Start.Play("wait 0.1\n", 0, Start.Prefs("{\"currentMission\": " + m + save + "}"));
 		EngineLoop.LogHandler = log.Add;
 		GameMaster.Instance.ToCurrentMission();
-		Until(() => Application.loadedLevel == 3 + m, 10);
+		Start.Until(() => Application.loadedLevel == 3 + m, 10);
 		loaded = Time.time;
-		Until(() => objective == until, 40);
-	}
-
-	static void Until(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 60 && !done(); i++)
-			EngineLoop.Step(Program.FrameTime);
-		Assert.True(done(), "timed out");
-	}
-
-	static void Wait(float seconds)
-	{
-		for (int i = 0; i < Math.Round(seconds * 60); i++)
-			EngineLoop.Step(Program.FrameTime);
+		Start.Until(() => objective == until, 40);
 	}
 
 	static Destructible D(string name) => GameObject.Find(name).GetComponent<Destructible>();
@@ -73,21 +57,21 @@ public class SetPieceTests : IDisposable
 	{
 		Transform ship = GameMaster.Instance.players[0].transform;
 		ship.position = GameObject.Find(waypoint).transform.position;
-		Wait(0.1f);
+		Start.Wait(0.1f);
 		ship.position = new Vector3(0, -1000, -3000);
 	}
 
 	void ToObjective2OfMission1(string save = "")
 	{
 		Fly(1, 0, save);
-		Wait(0.5f);
+		Start.Wait(0.5f);
 		Kill(D("BLOCKADE GUN A"));
 		Kill(D("BLOCKADE GUN B"));
-		Until(() => objective == 1, 10);
-		Wait(2.5f);
+		Start.Until(() => objective == 1, 10);
+		Start.Wait(2.5f);
 		Reach("harbour mouth");
-		Until(() => objective == 2, 10);
-		Wait(0.5f);
+		Start.Until(() => objective == 2, 10);
+		Start.Wait(0.5f);
 	}
 
 	[Fact]
@@ -109,18 +93,18 @@ public class SetPieceTests : IDisposable
 		ToObjective2OfMission1();
 		GameObject telegraph = Object.FindObjectOfType<E_DepthCharge>().sonarTelegraph;
 		PlayerFlyer ship = GameMaster.Instance.players[0];
-		Until(() => telegraph.activeSelf, 20);
+		Start.Until(() => telegraph.activeSelf, 20);
 		Destructible aim = Object.FindObjectOfType<ESurfaceBomber>().locker.Target;   // the player or a wingman near
 		Assert.InRange(Vector3.Distance(telegraph.transform.position, aim.transform.position), 0, 30);   // marks where it aims
 		float dropped = Time.time;
-		Until(() => !telegraph.activeSelf, 10);
+		Start.Until(() => !telegraph.activeSelf, 10);
 		Assert.Equal(5, Time.time - dropped, 1);
-		Until(() => blasts.Count == 1, 10);
+		Start.Until(() => blasts.Count == 1, 10);
 		Assert.True(blasts[0].y < 0);
-		Until(() => blasts.Count == 2, 15);
+		Start.Until(() => blasts.Count == 2, 15);
 		int hp = ship.Me.HP;
 		ship.transform.position = blasts[1];   // into the blast
-		Wait(0.05f);
+		Start.Wait(0.05f);
 		Assert.True(ship.Me.HP < hp);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -148,22 +132,22 @@ public class SetPieceTests : IDisposable
 		Fly(1, 0);
 		Destructible bridge = D("BLOCKADE BRIDGE");
 		Kill(D("BLOCKADE GUN A"));
-		Wait(1);
+		Start.Wait(1);
 		Assert.DoesNotContain("composite destroyed()", log);
 		Kill(D("BLOCKADE GUN B"));
-		Wait(3);
+		Start.Wait(3);
 		Assert.Single(log, "composite destroyed()");
 		Assert.True(bridge == null && GameObject.Find("blockade") == null);
 
 		log.Clear();
 		Fly(1, 0);
 		Kill(D("BLOCKADE BRIDGE"));
-		Wait(3);
+		Start.Wait(3);
 		Assert.Single(log, "composite destroyed()");
 		Assert.Contains("Trying to explode", log);   // the bridge's own explosion sequence
 		Assert.Null(GameObject.Find("BLOCKADE GUN A"));
 		Assert.Null(GameObject.Find("BLOCKADE GUN B"));
-		Until(() => objective == 1, 10);   // the guns were objective 0's targets
+		Start.Until(() => objective == 1, 10);   // the guns were objective 0's targets
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -173,16 +157,16 @@ public class SetPieceTests : IDisposable
 		Fly(2, 0);
 		Transform gate = GameObject.Find("gate").transform, link = GameObject.Find("gate weak link").transform;
 		Assert.Equal(-750, gate.localPosition.y, 1);
-		Wait(2.5f);
+		Start.Wait(2.5f);
 		Reach("net gap");
-		Until(() => objective == 1, 10);
-		Wait(11);
+		Start.Until(() => objective == 1, 10);
+		Start.Wait(11);
 		Assert.Equal(556, gate.localPosition.y, 1);
 		Assert.Equal(0, link.localPosition.z, 1);
 		foreach (GameObject t in GameObject.FindGameObjectsWithTag("ObjectiveTarget"))
 			Kill(t.GetComponent<Destructible>());
-		Until(() => objective == 2, 10);
-		Wait(11);
+		Start.Until(() => objective == 2, 10);
+		Start.Wait(11);
 		Assert.Equal(-860, link.localPosition.z, 1);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -197,13 +181,13 @@ public class SetPieceTests : IDisposable
 		cutscene.SetToShot += i => shots.Add((i, Time.time - loaded));
 		cutscene.Ended += () => ended = Time.time - loaded;
 		Transform vxx = GameObject.Find("VXX").transform;
-		Wait(34);
+		Start.Wait(34);
 		Assert.Equal(new[] { 1, 2, 3, 4 }, shots.Select(s => s.shot));
 		Assert.Equal(new[] { 5f, 12f, 19f, 26f }, shots.Select(s => (float)Math.Round(s.at)));
 		Assert.InRange(ended, 33, 33.1f);
 		Assert.False(cutscene.gameObject.activeSelf);
 		float z = vxx.position.z;
-		Wait(1);
+		Start.Wait(1);
 		Assert.Equal(-40, vxx.position.z - z, 0);   // the VXX comes on once the cutscene has ended
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -218,11 +202,11 @@ public class SetPieceTests : IDisposable
 		Assert.NotEqual(JusticeRayConfig.neutral, first);
 		Assert.Equal(first == JusticeRayConfig.antiAir, ray.telegraphAA.activeSelf);
 		Assert.Equal(first == JusticeRayConfig.antiDepth, ray.telegraphBelow.activeSelf);
-		Wait(12);   // 5.5 s to move, 5 s to raise the antennae, then a 3 s burn
+		Start.Wait(12);   // 5.5 s to move, 5 s to raise the antennae, then a 3 s burn
 		Assert.True(ray.lightOfJustice.enabled);
-		Wait(3);
+		Start.Wait(3);
 		Assert.False(ray.lightOfJustice.enabled);
-		Wait(35);
+		Start.Wait(35);
 		Assert.Equal(new[] { first, JusticeRayConfig.neutral, JusticeRayConfig.neutral }, stances.Select(s => s.stance));
 		Assert.Equal(15.5f, stances[1].at, 0);
 		Assert.InRange(stances[2].at, 35.5f, 44.6f);   // after a rest of 10 to 19 s

@@ -5,17 +5,12 @@ using Xunit;
 // The text and camera samples, each started from its named scene in the host and played with keys.
 public class TextSampleTests
 {
-	static string[] Lines(string output, string name)
-	{
-		return output.Split('\n').Where(l => l.Contains("] " + name + ": ")).Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()).ToArray();
-	}
-
 	[Fact]
 	public void EachSpaceAppendsTheTextAgain()
 	{
 		string output = Start.Play("wait 0.5\nkey Space\nwait 1\nkey Space\nwait 1\nkey Space\nwait 1\n", Scenes.Named["stm-append"]);
 
-		Assert.Equal(new[] { "Hello!", "Hello!Hello!", "Hello!Hello!Hello!" }, Lines(output, "text"));
+		Assert.Equal(new[] { "Hello!", "Hello!Hello!", "Hello!Hello!Hello!" }, Start.Lines(output, "text"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -27,7 +22,7 @@ public class TextSampleTests
 		Assert.Equal(new[] {
 			"The text stops here.",
 			"The text stops here. Space continues it.",
-			"The text stops here. Space continues it. The end." }, Lines(output, "text"));
+			"The text stops here. Space continues it. The end." }, Start.Lines(output, "text"));
 		Assert.False(Object.FindObjectOfType<SuperTextMesh>().reading);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -41,14 +36,14 @@ public class TextSampleTests
 
 		// Left narrows the ratio below the screen's 16:9: pillarbox, held until the clamp at 0.5.
 		string output = Start.Play("hold LeftArrow 3\n", scene);
-		Assert.Equal("x 0.00, y 0.00, width 1.00, height 1.00", Lines(output, "camera rect").First());
-		Assert.Equal("x 0.36, y 0.00, width 0.28, height 1.00", Lines(output, "camera rect").Last());
+		Assert.Equal("x 0.00, y 0.00, width 1.00, height 1.00", Start.Lines(output, "camera rect").First());
+		Assert.Equal("x 0.36, y 0.00, width 0.28, height 1.00", Start.Lines(output, "camera rect").Last());
 		Assert.Equal(0.5f, Object.FindObjectOfType<SCAAspectSample>().aspectRatio);
 		Assert.True(GameObject.Find("anchored").transform.position.x > startX + 1f);
 
 		// Right widens it past the screen's: letterbox, clamped at 2.
 		output = Start.Play("hold RightArrow 1\n", scene);
-		Assert.Equal("x 0.00, y 0.06, width 1.00, height 0.89", Lines(output, "camera rect").Last());
+		Assert.Equal("x 0.00, y 0.06, width 1.00, height 0.89", Start.Lines(output, "camera rect").Last());
 		Assert.Equal(2f, Object.FindObjectOfType<SCAAspectSample>().aspectRatio);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
