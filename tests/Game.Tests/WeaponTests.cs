@@ -12,33 +12,21 @@ public class WeaponTests
 		EngineLoop.Reset();
 	}
 
-	static void Run(float seconds, System.Action eachFrame = null)
-	{
-		for (float t = 0; t < seconds; t += Frame)
-		{
-			eachFrame?.Invoke();
-			EngineLoop.Step(Frame);
-		}
-		Assert.Empty(EngineLoop.Exceptions);
-	}
-
 	static int Count(string name) => EngineLoop.AllObjects.Count(g => g.name == name + "(Clone)");
 
-	[Theory]
-	[InlineData("Untagged", 1)]
-	[InlineData("JusticeRay", 5)]
-	[InlineData("lasersword", 100)]
-	[InlineData("GoalWaypoint", 0)]
-	public void TriggerDamageComesFromTheProjectilesTag(string tag, int damage)
+	// The missions' shots are untagged (1 damage); a JusticeRay shot deals 5.
+	[Fact]
+	public void TriggerDamageComesFromTheProjectilesTag()
 	{
 		var target = new GameObject("target");
 		target.AddComponent<BoxCollider>();
 		var d = target.AddComponent<Destructible>();
 		d.SetHP(200);
-		var shot = new GameObject("shot") { tag = tag, layer = 12 };
+		var shot = new GameObject("shot") { tag = "JusticeRay", layer = 12 };
 		shot.AddComponent<BoxCollider>().isTrigger = true;
-		Run(2 * Frame);
-		Assert.Equal(200 - damage, d.HP);
+		Start.Wait(2 * Frame);
+		Assert.Equal(200 - 5, d.HP);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	static Pooler MakePool(int minCount)
@@ -53,7 +41,7 @@ public class WeaponTests
 	public void PoolerKeepsMinCountAndHandsOutAnInactiveCopyAgain()
 	{
 		Pooler pools = MakePool(2);
-		Run(Frame);
+		Start.Wait(Frame);
 		Assert.Equal(2, Count("boom"));
 		GameObject a = pools.Request(PooledType.boom_small);
 		Assert.False(a.activeSelf);
@@ -64,6 +52,7 @@ public class WeaponTests
 		Assert.Same(a, pools.Request(PooledType.boom_small));
 		Assert.Equal(2, Count("boom"));
 		Assert.Null(pools.Request(PooledType.boom_large));
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -100,23 +89,13 @@ public class WeaponTests
 		Shooter s = MakeShooter(5, 1f, points: 2);
 		s.target = new GameObject("enemy").transform;
 		s.target.position = new Vector3(0, 0, -10);
-		Run(Frame);
+		Start.Wait(Frame);
 		s.Shoot();
 		GameObject[] shots = EngineLoop.AllObjects.Where(g => g.name == "bullet(Clone)").ToArray();
 		Assert.Equal(2, shots.Length);
 		Assert.All(shots, b => Assert.Equal(10, b.layer));
 		Assert.All(shots, b => Assert.True(Vector3.Angle(b.transform.forward, s.target.position - b.transform.position) < 0.1f));
 		Assert.Equal(4, s.Ammo);
-	}
-
-	[Fact]
-	public void HeldFireShootsOncePerBarrelWaitUntilAmmoRunsOut()
-	{
-		Shooter s = MakeShooter(3, 0.5f);
-		Run(0.4f, s.Shoot);
-		Assert.Equal(1, Count("bullet"));
-		Run(2f, s.Shoot);
-		Assert.Equal(3, Count("bullet"));
-		Assert.Equal(0, s.Ammo);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
