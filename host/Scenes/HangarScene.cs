@@ -26,7 +26,7 @@ public static class HangarScene
 		player.layer = 17;
 		player.Add<BoxCollider>().center = new Vector3(0, 1, 0);
 		Animation playerAnim = SceneKit.Obj("player body", player.transform).Add<Animation>();
-		HangarRunner runner = player.Add<HangarRunner>("agent", player.Add<NavMeshAgent>(), "fWalk", Emitter(player),
+		HangarRunner runner = player.Add<HangarRunner>("agent", player.Add<NavMeshAgent>(), "fWalk", player.Add<StudioEventEmitter>(),
 			"heelTurn", new string[0], "Anim", playerAnim, "aWalk", "walk", "aRun", "run", "aIdle", "idle", "speed", 5f,
 			"eWalk", "event:/Hangar/Walk", "eRun", "event:/Hangar/Run");
 
@@ -68,8 +68,8 @@ public static class HangarScene
 		var weaponCounts = new SuperTextMesh[4];
 		for (int i = 0; i < weaponNames.Length; i++)
 		{
-			weaponNames[i] = Stm("weapon " + (i + 1), loadoutSel.transform);
-			weaponCounts[i] = Stm("ammo " + (i + 1), loadoutSel.transform);
+			weaponNames[i] = SceneKit.Stm(loadoutSel.transform, "weapon " + (i + 1), 0.02f);
+			weaponCounts[i] = SceneKit.Stm(loadoutSel.transform, "ammo " + (i + 1), 0.02f);
 		}
 		LoadoutSelController loadoutTraverser = loadoutSel.Add<LoadoutSelController>("arrowL", Arrow("loadout arrow left", loadoutSel.transform),
 			"arrowR", Arrow("loadout arrow right", loadoutSel.transform), "unavailable", SceneKit.Obj("loadout unavailable", loadoutSel.transform).transform,
@@ -80,11 +80,11 @@ public static class HangarScene
 		GameObject craftInfo = SceneKit.Obj("craft info", shipSel.transform, new Vector3(0, 3, 0));
 		var flow = new object[]
 		{
-			"craftName", Stm("craft name", craftInfo.transform), "craftType", Stm("craft type", craftInfo.transform),
-			"craftDesc", Stm("craft description", craftInfo.transform), "craftNick", Stm("craft nickname", craftInfo.transform),
-			"statArmor", Bar("armor", craftInfo.transform), "statManeuver", Bar("maneuver", craftInfo.transform),
-			"statHull", Bar("hull", craftInfo.transform), "statStealth", Bar("stealth", craftInfo.transform),
-			"statSpeed", Bar("speed", craftInfo.transform),
+			"craftName", SceneKit.Stm(craftInfo.transform, "craft name", 0.02f), "craftType", SceneKit.Stm(craftInfo.transform, "craft type", 0.02f),
+			"craftDesc", SceneKit.Stm(craftInfo.transform, "craft description", 0.02f), "craftNick", SceneKit.Stm(craftInfo.transform, "craft nickname", 0.02f),
+			"statArmor", StatBar("armor", craftInfo.transform), "statManeuver", StatBar("maneuver", craftInfo.transform),
+			"statHull", StatBar("hull", craftInfo.transform), "statStealth", StatBar("stealth", craftInfo.transform),
+			"statSpeed", StatBar("speed", craftInfo.transform),
 		};
 
 		// Wingmen: one per pilot (Data = squadron index), each a runner that heads for the runway once picked.
@@ -97,7 +97,7 @@ public static class HangarScene
 			GameObject body = SceneKit.Obj("wingman body " + i, go.transform);
 			body.Add<Animation>();
 			RunnerMark runMark = SceneKit.Obj("wingman run mark " + i, null, new Vector3(16 + 2 * i, 0, 58)).Add<RunnerMark>();
-			var wingmanRunner = go.Add<HangarRunner>("fWalk", Emitter(go), "heelTurn", new string[0], "mark", runMark,
+			var wingmanRunner = go.Add<HangarRunner>("fWalk", go.Add<StudioEventEmitter>(), "heelTurn", new string[0], "mark", runMark,
 				"headTarget", player.transform, "speed", 8.95f, "eRun", "event:/Hangar/Run");
 			go.Add<WingmanTraverseResponder>("ui", wingmenTraverser, "runner", wingmanRunner, "aIdle", "idle",
 				"aPicked", "picked", "aSalute", "salute", "aRun", "run");
@@ -109,10 +109,10 @@ public static class HangarScene
 		Transform icon = SceneKit.Obj("wingman icon", wingmanInfo.transform).transform;
 		flow = Join(flow, new object[]
 		{
-			"wingmanCallsign", Stm("wingman callsign", wingmanInfo.transform), "wingmanName", Stm("wingman name", wingmanInfo.transform),
-			"wingmanAge", Stm("wingman age", wingmanInfo.transform), "wingManKIA", Stm("wingman status", wingmanInfo.transform),
-			"wingmanBio", Stm("wingman bio", wingmanInfo.transform), "wingmanAceStatus", Stm("wingman ace status", wingmanInfo.transform),
-			"statXP", Bar("xp", wingmanInfo.transform), "mrAceStatus", SceneKit.Obj("ace badge", wingmanInfo.transform).Add<MeshRenderer>(),
+			"wingmanCallsign", SceneKit.Stm(wingmanInfo.transform, "wingman callsign", 0.02f), "wingmanName", SceneKit.Stm(wingmanInfo.transform, "wingman name", 0.02f),
+			"wingmanAge", SceneKit.Stm(wingmanInfo.transform, "wingman age", 0.02f), "wingManKIA", SceneKit.Stm(wingmanInfo.transform, "wingman status", 0.02f),
+			"wingmanBio", SceneKit.Stm(wingmanInfo.transform, "wingman bio", 0.02f), "wingmanAceStatus", SceneKit.Stm(wingmanInfo.transform, "wingman ace status", 0.02f),
+			"statXP", StatBar("xp", wingmanInfo.transform), "mrAceStatus", SceneKit.Obj("ace badge", wingmanInfo.transform).Add<MeshRenderer>(),
 			"mfWingmanCallsign", SceneKit.Obj("callsign plate", wingmanInfo.transform).Add<MeshFilter>(),
 			"mfWingmanIcon", icon.gameObject.Add<MeshFilter>(),
 			"wingmanSelFill", SceneKit.Obj("wingman selection fill", wingmanInfo.transform).transform, "wingmanIcon", icon,
@@ -120,7 +120,7 @@ public static class HangarScene
 			"exit", marks[5].transform, "playerAnim", playerAnim, "wingmanAnim", roots.Length > 0 ? roots[0].GetComponentInChildren<Animation>() : null,
 			"runner", runner, "playerPositions", marks, "spotlightRoot", SceneKit.Obj("spotlight", null, new Vector3(20, 8, 22)).transform,
 			"compRoot", compRoot, "shipTraverser", shipTraverser, "wingmenTraverser", wingmenTraverser, "loadoutTraverser", loadoutTraverser,
-			"siren", Emitter(SceneKit.Obj("sortie siren"), "event:/Hangar/Siren"), "afterActionJT", afterAction,
+			"siren", SceneKit.Emitter(null, "sortie siren", "event:/Hangar/Siren"), "afterActionJT", afterAction,
 		});
 		SceneKit.Obj("hangar flow").Add<HangarFlowController>(flow);
 
@@ -128,8 +128,8 @@ public static class HangarScene
 		var lights = new[] { SceneKit.Obj("hangar light 1", null, new Vector3(0, 10, 10)).Add<Light>(),
 			SceneKit.Obj("hangar light 2", null, new Vector3(20, 10, 30)).Add<Light>() };
 		SceneKit.Obj("hangar").Add<HangarController>("compRoot", compRoot,
-			"fComputerSummon", Emitter(compRoot.gameObject, "event:/Hangar/ComputerSummon"),
-			"fSortieSiren", Emitter(SceneKit.Obj("runway siren"), "event:/Hangar/SortieSiren"),
+			"fComputerSummon", compRoot.gameObject.Add<StudioEventEmitter>("Event", "event:/Hangar/ComputerSummon"),
+			"fSortieSiren", SceneKit.Emitter(null, "runway siren", "event:/Hangar/SortieSiren"),
 			"screens", new Material(), "water", new Material(), "lightsToAlter", lights,
 			"ambience", new[] { SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Normal"), SceneKit.Asset<HangarAmbience>("Data/HangarAmbience/Emergency") });
 	}
@@ -146,11 +146,11 @@ public static class HangarScene
 		GameObject prompt = SceneKit.Obj("briefing prompt", screen);
 		prompt.Add<SuperTextMesh>("readDelay", 0.03f);
 		return root.Add<BriefingComputer>("story", gm.GameStory, "jumper", new Jumper(), "briefing", new Briefing(),
-			"tInitialize", Stm("briefing status", screen), "tOperationHeader", Stm("briefing header", screen),
-			"tTitle", Stm("briefing title", screen), "tBooting", boot.GetComponent<SuperTextMesh>(),
-			"tSlogan", Stm("briefing slogan", screen), "tContent", Stm("briefing page", screen),
+			"tInitialize", SceneKit.Stm(screen, "briefing status", 0.02f), "tOperationHeader", SceneKit.Stm(screen, "briefing header", 0.02f),
+			"tTitle", SceneKit.Stm(screen, "briefing title", 0.02f), "tBooting", boot.GetComponent<SuperTextMesh>(),
+			"tSlogan", SceneKit.Stm(screen, "briefing slogan", 0.02f), "tContent", SceneKit.Stm(screen, "briefing page", 0.02f),
 			"tPressSomething", prompt.GetComponent<SuperTextMesh>(), "logoRect", SceneKit.Obj("briefing logo mark", logoRoot).transform,
-			"logoRoot", logoRoot, "fRead", Emitter(SceneKit.Obj("briefing sound", screen)), "eRead", "event:/Hangar/BriefingRead",
+			"logoRoot", logoRoot, "fRead", SceneKit.Emitter(screen, "briefing sound", ""), "eRead", "event:/Hangar/BriefingRead",
 			"eNextPage", "event:/Hangar/BriefingPage", "proceedIcon", SceneKit.Obj("briefing proceed icon", screen).Add<MeshRenderer>());
 	}
 
@@ -158,16 +158,16 @@ public static class HangarScene
 	static DialogueController Dialogue()
 	{
 		GameObject box = SceneKit.Obj("dialogue");
-		return box.Add<DialogueController>("jumper", new Jumper(), "speaker", Stm("speaker", box.transform), "line", Stm("line", box.transform),
-			"choiceLines", new[] { Stm("choice Y", box.transform), Stm("choice N", box.transform) },
-			"buttonY", Label("button Y", box.transform, "[Y] assent"), "buttonN", Label("button N", box.transform, "[N] dissent"),
-			"readyToProceedIndic", Label("ready to proceed", box.transform, "[Z] next"),
-			"readyToMakeChoiceIndic", Label("ready to choose", box.transform, "choose: Y or N"),
+		return box.Add<DialogueController>("jumper", new Jumper(), "speaker", SceneKit.Stm(box.transform, "speaker", 0.02f), "line", SceneKit.Stm(box.transform, "line", 0.02f),
+			"choiceLines", new[] { SceneKit.Stm(box.transform, "choice Y", 0.02f), SceneKit.Stm(box.transform, "choice N", 0.02f) },
+			"buttonY", SceneKit.Label(box.transform, "button Y", "[Y] assent"), "buttonN", SceneKit.Label(box.transform, "button N", "[N] dissent"),
+			"readyToProceedIndic", SceneKit.Label(box.transform, "ready to proceed", "[Z] next"),
+			"readyToMakeChoiceIndic", SceneKit.Label(box.transform, "ready to choose", "choose: Y or N"),
 			"receivePlotChatter", true, "icon", SceneKit.Obj("speaker portrait", box.transform).Add<SpriteRenderer>(),
 			"eRead", "event:/UI/DialogueRead", "eReceived", "event:/UI/DialogueReceived", "eShowOptions", "event:/UI/ShowOptions",
-			"ePickOption", "event:/UI/PickOption", "fAudio", Emitter(SceneKit.Obj("dialogue sound", box.transform)),
-			"fRead", Emitter(SceneKit.Obj("dialogue read sound", box.transform)),
-			"fUrgent", Emitter(SceneKit.Obj("dialogue urgent sound", box.transform), "event:/UI/Urgent"));
+			"ePickOption", "event:/UI/PickOption", "fAudio", SceneKit.Emitter(box.transform, "dialogue sound", ""),
+			"fRead", SceneKit.Emitter(box.transform, "dialogue read sound", ""),
+			"fUrgent", SceneKit.Emitter(box.transform, "dialogue urgent sound", "event:/UI/Urgent"));
 	}
 
 	// count controls in a row, spacing apart, each linked left/right to its neighbours; extra fills each one.
@@ -200,37 +200,18 @@ public static class HangarScene
 		return go;
 	}
 
-	static SuperTextMesh Stm(string name, Transform parent)
-	{
-		return SceneKit.Obj(name, parent).Add<SuperTextMesh>("readDelay", 0.02f);
-	}
-
-	static GameObject Label(string name, Transform parent, string text)
-	{
-		GameObject go = SceneKit.Obj(name, parent);
-		go.AddComponent<TextMesh>().text = text;
-		return go;
-	}
-
 	static Transform Arrow(string name, Transform parent)
 	{
-		return Label(name, parent, name.EndsWith("left") ? "<" : ">").transform;
-	}
-
-	static StudioEventEmitter Emitter(GameObject go, string ev = "")
-	{
-		return go.Add<StudioEventEmitter>("Event", ev);
+		return SceneKit.Label(parent, name, name.EndsWith("left") ? "<" : ">").transform;
 	}
 
 	// A stat bar of ten segments; the screen shows it as a text line (see BarText).
-	static SegmentedBar Bar(string name, Transform parent)
+	static SegmentedBar StatBar(string name, Transform parent)
 	{
-		GameObject go = SceneKit.Obj("stat " + name, parent);
-		for (int i = 0; i < 10; i++)
-			SceneKit.Obj("segment " + i, go.transform).Add<MeshRenderer>();
-		go.AddComponent<TextMesh>();
-		go.Add<BarText>("label", name);
-		return go.Add<SegmentedBar>("on", new Material { name = "segment on" }, "off", new Material { name = "segment off" });
+		SegmentedBar bar = SceneKit.Bar(parent, "stat " + name);
+		bar.gameObject.AddComponent<TextMesh>();
+		bar.gameObject.Add<BarText>("label", name);
+		return bar;
 	}
 
 	static object[] Join(object[] a, object[] b)

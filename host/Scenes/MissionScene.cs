@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FMODUnity;
 using Kino;
 using UnityEngine;
 using static SceneKit;
@@ -250,7 +249,7 @@ public static class MissionScene
 			"pBoostHit", new ParticleSystem[0], "submergedThrusters", new ParticleSystem[0], "airThrusters", new ParticleSystem[0],
 			"thrusters", new MeshRenderer[0], "bubbleThrusters", new MeshRenderer[0], "mrBoostHit", new MeshRenderer[0])).ToArray();
 		display = body.Add<DisplayRoot>("flyer", flyer, "shipOptions", options,
-			"fEngine", Emitter(body, "engine"), "fBoost", Emitter(body, "boost"));
+			"fEngine", Emitter(body.transform, "engine", "event:/SFX/engine"), "fBoost", Emitter(body.transform, "boost", "event:/SFX/boost"));
 		return go;
 	}
 
@@ -293,8 +292,9 @@ public static class MissionScene
 			"sonar", sonar, "breachFX", SceneKit.Obj("breach fx", go.transform).Add<ParticleSystem>(),
 			"fxScrape", SceneKit.Obj("scrape fx", go.transform).Add<ParticleSystem>(),
 			"aSWater", SceneKit.Obj("water sound", go.transform).Add<AudioSource>(), "aSScrape", SceneKit.Obj("scrape sound", go.transform).Add<AudioSource>(),
-			"fAudioAirLoop", Emitter(go, "air loop"), "fScrapeLoop", Emitter(go, "scrape loop"), "fHullHit", Emitter(go, "hull hit"),
-			"fAudioWaterLoop", Emitter(go, "water loop"), "fDepthCrackle", Emitter(go, "depth crackle"), "fDepthWarning", Emitter(go, "depth warning"));
+			"fAudioAirLoop", Emitter(go.transform, "air loop", "event:/SFX/air loop"), "fScrapeLoop", Emitter(go.transform, "scrape loop", "event:/SFX/scrape loop"),
+			"fHullHit", Emitter(go.transform, "hull hit", "event:/SFX/hull hit"), "fAudioWaterLoop", Emitter(go.transform, "water loop", "event:/SFX/water loop"),
+			"fDepthCrackle", Emitter(go.transform, "depth crackle", "event:/SFX/depth crackle"), "fDepthWarning", Emitter(go.transform, "depth warning", "event:/SFX/depth warning"));
 		SceneKit.Set(pCam, "player", p);
 		SceneKit.Set(sonar, "player", p);
 		return go;
@@ -325,7 +325,7 @@ public static class MissionScene
 		GameObject indicators = SceneKit.Obj("indicators", go.transform);
 		Transform markers = SceneKit.Obj("markers", indicators.transform).transform;
 		IndicatorVisualizer indic = indicators.Add<IndicatorVisualizer>("imgPrefab", EngineLoop.Prefab(Marker()), "canvas", markers,
-			"uiCam", uiCam, "lineToTarget", indicators.Add<LineRenderer>(), "fAudio", Emitter(indicators, "lock tone"),
+			"uiCam", uiCam, "lineToTarget", indicators.Add<LineRenderer>(), "fAudio", Emitter(indicators.transform, "lock tone", "event:/SFX/lock tone"),
 			"eLockHit", "event:/UI/LockHit", "eLockLoop", "event:/UI/LockLoop", "eLockLoopWithinRange", "event:/UI/LockLoopInRange");
 
 		Transform objectiveRoot = SceneKit.Obj("objective", topRight).transform;
@@ -359,8 +359,8 @@ public static class MissionScene
 			"reticules", reticules, "aSEnemy", go.Add<AudioSource>(), "sonarDisplay", Rend(SceneKit.Obj("sonar display", left)),
 			"anchorViewRel", view.GetComponent<SuperCameraAnchor>(),
 			"tObjective", Stm(objectiveRoot, "objective"), "objectiveRoot", objectiveRoot, "mfRank", rank.Add<MeshFilter>(),
-			"rankingMeshes", ranks, "fAudioObjUpdate", Emitter(go, "objective sound"), "fAudioEnemyLock", Emitter(go, "enemy lock sound"),
-			"fRanked", Emitter(go, "ranked sound"),
+			"rankingMeshes", ranks, "fAudioObjUpdate", Emitter(go.transform, "objective sound", "event:/SFX/objective sound"),
+			"fAudioEnemyLock", Emitter(go.transform, "enemy lock sound", "event:/SFX/enemy lock sound"), "fRanked", Emitter(go.transform, "ranked sound", "event:/SFX/ranked sound"),
 			"anchors", new[] { top, topRight, left, right, center, view }.Select(t => t.GetComponent<SuperCameraAnchor>()).ToArray());
 		go.Add<PlayerUICam>("indic", indic, "ui", go.GetComponent<PlayerUIController>(), "cam", uiCam,
 			"ppl", go.Add<PostProcessLayer>(), "ag", go.Add<AnalogGlitch>());
@@ -400,29 +400,10 @@ public static class MissionScene
 		return go.transform;
 	}
 
-	static SuperTextMesh Stm(Transform parent, string name)
-	{
-		return SceneKit.Obj(name, parent).Add<SuperTextMesh>();
-	}
-
-	// Ten segments (child renderers) switched between two materials.
-	static SegmentedBar Bar(Transform parent, string name)
-	{
-		GameObject go = SceneKit.Obj(name, parent);
-		for (int i = 0; i < 10; i++)
-			Rend(SceneKit.Obj("segment " + i, go.transform, new Vector3(i, 0, 0)));
-		return go.Add<SegmentedBar>("on", new Material { name = "segment on" }, "off", new Material { name = "segment off" });
-	}
-
 	static Reticule MakeReticule(Transform parent, string name)
 	{
 		GameObject go = SceneKit.Obj(name, parent);
 		return new Reticule { mr = Rend(go), ar = go.Add<AutoRotate>(), lockSpeed = new Vector3(0, 0, 360), unlockSpeed = new Vector3(0, 0, 90) };
-	}
-
-	static StudioEventEmitter Emitter(GameObject parent, string name)
-	{
-		return SceneKit.Obj(name, parent.transform).Add<StudioEventEmitter>("Event", "event:/SFX/" + name);
 	}
 
 	static Transform[] Points(GameObject parent, int n, float forward)

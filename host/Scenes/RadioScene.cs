@@ -1,7 +1,7 @@
 using System.Linq;
 using Fleece;
-using FMODUnity;
 using UnityEngine;
+using static SceneKit;
 
 // The radio of a mission scene (3 + m, and the tutorial's mission 0), built by MissionScene.Build after its layout:
 // the HUD's radio (a DialogueController for plot lines and the tutorial's), the ConversationManager that feeds it and
@@ -17,7 +17,7 @@ public static class RadioScene
 		// once and the same press would then skip it.
 		DialogueController radio = Radio("radio", null, "receivePlotChatter", true, "allowButton", m != 0, "allowSpeedRead", false);
 		if (m != 0)
-			SceneKit.Set(radio, "readyToProceedIndic", Label(radio.transform, "radio ready", "[Z] next"));
+			SceneKit.Set(radio, "readyToProceedIndic", Label(radio.transform, "radio ready", "[Z] next", false));
 		SceneKit.Obj("ConversationManager").Add<ConversationManager>();
 
 		switch (m)
@@ -38,9 +38,9 @@ public static class RadioScene
 					go.Add<JumperTrigger>("jumper", new Jumper { id = 40240 + w }, "plot", false, "limitToWingman", w);
 				}
 				GameObject log = SceneKit.Obj("radio log");
-				log.Add<RadioChatterDialogViewer>("jumper", new Jumper(), "speaker", Stm(log.transform, "radio log speaker", "OPEN CHANNEL"),
-					"line", Stm(log.transform, "radio log line"), "buttonY", Label(log.transform, "radio log button Y", "[Y] assent"),
-					"buttonN", Label(log.transform, "radio log button N", "[N] dissent"));
+				log.Add<RadioChatterDialogViewer>("jumper", new Jumper(), "speaker", Stm(log.transform, "radio log speaker", 0.02f, "OPEN CHANNEL"),
+					"line", Stm(log.transform, "radio log line", 0.02f), "buttonY", Label(log.transform, "radio log button Y", "[Y] assent", false),
+					"buttonN", Label(log.transform, "radio log button N", "[N] dissent", false));
 				break;
 		}
 	}
@@ -57,10 +57,10 @@ public static class RadioScene
 	{
 		Transform box = SceneKit.Obj(name, parent).transform;
 		DialogueController dc = box.gameObject.Add<DialogueController>("jumper", new Jumper(),
-			"speaker", Stm(box, name + " speaker"), "line", Stm(box, name + " line"),
-			"choiceLines", new[] { Stm(box, name + " choice Y"), Stm(box, name + " choice N") },
-			"buttonY", Label(box, name + " button Y", "[Y] assent"), "buttonN", Label(box, name + " button N", "[N] dissent"),
-			"readyToMakeChoiceIndic", Label(box, name + " choose", "choose: Y or N"),
+			"speaker", Stm(box, name + " speaker", 0.02f), "line", Stm(box, name + " line", 0.02f),
+			"choiceLines", new[] { Stm(box, name + " choice Y", 0.02f), Stm(box, name + " choice N", 0.02f) },
+			"buttonY", Label(box, name + " button Y", "[Y] assent", false), "buttonN", Label(box, name + " button N", "[N] dissent", false),
+			"readyToMakeChoiceIndic", Label(box, name + " choose", "choose: Y or N", false),
 			"icon", SceneKit.Obj(name + " portrait", box).Add<SpriteRenderer>(),
 			"autoProceed", true, "allowSpeedRead", true, "timedResponse", true,
 			"icoAwacs", SceneKit.Asset<Sprite>("Data/Art/Portraits/Awacs"), "icoAdmiral", SceneKit.Asset<Sprite>("Data/Art/Portraits/Anders"),
@@ -71,24 +71,5 @@ public static class RadioScene
 		for (int i = 0; i < settings.Length; i += 2)
 			SceneKit.Set(dc, (string)settings[i], settings[i + 1]);
 		return dc;
-	}
-
-	static SuperTextMesh Stm(Transform parent, string name, string text = "")
-	{
-		return SceneKit.Obj(name, parent).Add<SuperTextMesh>("_text", text, "readDelay", 0.02f);
-	}
-
-	// Hidden until its script shows it.
-	static GameObject Label(Transform parent, string name, string text)
-	{
-		GameObject go = SceneKit.Obj(name, parent);
-		go.AddComponent<TextMesh>().text = text;
-		go.SetActive(false);
-		return go;
-	}
-
-	static StudioEventEmitter Emitter(Transform parent, string name, string ev)
-	{
-		return SceneKit.Obj(name, parent).Add<StudioEventEmitter>("Event", ev);
 	}
 }
