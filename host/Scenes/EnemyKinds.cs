@@ -8,9 +8,6 @@ using static SceneKit;
 // eProj_depthChargeExplosion: a sphere on the enemy shot layer that hurts whoever is within 1000 for half a second).
 public static class EnemyKinds
 {
-	public const int IgnoreRaycast = 2, Enemies = 8, Ground = 9, PlayerShots = 10, PlayerTwoShots = 11, EnemyShots = 12,
-		WingmanShots = 14, Obstacles = 15, Jammer = 16, AIControl = 23, AIAvoid = 24, Water = 28, NavMesh = 29;
-
 	static GameObject round, charge, blast;
 
 	// A hover tank on the surface: unarmed, 6 HP, 150 points, sand paintjob. Killed, it tips over and sinks until it

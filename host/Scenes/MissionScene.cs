@@ -13,10 +13,6 @@ using UnityEngine.UI;
 // The player starts at (0, -300, 0) heading +z; the ship never stops, so everything lies ahead along +z.
 public static class MissionScene
 {
-	// Layers (LayerMask's table).
-	const int IgnoreRaycast = 2, Enemies = 8, Ground = 9, PlayerShots = 10, PlayerTwoShots = 11, EnemyShots = 12, WingmanShots = 14, Obstacles = 15,
-		Jammer = 16, PlayerOne = 17, PlayerTwo = 18, Wingman = 19, AIControl = 23, AIAvoid = 24, Water = 28, NavMesh = 29;
-
 	static GameObject playerPrefab, wingmanPrefab, uiPrefab, round, shell, missile, sparks;
 	static PoolClass[] pools;
 
