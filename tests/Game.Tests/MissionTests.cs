@@ -185,7 +185,7 @@ public class MissionTests : IDisposable
 		string output = Play("wait 14\n");
 
 		Assert.Equal(2, Mission.CurrentObjectiveID);
-		InOrder(output, "touched waypoint", "objective: COMPLETE", "log: Blown cover", "radio line: Cover blown!");
+		Start.InOrder(output, "touched waypoint", "objective: COMPLETE", "log: Blown cover", "radio line: Cover blown!");
 		string after = output.Substring(output.IndexOf("log: Blown cover"));
 		Assert.Equal(2, Regex.Matches(after, "advancing mission").Count);
 		Assert.Single(Regex.Matches(after, "Objective Ranking"));
