@@ -23,7 +23,7 @@ public static class HangarScene
 
 		// The player: a runner on layer 17 (the layer JumperTrigger listens for) with a body to collide.
 		GameObject player = SceneKit.Obj("player");
-		player.layer = 17;
+		player.layer = SceneKit.PlayerOne;
 		player.Add<BoxCollider>().center = new Vector3(0, 1, 0);
 		Animation playerAnim = SceneKit.Obj("player body", player.transform).Add<Animation>();
 		HangarRunner runner = player.Add<HangarRunner>("agent", player.Add<NavMeshAgent>(), "fWalk", player.Add<StudioEventEmitter>(),

@@ -31,7 +31,7 @@ public static class RadioScene
 				foreach (int w in new[] { 0, 3 })
 				{
 					GameObject go = SceneKit.Obj("net ahead " + w, null, new Vector3(0, -300, 3300));
-					go.layer = 2;
+					go.layer = SceneKit.IgnoreRaycast;
 					BoxCollider box = go.Add<BoxCollider>();
 					box.size = new Vector3(4000, 4000, 200);
 					box.isTrigger = true;
