@@ -166,6 +166,7 @@ public static class MissionScene
 		GameObject ears = SceneKit.Obj("listening zone", post.transform);
 		ears.tag = "StealthDetect";
 		ears.layer = AIControl;
+		ears.Add<Rigidbody>().isKinematic = true;   // a body of its own, as the turret's lock zone: rounds in it do not hit the post
 		ears.Add<SphereCollider>().radius = 1000;
 		ears.GetComponent<SphereCollider>().isTrigger = true;
 		return post;

@@ -174,6 +174,20 @@ public class MissionTests : IDisposable
 	}
 
 	[Fact]
+	public void RoundsFlyingThroughAListeningPostsZoneLeaveThePostWhole()
+	{
+		// Mission 2: the ship 800 to the side of listening post A and 3000 short of it fires a volley past it,
+		// through its 1000 listening zone.
+		Sortie(2, "wait 11.2\n");
+		Destructible post = GameObject.Find("LISTENING POST A").GetComponent<Destructible>();
+		GameMaster.Instance.players[0].transform.SetPositionAndRotation(post.transform.position + new Vector3(800, 0, -3000), Quaternion.identity);
+		string output = Play(Volley);
+
+		Assert.Contains("ammo 1: 890", output);
+		Assert.Equal(12, post.HP);
+	}
+
+	[Fact]
 	public void BlowingCoverInAnOptionalStealthObjectiveAdvancesItOnce()
 	{
 		// Mission 2: under the net to its gap (objective 0, stealth required), then on into listening post A's
