@@ -11,6 +11,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string scene = "0", prefs = null, input = null;
+		int seed = 0;
 		bool log = false;
 		for (int i = 0; i < args.Length; i++)
 		{
@@ -18,7 +19,7 @@ public static class Program
 			{
 				case "--scene": scene = args[++i]; break;
 				case "--prefs": prefs = args[++i]; break;
-				case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
+				case "--seed": seed = int.Parse(args[++i]); break;
 				case "--input": input = args[++i]; break;
 				case "--log": log = true; break;
 				case "--help": case "-h": Console.WriteLine(Help()); return 0;
@@ -32,13 +33,13 @@ public static class Program
 			return 2;
 		}
 		TextReader reader = input != null ? new StreamReader(input) : Console.In;
-		return Run(index, prefs, reader, Console.Out, log);
+		return Run(index, prefs, reader, Console.Out, log, seed);
 	}
 
-	// Starts at a scene and plays the keyboard script; tests start the game the same way.
-	public static int Run(int scene, string prefs, TextReader script, TextWriter output, bool log = false)
+	// Starts at a scene with Random at the seed and plays the keyboard script; tests start the game the same way.
+	public static int Run(int scene, string prefs, TextReader script, TextWriter output, bool log = false, int seed = 0)
 	{
-		EngineLoop.Reset();
+		EngineLoop.Reset(seed);
 		EngineLoop.PrefsFile = prefs;
 		var screen = new TextScreen(output, log);
 		Scenes.Install(screen);

@@ -209,7 +209,7 @@ public class SetPieceTests : IDisposable
 		Start.Wait(35);
 		Assert.Equal(new[] { first, JusticeRayConfig.neutral, JusticeRayConfig.neutral }, stances.Select(s => s.stance));
 		Assert.Equal(15.5f, stances[1].at, 0);
-		Assert.InRange(stances[2].at, 35.5f, 44.6f);   // after a rest of 10 to 19 s
+		Assert.InRange(stances[2].at - stances[1].at, 20f, 29.1f);   // neutral: 4.5 + 5.5 s of moves, a rest of 10 to 19 s, each wait ending on a frame
 		Assert.False(ray.telegraphAA.activeSelf || ray.telegraphBelow.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

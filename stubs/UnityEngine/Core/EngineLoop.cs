@@ -113,7 +113,8 @@ namespace UnityEngine
             return op;
         }
 
-        public static void Reset()
+        // A fresh start: no objects, time 0, Random at the given seed.
+        public static void Reset(int seed = 0)
         {
             // As at quit: every object goes, so scripts' OnDisable/OnDestroy let go of static events.
             foreach (var g in objects.Where(g => !g.destroyed && g.tr.parentT == null).ToList()) DestroyNow(g);
@@ -122,7 +123,7 @@ namespace UnityEngine
             Scheduler.Clear();
             pendingLoad = -1; loadedLevel = 0;
             deferring = quitSent = QuitRequested = false;
-            Time.Reset(); Input.Reset(); Assets.Clear();
+            Time.Reset(); Input.Reset(); Assets.Clear(); Random.InitState(seed);
             Exceptions.Clear();
         }
 
