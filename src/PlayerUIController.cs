@@ -206,21 +206,21 @@ public class PlayerUIController : MonoBehaviour
         score = (int)Mathf.Clamp(score + points,0, Mathf.Infinity);
         tScore.text = score.ToString("D7");
 
-        // The thresholds test only the points added in this call against the goal, not the running
-        // total, so several small awards can pass the goal without raising any stage.
+        // The thresholds test the running score against the goal, so several small awards raise
+        // each stage as the total passes it.
         if (currObjective.Type == ObjectiveTypes.scorePoints)
         {
-            if ((float)points / (float)currObjective.TargetScore >= 1.0f)
+            if ((float)score / (float)currObjective.TargetScore >= 1.0f)
             {
                 // ScoreUpdate is invoked without a null check, so at least one listener must be
                 // subscribed before a scorePoints objective awards points.
                 ScoreUpdate(ScoreCompletion.done);
             }
-            else if ((float)points / (float)currObjective.TargetScore >= 0.75f)
+            else if ((float)score / (float)currObjective.TargetScore >= 0.75f)
             {
                 ScoreUpdate(ScoreCompletion.second);
             }
-            else if ((float)points / (float)currObjective.TargetScore >= 0.4f)
+            else if ((float)score / (float)currObjective.TargetScore >= 0.4f)
             {
                 ScoreUpdate(ScoreCompletion.first);
             }
