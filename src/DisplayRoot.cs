@@ -93,7 +93,10 @@ public class DisplayRoot : MonoBehaviour
     private void swapThrusters(bool submerged)
     {
         // Thrusters are passed the opposite of submerged, so surface thrusters show above water.
-        display.SwapThrusters(!submerged);
+        if (display)
+        {
+            display.SwapThrusters(!submerged);
+        }
     }
 
     private void Update()
@@ -111,10 +114,9 @@ public class DisplayRoot : MonoBehaviour
                     }
                     else
                     {
-                        // The target pitch maps throttle 0..1 to 12.5..50. The Lerp runs from
-                        // enginePitch, which is never updated here, so each frame's pitch is
-                        // worked out from that same starting value.
-                        fEngine.EventInstance.setPitch(Mathf.Lerp(enginePitch, (flyer.Throttle * 0.75f + 0.25f) * 50, 2 * Time.deltaTime));
+                        // The target pitch maps throttle 0..1 to 12.5..50; enginePitch eases
+                        // toward it from frame to frame.
+                        fEngine.EventInstance.setPitch(enginePitch = Mathf.Lerp(enginePitch, (flyer.Throttle * 0.75f + 0.25f) * 50, 2 * Time.deltaTime));
                     }
                 }
 

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using FMOD.Studio;
+using FMODUnity;
 using UnityEngine;
 using Xunit;
 
@@ -109,6 +112,20 @@ public class MissionTests : IDisposable
 		Assert.Contains("Target acquired: BLOCKADE GUN A", output);
 		Assert.DoesNotContain("Target acquired: BLOCKADE GUN B", output);
 		Assert.InRange(me.HP, 1, 99);
+	}
+
+	[Fact]
+	public void TheEngineToneEasesToTheThrottlesPitchUnderwater()
+	{
+		// Mission 1 starts underwater; 5 s in, the pitch has come close to (throttle * 0.75 + 0.25) * 50.
+		Sortie(1, "wait 11.2\n");
+		PlayerFlyer ship = GameMaster.Instance.players[0];
+		StudioEventEmitter engine = ship.GetComponentsInChildren<StudioEventEmitter>().First(e => e.name == "engine");
+		object state = typeof(EventInstance).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine.EventInstance);
+		float target = (ship.GetComponent<SixDOFFlyer>().Throttle * 0.75f + 0.25f) * 50;
+
+		Assert.True(engine.IsPlaying());
+		Assert.InRange((float)state.GetType().GetField("Pitch").GetValue(state), target * 0.9f, target);
 	}
 
 	// Each way of losing shows its reason on the failure panel (none for a blown cover), and the decision picked
