@@ -555,7 +555,7 @@ public class PlayerUIController : MonoBehaviour
         isLocked = d != null;
         tTarget.Text = isLocked ? d.name.ToUpper() : "NO TARGET";
         tTargetNickname.Text = isLocked ? ("\"" + d.nickname + "\"") : "";
-        foreach (var r in reticules) { r.EnteredRange(isLocked); } 
+        foreach (var r in reticules) { r.Locked(isLocked); } 
     }
 
     private void Visualizer_enteredExitedRange(bool inRange)
@@ -649,7 +649,7 @@ public class PlayerUIController : MonoBehaviour
         if(outOfAmmo && !ranOutOfAmmo)
         {
             // No out-of-ammo event once the score goal is already reached.
-            if (currObjective.Type == ObjectiveTypes.scorePoints && score >= currObjective.TargetScore) { return; }
+            if (currObjective != null && currObjective.Type == ObjectiveTypes.scorePoints && score >= currObjective.TargetScore) { return; }
             ranOutOfAmmo = true;
             OutOfAmmo?.Invoke(player.PlayerID);
         }
@@ -673,9 +673,8 @@ public class PlayerUIController : MonoBehaviour
         if (!player) return;
         frame++;
 
-        // The clock keeps counting down while paused is set; paused only holds back the timeout
-        // event.
-        gameTime = Mathf.Clamp(gameTime - Time.deltaTime, 0, Mathf.Infinity);
+        // The clock stands still while paused is set.
+        if (!paused) gameTime = Mathf.Clamp(gameTime - Time.deltaTime, 0, Mathf.Infinity);
         // The low-time warning fires when under a third of the limit is left, for example below
         // 100 s of a 300 s limit.
         if(gameTime < objectiveTimeLimit/3 && !lowTimeLeft)
