@@ -83,8 +83,9 @@ public class HUDEnemyMarker : MonoBehaviour
 		}
 		else
 		{
-			// Putting back the shared material drops the yellow copy.
-			mr.material = mr.sharedMaterial;
+			// The yellow went onto this renderer's own copy, which now is its shared material too,
+			// so the unit type's colour is put back on it.
+			SetUnitType(unitType);
 		}
 	}
 
