@@ -6,7 +6,7 @@ using DG.Tweening;
 /// </summary>
 public class OptionsMenuController : UITraverser
 {
-	public delegate void OptionSetter(float bgmVol, float sfxVol, int resChoice, int aaLevel, bool postProcessing);
+	public delegate void OptionSetter(float bgmVol, float sfxVol, int resChoice, int aaLevel, bool postProcessing, bool fullScreen);
 	public static event OptionSetter OptionsSet;
 	public ToggleControl bgmVol, sfxVol, resCon, aaLvl, postProc, fullScreen;
     public RectTransform[] transforms;
@@ -16,8 +16,8 @@ public class OptionsMenuController : UITraverser
 
     private void exited(UITraverser u){
 		// Toggle steps of 0 to 10 become volumes of 0 to 1, AA steps are multiplied by 4, and
-		// postProc value 0 means enabled.
-		if(OptionsSet != null)	OptionsSet(bgmVol.CurrentValue * 0.1f,sfxVol.CurrentValue * 0.1f,resCon.CurrentValue,aaLvl.CurrentValue * 4,postProc.CurrentValue == 0);
+		// postProc and fullScreen value 0 mean enabled.
+		if(OptionsSet != null)	OptionsSet(bgmVol.CurrentValue * 0.1f,sfxVol.CurrentValue * 0.1f,resCon.CurrentValue,aaLvl.CurrentValue * 4,postProc.CurrentValue == 0,fullScreen.CurrentValue == 0);
 	}
 
     void initToggles(){

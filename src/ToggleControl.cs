@@ -19,7 +19,7 @@ public class ToggleControl :UIControlItem {
 			}
 		}}
 	public int CurrentValue{ get { return currentValue; } }
-	private float timeValueChanged;
+	private float timeValueChanged = -1f; // the first change passes the throttle even at game time 0
 	public delegate void Setter (int val);
 	public delegate void ToggleSetterHandler (ToggleControl tc, string val);
 	public static event ToggleSetterHandler OnToggleSet;
