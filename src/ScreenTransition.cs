@@ -22,7 +22,10 @@ public class ScreenTransition : MonoBehaviour {
 			// Fading in moves _Fade from 1 down to 0, and fading out moves it from 0 up to 1.
 			float target = dir == FadeDir.toIn ? 0f : 1f;
 			float fade = dir == FadeDir.toIn ? 1f : 0f;
-			blit.TransitionMaterial.SetFloat ("_Fade", fade);
+			// Update writes fadeAmt to _Fade before each render: at speed 0 it holds still and
+			// shows the values this fade puts in it.
+			speedFactor = 0;
+			blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = fade);
 			float timeStarted = Time.time;
 			// The duration is scaled by timeScale, so at timeScale 0 the loop never runs and the
 			// value jumps straight to the target.
@@ -31,11 +34,11 @@ public class ScreenTransition : MonoBehaviour {
 				// about 1 s whatever the duration is.
 				fade = Mathf.Lerp (fade, target, Time.time - timeStarted);
 				fade = Mathf.Clamp01 (fade);
-				blit.TransitionMaterial.SetFloat ("_Fade", fade);
+				blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = fade);
 
 				yield return new WaitForEndOfFrame ();
 			}
-			blit.TransitionMaterial.SetFloat ("_Fade", target);
+			blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = target);
 		}
 		yield return true;
 	}
@@ -51,15 +54,17 @@ public class ScreenTransition : MonoBehaviour {
 			// The credits transition drives _Fade, then falls through and also runs the _Cutoff
 			// loop with the time already used.
 			if (trans == ScreenTransitions.toCredits) {
-				blit.TransitionMaterial.SetFloat ("_Fade", cutoff);
+				// As in Fade, Update is held still and shows the values put in fadeAmt.
+				speedFactor = 0;
+				blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = cutoff);
 				while (Time.time - timeStarted < duration) {
 					cutoff = Mathf.Lerp (cutoff, target, Time.time - timeStarted);
 					cutoff = Mathf.Clamp01 (cutoff);
-					blit.TransitionMaterial.SetFloat ("_Fade", cutoff);
+					blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = cutoff);
 
 					yield return new WaitForEndOfFrame ();
 				}
-				blit.TransitionMaterial.SetFloat ("_Fade", target);
+				blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt = target);
 				yield return true;
 			}
 			while (Time.time - timeStarted < duration) {
@@ -106,8 +111,8 @@ public class ScreenTransition : MonoBehaviour {
 		// Aiming at 1.1 rather than 1 lets the lerp actually reach full fade after the clamp,
 		// since a lerp only closes in on its target.
 		fadeAmt = Mathf.Clamp01(Mathf.Lerp (fadeAmt, fadeIn ? 0f : 1.1f, speedFactor * Time.deltaTime));
-		// This writes _Fade every frame, so it competes with any Fade or Transition coroutine that
-		// is running.
+		// This writes _Fade every frame; Fade and Transition set speedFactor to 0 and feed fadeAmt
+		// their own values, which it then shows.
 		blit.TransitionMaterial.SetFloat ("_Fade", fadeAmt);
 	}
 }
