@@ -902,6 +902,7 @@ public class GameMaster : MonoBehaviour {
             instance = this;
         } else {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
         QualitySettings.vSyncCount = 0;

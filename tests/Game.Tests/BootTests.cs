@@ -22,6 +22,19 @@ public class BootTests
 	}
 
 	[Fact]
+	public void TheBootSceneLoadedAgainLeavesTheFirstGameMasterAndStartsNoBrand()
+	{
+		Start.Play("wait 20\nquit\n");
+		GameMaster gm = GameMaster.Instance;
+		Application.LoadLevel(0);
+		Start.Wait(1f);
+		Assert.Same(gm, GameMaster.Instance);
+		Assert.Single(Object.FindObjectsOfType<GameMaster>());
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheVideoBrandingGoesOnToTheMenuAfterItsWait()
 	{
 		Program.Run(Scenes.Named["branding-video"], null, new StringReader("wait 8\nquit\n"), TextWriter.Null);
