@@ -25,13 +25,12 @@ public class PostMissionDecider : MonoBehaviour {
 	public static event PostLevelDecisionHandler PostLevelDecision;
 
 	/// <summary>
-	/// In the tutorial scene a failure raises retry at once, but the coroutine then goes on to show
-	/// the panel anyway.
+	/// In the tutorial scene a failure raises retry at once and shows no panel.
 	/// </summary>
 	IEnumerator activate(bool b){
 		if (Application.loadedLevel == GameMaster.Instance.TutorialSceneIndex && b) {
 			PostLevelDecision (PostLevelDecisionType.retry);
-			yield return true;
+			yield break;
 		}
 		failureRoot.SetActive (true);
 		traverser.SetActive (true);

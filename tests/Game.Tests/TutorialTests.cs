@@ -38,4 +38,18 @@ public class TutorialTests
 		Assert.Equal(8, Application.loadedLevel);
 		Assert.Equal(0, GameMaster.Instance.CurrentMissionIndex);
 	}
+
+	[Fact]
+	public void AFailedTrainingStartsAgainWithoutTheFailurePanel()
+	{
+		Start.Play("wait 18.5\nkey UpArrow\nwait 0.5\nkey Return\nwait 1\nkey Return\nwait 14\nquit\n");
+		GameObject ship = GameMaster.Instance.players[0].gameObject;
+		ship.GetComponent<Destructible>().Hit(1000);
+		Start.Wait(4f);
+		Assert.Null(GameObject.Find("FailurePanel"));
+		Assert.False(Object.FindObjectOfType<PostMissionDecider>().traverser.Active);
+		Start.Until(() => !ship, 10f);
+		Assert.Equal(8, Application.loadedLevel);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }
