@@ -477,6 +477,9 @@ public class GameMaster : MonoBehaviour {
 
     public void ToMenu() {
         playPostActionReview = false;
+        // Leaving a mission without success drops the losses marked in it, as Retry does.
+        wingmenToKillIfSucceed = new List<int>();
+        pilotsToKillIfSucceed = new List<int>();
         ToLevel(2);
     }
 
@@ -491,6 +494,9 @@ public class GameMaster : MonoBehaviour {
 
     public void ToHangar() {
         Debug.Log("To Hangar: currentMission = ..."+currentMission);
+        // NextLevel has applied the losses by now; any other way here drops them, as in ToMenu.
+        wingmenToKillIfSucceed = new List<int>();
+        pilotsToKillIfSucceed = new List<int>();
         // A fresh campaign is moved to mission 1 and saved before the prologue crawl plays; the
         // crawl scene check stops the prologue from starting again while already in the crawl.
         if (currentMission == 0 && Application.loadedLevel != crawlSceneIndex) {
@@ -693,7 +699,7 @@ public class GameMaster : MonoBehaviour {
 
     private void PostMissionDecider_PostLevelDecision(PostLevelDecisionType pa) {
         switch(pa) {
-            case PostLevelDecisionType.retry: ToLevel(Application.loadedLevel); break;
+            case PostLevelDecisionType.retry: Retry(); break;
             case PostLevelDecisionType.next: NextLevel(); break;
             case PostLevelDecisionType.hangar: ToHangar(); break;
             case PostLevelDecisionType.menu: ToMenu(); break;

@@ -109,6 +109,7 @@ public class PostMissionDecider : MonoBehaviour {
 		PlayerFlyer.Hit += PlayerFlyer_Hit;
 		PlayerUIController.TimedOut += PlayerUIController_TimedOut;
 		PlayerUIController.OutOfAmmo += PlayerUIController_OutOfAmmo;
+		traverser.AcceptedOrDeclined += accepted;
 	}
 
 	/// <summary>
@@ -141,7 +142,6 @@ public class PostMissionDecider : MonoBehaviour {
 	void Start ()
 	{
 		failureRoot.SetActive (false);
-		traverser.AcceptedOrDeclined += accepted;
 		texts = new List<SuperTextMesh> ();
 		// Caches each control's text so that activate can rebuild and replay it when the panel
 		// appears.

@@ -129,7 +129,9 @@ public class MissionTests : IDisposable
 	}
 
 	// Each way of losing shows its reason on the failure panel (none for a blown cover), and the decision picked
-	// there (Retry, Next, Hangar, Main menu from the top; Down moves) is carried out by GameMaster.
+	// there (Retry, Next, Hangar, Main menu from the top; Down moves) is carried out by GameMaster. The wingman
+	// falls first: a failed mission left by any of them does not keep him marked for death. Before the death
+	// case, the panel is switched off and on again.
 	[Theory]
 	[InlineData("death", 1, "hold R 0.5\nwait 9\n", "Cause of failure: death.", "", 4)]
 	[InlineData("cover", 2, "wait 6\n", null, "key DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\nkey DownArrow\nwait 0.5\n", 2)]
@@ -138,9 +140,12 @@ public class MissionTests : IDisposable
 	{
 		// Out of ammo: the Wraith (laser 60, missiles 16) empties both weapons, facing away from the targets.
 		Action<GameMaster> wraith = gm => gm.SetShip(2);
+		Action<GameMaster> offAndOn = gm => { GameObject panel = GameObject.Find("PostMission"); panel.SetActive(false); panel.SetActive(true); };
 		if (cause == "ammo")
 			script += string.Concat(Enumerable.Repeat("key X\nwait 0.6\n", 16));
-		string output = Sortie(mission, "wait 11.2\n" + script + "wait 2\n", cause == "ammo" ? wraith : null);
+		Sortie(mission, "wait 11.2\n", cause == "ammo" ? wraith : cause == "death" ? offAndOn : null);
+		UnityEngine.Object.FindObjectsOfType<PilotFlyer>().Single(p => p.GetPilot == GameMaster.Instance.CurrentWingman).GetComponent<Destructible>().Hit(1000);
+		string output = Play(script + "wait 2\n");
 
 		Assert.Contains("FailLabel: MISSION FAILED", output);
 		Assert.Equal(mission, GameMaster.Instance.CurrentMissionIndex);
@@ -155,6 +160,7 @@ public class MissionTests : IDisposable
 		Assert.Contains("scene: " + scene, after);
 		Assert.Equal(scene, Application.loadedLevel);
 		Assert.Equal(mission, GameMaster.Instance.CurrentMissionIndex);
+		Assert.False(GameMaster.Instance.WingmanDeadInAnyWay(GameMaster.Instance.CurrentWingmanID));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
