@@ -125,6 +125,8 @@ public class HangarRunner : MonoBehaviour
 	public void CalcPath()
 	{
 		currentPath = new NavMeshPath();
+		// A new path is walked from its first corner.
+		currentPointOnPath = 0;
 		// Area mask 1 limits the path to the first NavMesh area; requires mark to be set, or this
 		// throws.
 		NavMesh.CalculatePath(base.transform.position, mark.position, 1, currentPath);
