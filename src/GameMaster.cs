@@ -302,7 +302,7 @@ public class GameMaster : MonoBehaviour {
 
     public void SetScreenMode(bool fs) {
         fullScreen = fs;
-        Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, fullScreen);
+        Screen.SetResolution(screenResX, screenResY, fullScreen);
         saveSettings();
     }
 
@@ -719,6 +719,7 @@ public class GameMaster : MonoBehaviour {
     private void MissionController_RequestSong(MissionSong s) {
         if (bgmEvent.isValid()) {
             bgmEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            bgmEvent.release();
         }
         int song = (int)s;
         // Song -1 or an index past the event list stops the current music and plays nothing.
@@ -757,9 +758,13 @@ public class GameMaster : MonoBehaviour {
     private void MissionController_MissionComplete(bool succeeded) {
         if (bgmEvent.isValid()) {
             bgmEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            bgmEvent.release();
         }
         // On success the final-mission sting replaces the normal one; any failure plays eFail.
-        FMODUnity.RuntimeManager.CreateInstance(succeeded ? Instance.LastLevel ? eFinalSuceed : eSucceed : eFail).start();
+        // Released at once: FMOD frees it when it has played out.
+        FMOD.Studio.EventInstance sting = FMODUnity.RuntimeManager.CreateInstance(succeeded ? Instance.LastLevel ? eFinalSuceed : eSucceed : eFail);
+        sting.start();
+        sting.release();
     }
 
     #region Intro-scene
@@ -775,6 +780,7 @@ public class GameMaster : MonoBehaviour {
         if (briefingEvent.isValid()) {
             // Stops at once so two briefing tracks never overlap.
             briefingEvent.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            briefingEvent.release();
         }
         briefingEvent = FMODUnity.RuntimeManager.CreateInstance(songsBriefings[which]);
 

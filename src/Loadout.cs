@@ -14,9 +14,9 @@ public class LoadoutItem {
     public int Ammo { get { return ammo; } }
     public bool Unlocked { get { return unlocked; } }
     /// <summary>
-    /// The value passed in is stored as the unlocked state, so true unlocks.
+    /// True locks the weapon, false unlocks it.
     /// </summary>
-    public void SetLocked(bool b) => unlocked = b;
+    public void SetLocked(bool b) => unlocked = !b;
 }
 [System.Serializable]
 public class Loadout {

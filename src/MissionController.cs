@@ -517,9 +517,8 @@ public class MissionController : MonoBehaviour
 
                 if (targets.Count == 0)
                 {
-                    // This uses unscaled time while timeLastUpdatedMission is stored from
-                    // Time.time. The two agree only while the time scale stays at 1.
-                    if (Time.unscaledTime - timeLastUpdatedMission > 2.0f)
+                    // Game time, as timeLastUpdatedMission is stored from Time.time.
+                    if (Time.time - timeLastUpdatedMission > 2.0f)
                     {
                         advance();
                         advanced = true;

@@ -31,6 +31,9 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
+        // FMOD frees a released instance once it has stopped; the stand-in holds nothing to free.
+        public RESULT release() => isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+
         public RESULT setPitch(float pitch)
         {
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
