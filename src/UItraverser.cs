@@ -226,15 +226,17 @@ public class UITraverser : Traverser{
 
     void getInput()
     {
-        // With allowOtherPlayerInput each player is read in turn and the later player overwrites
-        // the earlier one, so player 1 takes precedence over player 0 when both are read.
+        // With allowOtherPlayerInput every player is read and their input is combined, so an idle
+        // player does not hide another player's move or press.
+        inV = Vector2.zero;
+        accept = decline = false;
         for(int i = 0; i < players.Count; i++)
         {
             if(i == ID || allowOtherPlayerInput)
             {
-                inV = new Vector2(players[i].GetAxisRaw("Hori"), players[i].GetAxisRaw("Vert"));
-                accept = players[i].GetButtonDown("Accept");
-                decline = players[i].GetButtonDown("Decline");
+                inV += new Vector2(players[i].GetAxisRaw("Hori"), players[i].GetAxisRaw("Vert"));
+                accept |= players[i].GetButtonDown("Accept");
+                decline |= players[i].GetButtonDown("Decline");
             }
         }
     }
@@ -312,6 +314,6 @@ public class UITraverser : Traverser{
         if(updateSelf)
             Traverse();
         if(active)
-            timeActive = Time.realtimeSinceStartup - timeActivated;
+            timeActive += Time.unscaledDeltaTime;
     }
 }

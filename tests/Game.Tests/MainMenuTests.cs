@@ -14,6 +14,15 @@ public class MainMenuTests
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
+	// Holds a key for a few frames, then lets the menu settle.
+	static void Tap(KeyCode key)
+	{
+		EngineLoop.SetKey(key, true);
+		Start.Wait(0.05f);
+		EngineLoop.SetKey(key, false);
+		Start.Wait(0.5f);
+	}
+
 	[Fact]
 	public void NewGameSkippingTrainingWalksOffToThePrologueCrawl()
 	{
@@ -45,6 +54,19 @@ public class MainMenuTests
 		Start.Play(ToMenu + "key Return\nwait 1\nkey Return\nwait 8\n", 0, Start.Prefs("{ \"currentMission\": 2 }"));
 		Assert.Equal(BootScene.Hangar, Application.loadedLevel);
 		Assert.Equal(2, GameMaster.Instance.CurrentMissionIndex);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheCursorMovesOnWhenEveryPlayerIsRead()
+	{
+		// The top menu reads every player: player 0's Down and Return still count while player 1 (no keys) is idle.
+		Start.Play(ToMenu, 0, Start.Prefs());
+		SceneKit.Set(Find<UITraverser>("main menu"), "allowOtherPlayerInput", true);
+		Tap(KeyCode.DownArrow);
+		Assert.Equal("Replay a mission", Find<SuperTextMesh>("subtitle").text);
+		Tap(KeyCode.Return);
+		Assert.True(Find<UITraverser>("level select").Active);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

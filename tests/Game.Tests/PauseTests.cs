@@ -58,6 +58,17 @@ public class PauseTests
 	}
 
 	[Fact]
+	public void AReturnPressedAsThePauseOpensIsIgnoredAfterAnEarlierPauseToo()
+	{
+		// The first pause (and its resume) leaves game time a second behind real time; Return two frames
+		// after the second Escape is within the menu's 0.1 s guard, so the game stays paused.
+		Start.Play(ToMission1 + Pause + Pause + "key Escape\nkey Return\nwait 0.5\n", 0, Start.Prefs(Save));
+		Assert.Equal(0.00001f, Time.timeScale);
+		Assert.True(Object.FindObjectOfType<PauseController>().canvas.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void RetryReloadsTheMissionsScene()
 	{
 		string screen = Start.Play(ToMission1 + Pause + "key DownArrow\nwait 0.5\nkey Return\nwait 10\n", 0, Start.Prefs(Save));
