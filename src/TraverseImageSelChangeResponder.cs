@@ -12,6 +12,10 @@ public class TraverseImageSelChangeResponder : MonoBehaviour {
 		ui.Traversed += traversed;
 	}
 
+	void OnDisable(){
+		ui.Traversed -= traversed;
+	}
+
 	void Start(){
 		normalColor = img.color;
 	}

@@ -122,9 +122,14 @@ public class TraverseTextSelChangeResponder : MonoBehaviour
 
 	void OnEnable()
     {
-		// Subscribes on every enable and never unsubscribes, so each re-enable adds one more
-		// handler to menu.Traversed.
+		// Subscribes on every enable; OnDisable unsubscribes, so a re-enable or a destroy leaves no
+		// extra handler on menu.Traversed.
 		menu.Traversed += selectionChanged;
+    }
+
+	void OnDisable()
+    {
+		menu.Traversed -= selectionChanged;
     }
 
 	void selectionChanged(UITraverser u, UIControlItem current)

@@ -1,8 +1,9 @@
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
 using Xunit;
 
-// The main menu (scene 2), played from the start: its paths to other scenes, Continue on a first run, the options.
+// The main menu (scene 2), played from the start: its paths to other scenes, Continue on a first run, the cursor, the options.
 public class MainMenuTests
 {
 	// Boot and branding reach the menu at about 17.7 s; then the cursor sits on Campaign.
@@ -58,7 +59,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void TheCursorMovesOnWhenEveryPlayerIsRead()
+	public void TheCursorMovesOnWhenEveryPlayerIsReadOrAnItemsLabelIsGone()
 	{
 		// The top menu reads every player: player 0's Down and Return still count while player 1 (no keys) is idle.
 		Start.Play(ToMenu, 0, Start.Prefs());
@@ -67,6 +68,16 @@ public class MainMenuTests
 		Assert.Equal("Replay a mission", Find<SuperTextMesh>("subtitle").text);
 		Tap(KeyCode.Return);
 		Assert.True(Find<UITraverser>("level select").Active);
+
+		// Exit's label and highlight destroyed: Down reaches Level select, lit, and no handler of theirs runs.
+		Start.Play(ToMenu, 0, Start.Prefs());
+		var exit = GameObject.Find("main_exit");
+		Object.Destroy(exit.GetComponentInChildren<Text>().gameObject);
+		Object.Destroy(exit.GetComponentInChildren<Image>().gameObject);
+		Start.Wait(0.1f);
+		Tap(KeyCode.DownArrow);
+		Assert.Equal("Replay a mission", Find<SuperTextMesh>("subtitle").text);
+		Assert.Equal(Color.yellow, GameObject.Find("main_levelSelect").GetComponentInChildren<Image>().color);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
