@@ -36,7 +36,7 @@ public class TraverseTextSelChangeResponder : MonoBehaviour
 			if (!control.AllowPress && text)
             {
 				text.enabled = false;
-				text.color = normalState.outlineColor;
+				text.color = normalState.color;
 				return;
             }
 			if (text)

@@ -91,8 +91,8 @@ public class UITraverser : Traverser{
     void  advance(Dir d)
     {        
         // Navigation is ignored for timeBeforeFirstAcceptAllowed seconds after activation,
-        // measured on scaled time.
-        if (Time.time - timeActivated < timeBeforeFirstAcceptAllowed)
+        // measured on scaled time; the initial selection (Dir.none) always goes through.
+        if (d != Dir.none && Time.time - timeActivated < timeBeforeFirstAcceptAllowed)
             return;
         
         UIControlItem c = null;
@@ -265,8 +265,9 @@ public class UITraverser : Traverser{
     {
         alreadyAccepted = false;
         players = new List<Player>();
-        // Always takes Rewired players 0 and 1, so this assumes at least two players are set up.
-        for (int i = 0; i < 2; i++)
+        // Takes Rewired players 0 and 1, and up to this traverser's ID, so this assumes at least
+        // that many players are set up.
+        for (int i = 0; i < Mathf.Max(2, ID + 1); i++)
         {
             players.Add(ReInput.players.GetPlayer(i));
         }
