@@ -220,10 +220,12 @@ public class JusticeRayFirer : MonoBehaviour
 
 	private IEnumerator justiceRayRoutine()
 	{
-		yield return StartCoroutine(prepareTheJusticeRay((Random.value < 0.5f) ? JusticeRayConfig.antiAir : JusticeRayConfig.antiDepth));
+		// The opening order repeats: an attack stance and its burn, 2 s, then neutral and its rest.
+		state = ((Random.value < 0.5f) ? JusticeRayConfig.antiAir : JusticeRayConfig.antiDepth);
+		yield return StartCoroutine(prepareTheJusticeRay(state));
 		yield return new WaitForSeconds(2f);
 		yield return StartCoroutine(prepareTheJusticeRay(JusticeRayConfig.neutral));
-		advanceState();
+		StartCoroutine(justiceRayRoutine());
 		yield return new WaitForSeconds(0f);
 	}
 

@@ -204,12 +204,17 @@ public class SetPieceTests : IDisposable
 		Assert.Equal(first == JusticeRayConfig.antiDepth, ray.telegraphBelow.activeSelf);
 		Start.Wait(12);   // 5.5 s to move, 5 s to raise the antennae, then a 3 s burn
 		Assert.True(ray.lightOfJustice.enabled);
+		Assert.True((first == JusticeRayConfig.antiAir ? ray.deathColAA : ray.deathColDepths).enabled);   // the stance's death volume
 		Start.Wait(3);
 		Assert.False(ray.lightOfJustice.enabled);
-		Start.Wait(35);
-		Assert.Equal(new[] { first, JusticeRayConfig.neutral, JusticeRayConfig.neutral }, stances.Select(s => s.stance));
+		Start.Until(() => stances.Count == 4, 50);   // then the order repeats
+		Assert.Equal(new[] { first, JusticeRayConfig.neutral }, stances.Take(2).Select(s => s.stance));
+		Assert.NotEqual(JusticeRayConfig.neutral, stances[2].stance);
+		Assert.Equal(JusticeRayConfig.neutral, stances[3].stance);
 		Assert.Equal(15.5f, stances[1].at, 0);
 		Assert.InRange(stances[2].at - stances[1].at, 20f, 29.1f);   // neutral: 4.5 + 5.5 s of moves, a rest of 10 to 19 s, each wait ending on a frame
+		Assert.Equal(15.5f, stances[3].at - stances[2].at, 0);
+		Start.Wait(5);   // neutral takes the telegraphs down with its move, 4.5 s in
 		Assert.False(ray.telegraphAA.activeSelf || ray.telegraphBelow.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
