@@ -56,7 +56,7 @@ public class ESurfaceBomber : EnemyBase
         if (bombing)
         {
             // Three drops followed by a 2 s pause end the bombing run. The bomber then heads for a
-            // point 2000 to 3000 units off on both x and z, at height 1000.
+            // point 2000 to 3000 units off on both x and z, at height 1000, from this frame on.
             if (dropped>=3 && Time.time - timeFinishedDropping > 2)
             {
                 bombing = false;
@@ -66,7 +66,7 @@ public class ESurfaceBomber : EnemyBase
             }
 
             // Above 1500 the bomber noses down before it aligns to the target.
-            if (Trans.position.y > 1500)
+            else if (Trans.position.y > 1500)
             {
                 aligned = false;
                 Trans.forward = Vector3.Lerp(Trans.forward, Vector3.down, Time.deltaTime * 3);
@@ -101,7 +101,7 @@ public class ESurfaceBomber : EnemyBase
 
             if ((target - me.Trans.position).magnitude < 10) //if close to target area
             {
-                bombing = true;
+                setTarget();
             }
         }
 

@@ -109,6 +109,30 @@ public class SetPieceTests : IDisposable
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	// After three charges and a 2 s pause it pulls away 2000-3000 off on x and z, then comes back for three more.
+	[Fact]
+	public void TheSurfaceBomberPullsAwayAfterThreeChargesAndComesBackForMore()
+	{
+		ToObjective2OfMission1();
+		var bomber = Object.FindObjectOfType<ESurfaceBomber>();
+		GameObject telegraph = Object.FindObjectOfType<E_DepthCharge>().sonarTelegraph;
+		int drops = 0;
+		bool shown = false;
+		float farthest = 0;
+		Start.Until(() =>
+		{
+			if (telegraph.activeSelf && !shown)
+				drops++;
+			shown = telegraph.activeSelf;
+			Vector3 off = bomber.transform.position - bomber.locker.Target.transform.position;
+			if (drops == 3)
+				farthest = Mathf.Max(farthest, new Vector2(off.x, off.z).magnitude);
+			return drops == 4;
+		}, 40);
+		Assert.InRange(farthest, 2000, 4300);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	[Fact]
 	public void AnAceShotDownStaysDeadOnceTheMissionIsWon()
 	{
