@@ -136,9 +136,8 @@ public class DestructibleComposite : MonoBehaviour
         destroyedParts++;
         if (destroyedParts == parts.Count)
         {
-            // ReferenceEquals checks for a real null only. A destroyed Unity object that still has
-            // a reference passes this check.
-            if (!ReferenceEquals(criticalPart, null))
+            // Unity's null check, so a missing or already destroyed critical part is skipped.
+            if (criticalPart)
             {
                 criticalPart.Destroyed(false);
             }

@@ -176,6 +176,20 @@ public class SetPieceTests : IDisposable
 	}
 
 	[Fact]
+	public void TheBlockadeStillFallsWhenItsBridgeIsAlreadyGone()
+	{
+		Fly(1, 0);
+		Object.Destroy(GameObject.Find("BLOCKADE BRIDGE"));
+		Start.Wait(0.1f);
+		Kill(D("BLOCKADE GUN A"));
+		Kill(D("BLOCKADE GUN B"));
+		Start.Wait(3);
+		Assert.Single(log, "composite destroyed()");
+		Assert.Null(GameObject.Find("blockade"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TheTrenchGateGoesDownThenUpThenItsWeakLinkSlidesOut()
 	{
 		Fly(2, 0);
