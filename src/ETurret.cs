@@ -16,10 +16,8 @@ public class ETurret : EnemyBase
         SelfLock = true;
 
         RaycastHit hit;
-        // The turret is snapped to the ground under it, on layer 9. The ray starts 1000 up but
-        // only reaches 100 units, so it only hits something 900 to 1000 units below the start
-        // point.
-        if (Physics.Raycast(transform.position + Vector3.up * 1000, Vector3.down, out hit,100,1<<9))
+        // The turret is snapped to the ground on layer 9 found from 1000 above it to 1000 below it.
+        if (Physics.Raycast(transform.position + Vector3.up * 1000, Vector3.down, out hit,2000,1<<9))
         {
             transform.position = hit.point;
         }

@@ -44,6 +44,17 @@ public class WorldTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	// A gun emplacement wakes on the ground (layer 9) within 1000 of it, above or below.
+	[Fact]
+	public void ATurretIsSnappedToTheGroundUnderIt()
+	{
+		var ground = new GameObject("ground") { layer = 9 };
+		ground.AddComponent<BoxCollider>();
+		ground.transform.localScale = new Vector3(1000, 100, 1000);
+		Destructible gun = MissionScene.Turret("gun", new Vector3(0, 300, 0), false);
+		Assert.Equal(50, gun.transform.position.y, 3);
+	}
+
 	[Fact]
 	public void PathGoesAroundAClosedCell()
 	{
