@@ -63,7 +63,7 @@ public class ParticleShooter : Shooter
                             Destructible d = hit.transform.GetComponent<Destructible>();
                             if (d)
                             {
-                                d.Hit(1, layer);
+                                d.Hit((int)damage, layer);
                             }
                         }
                     }
@@ -78,7 +78,7 @@ public class ParticleShooter : Shooter
                             Destructible d = hit.transform.GetComponent<Destructible>();
                             if (d)
                             {
-                                d.Hit(1, layer);
+                                d.Hit((int)damage, layer);
                             }
                         }
                     }
@@ -89,7 +89,7 @@ public class ParticleShooter : Shooter
                             Destructible d = hit.transform.GetComponent<Destructible>();
                             if (d)
                             {
-                                d.Hit(1, layer);
+                                d.Hit((int)damage, layer);
                             }
                         }
                     }

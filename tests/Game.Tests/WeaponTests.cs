@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Damage by tag, the Pooler and the Shooter, built as objects and run through the engine loop.
+// Damage by tag, the Pooler, the Shooter and the beam, built as objects and run through the engine loop.
 public class WeaponTests
 {
 	const float Frame = 1f / 60f;
@@ -96,6 +96,33 @@ public class WeaponTests
 		Assert.All(shots, b => Assert.Equal(10, b.layer));
 		Assert.All(shots, b => Assert.True(Vector3.Angle(b.transform.forward, s.target.position - b.transform.position) < 0.1f));
 		Assert.Equal(4, s.Ammo);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// A beam deals its damage at each frame it hits, while Fire1 (Z) is held.
+	[Fact]
+	public void ABeamHitDealsTheBeamsDamage()
+	{
+		var target = new GameObject("target") { layer = 8 };
+		target.AddComponent<BoxCollider>();
+		target.transform.position = new Vector3(0, 0, 50);
+		var d = target.AddComponent<Destructible>();
+		d.SetHP(100);
+		var beam = new GameObject("beam").AddComponent<ParticleShooter>();
+		beam.shootPoints = new[] { beam.transform };
+		beam.weaponParticles = new ParticleSystem[0];
+		beam.useRayInstead = true;
+		beam.checkBox = new Vector3(1, 1, 100);
+		beam.hitMask = 1 << 8;
+		beam.damage = 3;
+		beam.Ammo = 10;
+		beam.layer = 10;
+		EngineLoop.SetKey(KeyCode.Z, true);
+		Start.Wait(Frame);
+		beam.Shoot();
+		EngineLoop.SetKey(KeyCode.Z, false);
+		Start.Wait(Frame);
+		Assert.Equal(100 - 3, d.HP);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
