@@ -15,9 +15,15 @@ public class ShootOnDisable : MonoBehaviour
 	{
 		if ((bool)auto)
 		{
-			// Subscribes on every enable and never unsubscribes, so each re-enable adds another
-			// handler.
 			auto.Died += died;
+		}
+	}
+
+	private void OnDisable()
+	{
+		if ((bool)auto)
+		{
+			auto.Died -= died;
 		}
 	}
 

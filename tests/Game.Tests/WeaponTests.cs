@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Damage by tag, the Pooler, the Shooter and the beam, built as objects and run through the engine loop.
+// Damage by tag, the Pooler, the Shooter, the beam and the death volley, built as objects and run through the engine loop.
 public class WeaponTests
 {
 	const float Frame = 1f / 60f;
@@ -123,6 +123,26 @@ public class WeaponTests
 		EngineLoop.SetKey(KeyCode.Z, false);
 		Start.Wait(Frame);
 		Assert.Equal(100 - 3, d.HP);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// A pooled mover's ShootOnDisable fires its shooters once at each death, however often the mover comes back.
+	[Fact]
+	public void AMoverFiresItsDeathVolleyOncePerDeath()
+	{
+		new GameObject("movers").AddComponent<AutoMoveManager>();
+		Shooter s = MakeShooter(5, 1f);
+		var mover = new GameObject("mover");
+		mover.SetActive(false);   // set up before it wakes, as a scene's object is
+		AutoMove am = mover.Add<AutoMove>("lifeTime", 0.1f, "explodeOnDeath", false);
+		mover.Add<ShootOnDisable>("auto", am, "shooters", new[] { s });
+		mover.SetActive(true);
+		Start.Wait(0.2f);
+		Assert.Equal(1, Count("bullet"));
+		Assert.False(mover.activeSelf);
+		mover.SetActive(true);
+		Start.Wait(0.2f);
+		Assert.Equal(2, Count("bullet"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
