@@ -321,7 +321,7 @@ public class Destructible : MonoBehaviour, IDestructible
 
             yield return new WaitForSeconds(0.5f);
 
-            if (RequestedExplosion != null)
+            if (RequestedExplosion != null && explosionPoints.Length > 0)
                 RequestedExplosion(transform.position + explosionPoints[0], finalExplosionSize);
         }
 
@@ -479,17 +479,17 @@ public class Destructible : MonoBehaviour, IDestructible
 
         setSonarIndic(false);
 
-        // trans is assigned in Start, so this requires Start to have run. Tags are cleared on self
-        // and parent before any event fires.
-        if(trans.parent && trans.parent.gameObject.CompareTag("ObjectiveTarget"))
+        // Trans also works before Start has run. Tags are cleared on self and parent before any
+        // event fires.
+        if(Trans.parent && Trans.parent.gameObject.CompareTag("ObjectiveTarget"))
         {
-            trans.parent.gameObject.tag = "Untagged";
+            Trans.parent.gameObject.tag = "Untagged";
         }
 
         if (gameObject.tag == "ObjectiveTarget")
         {
-            if(trans.parent)
-                trans.parent.gameObject.tag = "Untagged";
+            if(Trans.parent)
+                Trans.parent.gameObject.tag = "Untagged";
 
             gameObject.tag = "Untagged";
         }

@@ -193,9 +193,8 @@ public class DestructibleComposite : MonoBehaviour
         {
             for (int i = 0; i < explosionPoints.Length; i++)
             {
-                // Gizmo positions ignore rotation, unlike the runtime explosions, so they only
-                // match when the entity is unrotated.
-                Gizmos.DrawSphere(transform.position + explosionPoints[i], 1); // number = size of sphere! (0.1 = 0.2sq sphere)
+                // Rotated with the entity, as the runtime explosions are.
+                Gizmos.DrawSphere(transform.position + transform.rotation * explosionPoints[i], 1); // number = size of sphere! (0.1 = 0.2sq sphere)
             }
         }
     }

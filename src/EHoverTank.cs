@@ -27,9 +27,9 @@ public class EHoverTank : EnemyBase
 
     protected override void OnEnable()
     {
-        // Clearing destroyed lets a pooled tank come back upright and not sinking. beached is not
-        // reset here.
+        // Clearing destroyed and beached lets a pooled tank come back upright and sink again.
         destroyed = false;
+        beached = false;
     }
 
     public override void UpdateMe()

@@ -47,20 +47,20 @@ public class ExplosionSequence : MonoBehaviour
     {
         if (!active) return;
 
-        // The lerp uses deltaTime as its t, so the delay stays close to the start value instead of
-        // easing toward the end value.
-        delay = Mathf.Lerp(startEndExplosionDelay.x, startEndExplosionDelay.y, Time.deltaTime);
+        // The delay eases from the start value to the end value over the first second after
+        // activation.
+        delay = Mathf.Lerp(startEndExplosionDelay.x, startEndExplosionDelay.y, Time.time - timeActivated);
 
         if (Time.time - timeLastExplosion > delay * explosionDelayFactor)
         {
             timeLastExplosion = Time.time;
 
-            // Every point in the current ring goes off together with the same serialized size, and
-            // the element's own size is not used. An empty explosionPoints array fails here.
+            // Every point in the current ring goes off together with that element's size. An empty
+            // explosionPoints array fails here.
             for (int i = 0; i < explosionPoints[pointsIndex].points.Length; i++)
             {
                 Debug.Log("Trying to explode");
-                Explode?.Invoke(explosionPoints[pointsIndex].points[i].position, explosionSize);
+                Explode?.Invoke(explosionPoints[pointsIndex].points[i].position, explosionPoints[pointsIndex].size);
             }
             pointsIndex = (pointsIndex + 1) % explosionPoints.Length;
 

@@ -112,8 +112,7 @@ public class NPCManager : MonoBehaviour
         bool needsTrim = false;
         for (int i = 0; i < units.Count; i++)
         {
-            // A destroyed unit stays in the list: TrimExcess only shrinks capacity and removes no
-            // entries.
+            // A destroyed unit is skipped here and removed from the list after the loop.
             if (units[i] == null)
             {
                 needsTrim = true;
@@ -266,6 +265,7 @@ public class NPCManager : MonoBehaviour
         }
         if (needsTrim)
         {
+            units.RemoveAll(u => u == null);
             units.TrimExcess();
         }
     }

@@ -39,7 +39,7 @@ public class Submersible : MonoBehaviour
 	private void Start()
 	{
 		// Starting inside water counts as an entry; otherwise listeners are told it is airborne.
-		Collider[] array = Physics.OverlapSphere(base.transform.position, 5f, 512);
+		Collider[] array = Physics.OverlapSphere(base.transform.position, 5f, 1 << 28);
 		if (array != null)
 		{
 			if (array.Length != 0)
