@@ -58,6 +58,7 @@ public class AutoMove : MonoBehaviour
     public static event LockUpdate UpdateLock;
 
     bool touched;
+    bool lockAnnounced;
 
     public Transform Trans
     {
@@ -113,8 +114,8 @@ public class AutoMove : MonoBehaviour
             }
         }
         // Layer 12 projectiles with a target announced a lock in OnEnable, so the lock is released
-        // here.
-        if (gameObject.layer == 12 && target && UpdateLock != null)
+        // here, even when the target has since been dropped.
+        if (lockAnnounced && UpdateLock != null)
         {
             UpdateLock(this, false);
         }
@@ -156,8 +157,8 @@ public class AutoMove : MonoBehaviour
                 die();
             }
             // Speed reaches maxVel at two-thirds of the lifetime, e.g. 3 s lifetime gives the full
-            // speed at 2 s.
-            if(maxVel != Vector3.negativeInfinity)
+            // speed at 2 s. Equals, as == never holds for infinite vectors.
+            if(!maxVel.Equals(Vector3.negativeInfinity))
                 vel = Vector3.Lerp(initVel, maxVel, Mathf.Clamp01(timePercent * 1.5f));
             
         }
@@ -192,7 +193,7 @@ public class AutoMove : MonoBehaviour
 
     void move()
     {
-        if (vel == Vector3.negativeInfinity || vel == Vector3.positiveInfinity)
+        if (vel.Equals(Vector3.negativeInfinity) || vel.Equals(Vector3.positiveInfinity))
             return;
         me.Translate(vel * Time.deltaTime, space);
     }
@@ -202,12 +203,15 @@ public class AutoMove : MonoBehaviour
         // lastPos must be taken before moving so the sphere cast covers this frame's path.
         lastPos = me.position;
         tic();
+        // A projectile that died of old age this tick is neither moved nor swept again.
+        if (!gameObject.activeSelf)
+            return;
         move();
         if (gameObject.layer == 10 || gameObject.layer == 11 || checkForMissedCollisions)
         {
             // A sweep from the old position catches colliders that a fast projectile passed
             // through between frames.
-            if (Physics.SphereCast(me.position, 1f, me.position - lastPos, out h, (me.position - lastPos).magnitude, invIgnore))
+            if (Physics.SphereCast(lastPos, 1f, me.position - lastPos, out h, (me.position - lastPos).magnitude, invIgnore))
             {
                 Collider c = h.transform.GetComponent<Collider>();
                 if (c)
@@ -249,7 +253,7 @@ public class AutoMove : MonoBehaviour
         lt = 0;
         touched = false;
         // A negativeInfinity initVel keeps whatever velocity was left from before.
-        if (initVel != Vector3.negativeInfinity)
+        if (!initVel.Equals(Vector3.negativeInfinity))
         {
             vel = initVel;
         }
@@ -265,7 +269,8 @@ public class AutoMove : MonoBehaviour
         {
             target = targeter.AquireTarget(true);
         }
-        if (gameObject.layer == 12 && target)
+        lockAnnounced = gameObject.layer == 12 && target;
+        if (lockAnnounced)
         {
             if (sonarRenderer)
             {

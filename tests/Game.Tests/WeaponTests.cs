@@ -1,8 +1,10 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Damage by tag, the Pooler, the Shooter, the beam and the death volley, built as objects and run through the engine loop.
+// Damage by tag, the Pooler, the Shooter and its shots, the beam and the death volley, built as objects and run through the engine loop.
 public class WeaponTests
 {
 	const float Frame = 1f / 60f;
@@ -144,5 +146,60 @@ public class WeaponTests
 		Start.Wait(0.2f);
 		Assert.Equal(2, Count("bullet"));
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// A shot's prefab (AutoMove), after a fresh boot: its GameMaster, and its AutoMoveManager that ticks every shot.
+	static GameObject Shot(params object[] fields)
+	{
+		Scenes.Install(new TextScreen(TextWriter.Null, false));
+		EngineLoop.PrefsFile = null;
+		EngineLoop.LoadScene(0);
+		Start.Wait(0.1f);
+		var shot = EngineLoop.Prefab(new GameObject("shot"));
+		shot.AddComponent<BoxCollider>().isTrigger = true;
+		shot.Add<AutoMove>(fields);
+		return shot;
+	}
+
+	// Without a maxVel (its "no ramp" default) a shot keeps its initial speed.
+	[Fact]
+	public void AShotWithoutASpeedRampFliesAtItsInitialSpeed()
+	{
+		GameObject shot = Shot("initVel", new Vector3(0, 0, 100));
+		Shooter s = MakeShooter(5, 1f);
+		s.Bullet = shot;
+		Start.Wait(Frame);
+		s.Shoot();
+		Start.Wait(0.5f);
+		Assert.InRange(EngineLoop.AllObjects.Single(g => g.name == "shot(Clone)").transform.position.z, 45f, 55f);
+	}
+
+	// An enemy missile (layer 12) that finds a target ahead announces its lock, and releases it when it dies,
+	// also when the target has left its cone by then.
+	[Fact]
+	public void AnEnemyMissilesLockIsReleasedAtItsEnd_AfterItLostItsTarget()
+	{
+		GameObject missile = Shot("initVel", new Vector3(0, 0, 100), "maxVel", new Vector3(0, 0, 100), "lifeTime", 1f);
+		var prey = new GameObject("prey") { layer = 17 };
+		prey.AddComponent<BoxCollider>();
+		prey.transform.position = new Vector3(0, 0, 800);
+		missile.layer = 12;
+		SceneKit.Set(missile.GetComponent<AutoMove>(), "targeter", missile.Add<SetTargetToNearby>("radius", 1000f, "checkMask", (LayerMask)(1 << 17)));
+		var heard = new List<bool>();
+		AutoMove.LockUpdate listen = (a, locking) => heard.Add(locking);
+		AutoMove.UpdateLock += listen;
+		try
+		{
+			Object.Instantiate(missile);
+			Start.Wait(Frame);
+			prey.transform.position = new Vector3(3000, 0, 800);
+			Start.Wait(1.2f);
+			Assert.Equal(new[] { true, false }, heard);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			AutoMove.UpdateLock -= listen;
+		}
 	}
 }
