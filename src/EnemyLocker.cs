@@ -53,9 +53,12 @@ public class EnemyLocker : MonoBehaviour
 
     public void SetTarget(Destructible d)
     {
-        // Null clears the lock and tells listeners at once.
+        // Null clears the lock and tells listeners at once; any target must come into the active
+        // cone again to raise its lock.
         locked = (d != null);
         target = d;
+        activeTargeting = false;
+        activeTarget = null;
         if (!d)
         {
             EnemyLockedOn?.Invoke(me, null);
@@ -93,6 +96,7 @@ public class EnemyLocker : MonoBehaviour
         else if (locked)
         {
             locked = false;
+            activeTargeting = false;
             activeTarget = null;
             if (EnemyLockedOn != null)
                 EnemyLockedOn(me, null);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -229,5 +230,40 @@ public class MissionTests : IDisposable
 		Assert.Equal(2, Regex.Matches(after, "advancing mission").Count);
 		Assert.Single(Regex.Matches(after, "Objective Ranking"));
 		Assert.DoesNotContain("FailLabel", output);
+	}
+
+	// A gun's EnemyLocker, given a target as NPCManager gives a unit's, tells each time the target comes ahead within
+	// its 1000 range: again after the target left that range, and at once for a new target.
+	[Fact]
+	public void AnEnemyLockerTellsItsActiveLockAgain_AfterTheTargetLeftRange_AndForANewTarget()
+	{
+		Sortie(1, "wait 11.2\n");
+		Destructible gun = GameObject.Find("BLOCKADE GUN A").GetComponent<Destructible>(), ship = GameMaster.Instance.players[0].Me;
+		Destructible wingman = UnityEngine.Object.FindObjectsOfType<PilotFlyer>().Single(p => p.Me.unitType == UnitType.allies).Me;
+		EnemyLocker locker = gun.GetComponent<EnemyLocker>();
+		var heard = new List<Destructible>();
+		EnemyLocker.EnemyLock listen = (unit, to) => { if (unit == gun) heard.Add(to); };
+		EnemyLocker.EnemyLockedOn += listen;
+		try
+		{
+			Vector3 ahead = gun.transform.position + Vector3.forward * 500;
+			ship.transform.position = ahead;
+			locker.SetTarget(ship);
+			Play("wait 0.1\n");
+			ship.transform.position = ahead + Vector3.forward * 1000;
+			Play("wait 0.1\n");
+			ship.transform.position = ahead;
+			Play("wait 0.1\n");
+			wingman.transform.position = ahead + Vector3.right * 100;
+			locker.SetTarget(wingman);
+			Play("wait 0.1\n");
+
+			Assert.Equal(new[] { ship, null, ship, wingman }, heard);
+			Assert.Same(wingman, locker.ActiveTarget);
+		}
+		finally
+		{
+			EnemyLocker.EnemyLockedOn -= listen;
+		}
 	}
 }
