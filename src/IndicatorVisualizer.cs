@@ -236,9 +236,9 @@ public class IndicatorVisualizer : MonoBehaviour
             }
             else
             {
-                // lockedOn(null) fires only when a lock actually existed, so listeners don't hear
-                // a release on every empty search.
-                if (lockedOn != null && lockedD)
+                // lockedOn(null) fires only when a lock actually existed (a destroyed unit's too), so
+                // listeners don't hear a release on every empty search.
+                if (lockedOn != null && !ReferenceEquals(lockedD, null))
                 {
                     lockedOn(null);
                 } 
@@ -393,6 +393,12 @@ public class IndicatorVisualizer : MonoBehaviour
             {
                 indics[lockedD.ID].Refresh();
             }
+        }
+        else
+        {
+            // No lock, or the locked unit was destroyed: no line and nothing in range.
+            inLockRange = false;
+            lineToTarget.enabled = false;
         }
 
         // Lock search runs after markers update, so a lock gained this frame is first drawn next

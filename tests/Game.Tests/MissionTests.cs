@@ -232,6 +232,24 @@ public class MissionTests : IDisposable
 		Assert.DoesNotContain("FailLabel", output);
 	}
 
+	[Fact]
+	public void SinkingTheOnlyLockedUnitTakesDownTheLineToIt_AndLeavesLockRange()
+	{
+		// The ship 2000 east of blockade gun B, heading west at it: C locks it, nothing else lies in the cone.
+		Sortie(1, "wait 11.2\n");
+		GameMaster.Instance.players[0].transform.SetPositionAndRotation(new Vector3(2000, -300, 9000), Quaternion.Euler(0, -90, 0));
+		IndicatorVisualizer lockOn = GameMaster.Instance.players[0].Visualizer;
+		Play("key C\nwait 0.1\n");
+		Assert.True(lockOn.lineToTarget.enabled);
+		var heard = new List<bool>();
+		lockOn.enteredExitedRange += heard.Add;
+		string output = Play(Volley);
+
+		Start.InOrder(output, "target: BLOCKADE GUN B", "hit status: SUNK");
+		Assert.Equal(new[] { false }, heard);
+		Assert.False(lockOn.lineToTarget.enabled);
+	}
+
 	// A gun's EnemyLocker, given a target as NPCManager gives a unit's, tells each time the target comes ahead within
 	// its 1000 range: again after the target left that range, and at once for a new target.
 	[Fact]
