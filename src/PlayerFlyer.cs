@@ -36,16 +36,19 @@ public class PlayerFlyer : EnemyBase {
     public static event PlayerHitNotif Hit;
 
     /// <summary>
-    /// Setting this subscribes to lockedOn; OnEnable subscribes again if a visualizer is already
-    /// assigned, so assigning after enable adds a second handler.
+    /// Setting this moves the lockedOn handler from the old visualizer to the new one; while
+    /// disabled, OnEnable subscribes it instead.
     /// </summary>
     public IndicatorVisualizer Visualizer {
         get {
             return visualizer;
         }
         set {
-            visualizer = value;
             if (visualizer) {
+                visualizer.lockedOn -= Locker_lockedOn;
+            }
+            visualizer = value;
+            if (visualizer && isActiveAndEnabled) {
                 visualizer.lockedOn += Locker_lockedOn;
             }
         }
@@ -381,9 +384,7 @@ public class PlayerFlyer : EnemyBase {
             fire2Hold = player.GetButton("Fire2");
 
             if (fire1 || fire2) {
-                // Invoked without a null check, so this throws if nothing is subscribed to
-                // FiredWeapon.
-                FiredWeapon.Invoke(playerID);
+                FiredWeapon?.Invoke(playerID);
             }
         }
 
@@ -709,12 +710,12 @@ public class PlayerFlyer : EnemyBase {
             }
         }
 
-        // The tutorial clamps the ship inside ±24000; elsewhere leaving ±25000 destroys it. &&
-        // binds before ||, so the x test ignores receivedFirstUpdate.
+        // The tutorial clamps the ship inside ±24000; elsewhere leaving ±25000 destroys it, once
+        // the first objective update has come.
         if (Application.loadedLevel == GameMaster.Instance.TutorialSceneIndex) {
             Trans.position = new Vector3(Mathf.Clamp(Trans.position.x, -24000, 24000), Trans.position.y, Mathf.Clamp(Trans.position.z, -24000, 24000));
         }
-        else if (Mathf.Abs(transform.position.x) > 25000 || Mathf.Abs(transform.position.z) > 25000 && receivedFirstUpdate) {
+        else if ((Mathf.Abs(transform.position.x) > 25000 || Mathf.Abs(transform.position.z) > 25000) && receivedFirstUpdate) {
             me.Destroyed(true);
         }
 
