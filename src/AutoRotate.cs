@@ -9,7 +9,8 @@ public class AutoRotate : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // Dividing by timeScale cancels slow motion; a timeScale of 0 makes this divide by zero.
-        transform.Rotate(rotAngle*Time.deltaTime / ((timeIndependent) ? Time.timeScale : 1), space);
+        // Time-independent rotation runs on unscaled time, so slow motion and a timeScale of 0 don't
+        // slow or stop it.
+        transform.Rotate(rotAngle*((timeIndependent) ? Time.unscaledDeltaTime : Time.deltaTime), space);
 	}
 }
