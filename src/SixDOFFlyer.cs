@@ -311,7 +311,6 @@ public class SixDOFFlyer : PlayerControlled
 			ScrapingOffset = hitInfo.normal;
 			flag = true;
 		}
-		scraping = flag;
 		if (lockHeading)
 		{
 			vel += Vector3.down * gravSpeed * Time.deltaTime;
@@ -328,6 +327,7 @@ public class SixDOFFlyer : PlayerControlled
 			scrapePoint = hitInfo.point;
 			flag = true;
 		}
+		scraping = flag;
 		lastPos = me.position;
 		// Submerged, velocity decays toward zero; airborne, it drifts slowly toward a downward
 		// fall at gravSpeed.
@@ -343,6 +343,7 @@ public class SixDOFFlyer : PlayerControlled
 
 	public void Fly(bool trackTarget = false)
 	{
+		trackingThisFrame = trackTarget;
 		if (sub != null)
 		{
 			// Does nothing without a Submersible on the same object.
@@ -354,6 +355,7 @@ public class SixDOFFlyer : PlayerControlled
 
 	public void Steer(bool trackTarget = false)
 	{
+		trackingThisFrame = trackTarget;
 		// Input builds inertia, which the decay below bleeds off each frame.
 		pitchInertia += pitch * Time.deltaTime;
 		yawInertia += yaw * Time.deltaTime;
