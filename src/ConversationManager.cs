@@ -95,6 +95,7 @@ public class ConversationManager : MonoBehaviour {
 
     private void PilotFlyer_PilotKilled(Pilot killed)
     {
+        if (GameMaster.Instance.CurrentWingmanID < 0) { return; }
         WingmanStinger?.Invoke(WingmanStingerType.killedAce, GameMaster.Instance.Squadron[GameMaster.Instance.CurrentWingmanID]);
     }
 
@@ -108,6 +109,7 @@ public class ConversationManager : MonoBehaviour {
         spiked = true;
         if (mc.CurrentMission.Chatter == null) { return; }
         if (mc.CurrentMission.Chatter.convo == null) { return; }
+        if (mc.CurrentMission.Chatter.objectiveChatter == null) { return; }
         ArrivedAtPlot?.Invoke(mc.CurrentMission.Chatter.objectiveChatter.chatter[0], true);
     }
 
@@ -128,6 +130,7 @@ public class ConversationManager : MonoBehaviour {
 
         if (mc.CurrentMission.Chatter == null) { return; }
         if (mc.CurrentMission.Chatter.convo == null) { return; }
+        if (mc.CurrentMission.Chatter.objectiveChatter == null) { return; }
 
         int index = -1;
         // Only antiAir and antiDepth have lines, in chatter slots 0 and 1; other configs stay at
@@ -144,7 +147,7 @@ public class ConversationManager : MonoBehaviour {
 
     //Player killed something
     void Destructible_KilledByPlayer(int layer) {
-        if (!gm.Squadron[gm.CurrentWingmanID].Alive) { return; }
+        if (gm.CurrentWingmanID < 0 || !gm.Squadron[gm.CurrentWingmanID].Alive) { return; }
 
         if (!allowedToTry(gm.CurrentWingmanID)) { return; }
 
@@ -210,9 +213,9 @@ public class ConversationManager : MonoBehaviour {
     //------------------------------------------
     void PlayerFlyer_Hit(int id, int currHP) {
         if (!receivedFirstUpdate) { return; }
-        // No player health remarks while the current wingman is dead, since that wingman is the
-        // one speaking.
-        if (gm.CurrentWingmanID > -1 && gm.WingmanDeadInAnyWay(gm.CurrentWingmanID)) { return; }
+        // No player health remarks without a current wingman or while it is dead, since that
+        // wingman is the one speaking.
+        if (gm.CurrentWingmanID < 0 || gm.WingmanDeadInAnyWay(gm.CurrentWingmanID)) { return; }
         
         // Checking death before low health means a lethal hit gets the killed line instead of a
         // warning; both flags latch, so each is said at most once.

@@ -92,6 +92,24 @@ public class RadioTests
 		Assert.DoesNotContain("The flotilla waits", screen);
 	}
 
+	// Without objective chatter a blown cover and a Justice Ray stance say nothing; without a wingman (id -1) a kill, a
+	// hit to low health and a downed ace start no stinger.
+	[Fact]
+	public void NoObjectiveChatterOrNoWingmanSaysNothing()
+	{
+		Start.Play(ToHarbour + "wait 21\n");   // objective 0 came 8.5 s ago
+		UnityEngine.Object.FindObjectOfType<MissionController>().CurrentMission.Chatter.objectiveChatter = null;
+		Raise(typeof(PlayerFlyer), "CoverBlown", 0);
+		Raise(typeof(JusticeRayFirer), "Prepared", JusticeRayConfig.antiAir);
+
+		GameMaster.Instance.SetCurrentWingman(-1);
+		GameObject.Find("BLOCKADE GUN A").GetComponent<Destructible>().Hit(1000, 10);
+		GameMaster.Instance.players[0].GetComponent<Destructible>().Hit(80);
+		Raise(typeof(PilotFlyer), "PilotKilled", GameMaster.Instance.Squadron[1]);
+		Assert.False(Radio("wingman radio").Displaying);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	static DialogueController Radio(string name)
 	{
 		return UnityEngine.Object.FindObjectsOfType<DialogueController>().Single(d => d.name == name);
