@@ -270,7 +270,11 @@ public class DialogueController : MonoBehaviour
     /// </summary>
     private void choseDefault()
     {
+        if (readyToMakeChoiceIndic)
+            readyToMakeChoiceIndic.SetActive(false);
         showingOptions = false;
+        for (int i = 0; i < choiceLines.Length; i++)
+            choiceLines[i].gameObject.SetActive(false);
         buttonY.SetActive(false);
         buttonN.SetActive(false);
         drawstring.MakeChoice(1);
@@ -314,9 +318,8 @@ public class DialogueController : MonoBehaviour
     }
     private void begin(Fleece.Jumper j)
     {
-        // Dereferences the serialized jumper, so a missing one throws here before anything is
-        // shown.
-        _ = jumper.id;
+        // Dereferences the passed jumper, so a missing one throws here before anything is shown.
+        _ = j.id;
         drawstring.SetDefaultContinuationBranch(GameMaster.Instance.CurrentWingmanID);
         // The default branch must be set before Begin so the passage picks the current wingman's
         // variant.
@@ -413,7 +416,7 @@ public class DialogueController : MonoBehaviour
         // left at -1 ignores every event from a specific wingman.
         if (wingman > -1 && wingman != wingmanToListenFor)
             return;
-        if (!isPlot && receiveWingmanChatter && wingmanToListenFor > -1 && wingmanToListenFor<GameMaster.Instance.Squadron.Length &&  GameMaster.Instance.WingmanDeadInAnyWay(wingman))
+        if (!isPlot && receiveWingmanChatter && wingmanToListenFor > -1 && wingmanToListenFor<GameMaster.Instance.Squadron.Length &&  GameMaster.Instance.WingmanDeadInAnyWay(wingmanToListenFor))
             return;
         // Important events interrupt an ongoing tree; others wait until nothing is displaying.
         if (!displaying || important)
@@ -530,9 +533,9 @@ public class DialogueController : MonoBehaviour
             buttonN.SetActive(false);
             buttonY.SetActive(false);
         }
-        // Not null-checked like the guarded call above, so this throws if readyToMakeChoiceIndic
-        // is unassigned.
-        readyToMakeChoiceIndic.SetActive(false);
+        // Null-checked like the guarded call above, as readyToMakeChoiceIndic is optional.
+        if (readyToMakeChoiceIndic)
+            readyToMakeChoiceIndic.SetActive(false);
     }
 
     private void Line_OnPrintEvent()

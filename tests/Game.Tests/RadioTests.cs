@@ -74,6 +74,7 @@ public class RadioTests
 		Assert.Equal("", virgo.speaker.text);
 		Start.Wait(4.5f);
 		Raise(typeof(ConversationManager), "WingmanStinger", WingmanStingerType.assist, squadron[0]);
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40112 }, false, -1, false);   // low time, to any wingman
 		Assert.False(virgo.Displaying);
 
 		Raise(typeof(MissionController), "MissionComplete", false);
@@ -82,7 +83,7 @@ public class RadioTests
 		Assert.Equal(said, hud.line.text);
 	}
 
-	// An unanswered choice takes its second answer after 4 s.
+	// An unanswered choice takes its second answer after 4 s, and the choice lines and indicator go.
 	[Fact]
 	public void UnansweredChoiceTakesTheDefault()
 	{
@@ -90,6 +91,25 @@ public class RadioTests
 
 		Start.InOrder(screen, "radio line: Aries, two guns hold the channel.", "radio speaker: Virgo", "radio line: I'll draw their fire, Aries. Go!");
 		Assert.DoesNotContain("The flotilla waits", screen);
+		DialogueController hud = Radio("radio");
+		Assert.DoesNotContain(hud.choiceLines, c => c.gameObject.activeSelf);
+		Assert.False(hud.readyToMakeChoiceIndic.activeSelf);
+	}
+
+	// A radio without the serialized jumper and the choice indicator (both optional) starts and shows the lines it is given.
+	[Fact]
+	public void RadioWithoutItsOptionalPartsStartsAndShowsALine()
+	{
+		Start.Play(ToHarbour + "wait 11.5\n");
+		DialogueController hud = Radio("radio");
+		hud.jumper = null;
+		hud.readyToMakeChoiceIndic = null;
+		DialogueController copy = UnityEngine.Object.Instantiate(hud.gameObject).GetComponent<DialogueController>();
+		Start.Wait(0.1f);
+
+		Raise(typeof(ConversationManager), "ArrivedAtPlot", new Jumper { id = 40100 }, true, -1, false);
+		Assert.True(hud.Displaying && copy.Displaying);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	// Without objective chatter a blown cover and a Justice Ray stance say nothing; without a wingman (id -1) a kill, a
