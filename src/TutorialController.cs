@@ -332,6 +332,7 @@ public class TutorialController : MonoBehaviour
             currentControlToTeach = lessons[currLesson].controlToCheck;
             if (receivedResponse())
             {
+                currLesson++;
                 nextLesson();
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -19,8 +20,19 @@ public class TutorialTests
 		// Menu (~17.7 s): Up to Training, Accept, Virtuoso (the cursor's choice), Accept: scene 8 at ~26 s.
 		// Fire and pitch are tried during the camera lesson (locked); look passes it; pitch is pressed every
 		// half second from before the pitch lesson's dialogue until its panel accepts it.
-		string screen = Start.Play("wait 18.5\nkey UpArrow\nwait 0.5\nkey Return\nwait 1\nkey Return\nwait 20\n"
-			+ Presses("Z", 2) + "hold R 1\nwait 2\n" + Presses("L", 12, 2) + Presses("R", 40, 4) + "quit\n");
+		var asked = new List<int>();
+		TutorialController.TutSayer ask = p => asked.Add(p.id);
+		TutorialController.TutorialDialogueRequest += ask;
+		string screen;
+		try
+		{
+			screen = Start.Play("wait 18.5\nkey UpArrow\nwait 0.5\nkey Return\nwait 1\nkey Return\nwait 20\n"
+				+ Presses("Z", 2) + "hold R 1\nwait 2\n" + Presses("L", 12, 2) + Presses("R", 40, 4) + "quit\n");
+		}
+		finally
+		{
+			TutorialController.TutorialDialogueRequest -= ask;
+		}
 
 		string lessonShown = "lesson title: PITCH";
 		int dialogue = screen.IndexOf("radio line: Nose up, nose down. Try it.");
@@ -28,6 +40,9 @@ public class TutorialTests
 		int next = screen.IndexOf("radio line: Now roll. Keep your horizon in mind.");
 		Assert.True(dialogue > 0 && lesson > dialogue && next > lesson, screen);
 		Assert.Contains("lesson: Pitch up and down (R/F).", screen);
+		// Using a lesson's control does not ask for that lesson's dialogue again (the look and the pitch lesson).
+		Assert.Single(asked, id => id == 20110);
+		Assert.Single(asked, id => id == 20010);
 		// The camera lesson came first and advanced the mission (autoAdvanceMission) to objective 1.
 		Assert.True(screen.IndexOf("lesson title: LOOK AROUND") < screen.IndexOf("objective: TRY THE CONTROLS"), screen);
 		// Pitch moved the ship only once its lesson had unlocked it; fire stayed locked throughout.
