@@ -41,7 +41,7 @@ public class SpriteAnimator :MonoBehaviour  {
 	}
 
 	public IEnumerator IPlayStack(bool loop, int loopCount = -1, float postWait = 0f){
-		yield return play();
+		yield return play(loop, loopCount, postWait);
 		yield return true;
 	}
 
