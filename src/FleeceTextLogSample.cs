@@ -84,8 +84,9 @@ public class FleeceTextLogSample : MonoBehaviour, IDrawstring {
 			if (text == "[CLEAR]") {
 				textMesh.text = string.Empty;
 
-				// Immediately advance to the next line.
+				// Immediately advance to the next line, which sets allowContinue itself.
 				Continue();
+				return;
 			}
 			// Otherwise, if we didn't encounter a clear command, append our text.
 			else {

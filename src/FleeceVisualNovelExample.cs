@@ -359,7 +359,9 @@ public class FleeceVisualNovelExample : MonoBehaviour, IDrawstring {
 
 		for (int i = 0; i < backgrounds.Length; i++) {
 			if (backgrounds[i].name == args[0]) {
-				StartCoroutine(CrossFadeBG(backgrounds[i].sprite));
+				// Started by name so that a fade still running is stopped first, not run alongside.
+				StopCoroutine("CrossFadeBG");
+				StartCoroutine("CrossFadeBG", backgrounds[i].sprite);
 				return;
 			}
 		}
