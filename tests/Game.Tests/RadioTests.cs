@@ -125,7 +125,7 @@ public class RadioTests
 		GameMaster.Instance.SetCurrentWingman(-1);
 		GameObject.Find("BLOCKADE GUN A").GetComponent<Destructible>().Hit(1000, 10);
 		GameMaster.Instance.players[0].GetComponent<Destructible>().Hit(80);
-		Raise(typeof(PilotFlyer), "PilotKilled", GameMaster.Instance.Squadron[1]);
+		Raise(typeof(PilotFlyer), "PilotKilled", GameMaster.Instance.Aces[0]);
 		Assert.False(Radio("wingman radio").Displaying);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
