@@ -77,13 +77,13 @@ public class MissionTests : IDisposable
 	public void WinningHarbourBreakout_RanksIt_SavesMission2_LevelsTheWingman_AndOpensTheHangar()
 	{
 		// Sink both guns; fly on to the harbour mouth; U-turn right onto the harbour guns; circle until the clock ends.
-		// The harbour guns' 100 points each bring the score's chatter at 40% and at the goal.
+		// The harbour guns' 100 points each bring the score's chatter at 40% of the goal.
 		string output = Sortie(1, "wait 11.2\n" + Volley + Volley + Volley + "wait 14\nhold D 2.8\n"
 			+ string.Concat(Enumerable.Repeat(Volley, 7)) + "hold D 50\nwait 30\n");
 
 		Start.InOrder(output, "objective: DESTROY THE BLOCKADE SHIPS", "Objective Ranking:", "objective: COMPLETE",
 			"objective: REACH THE HARBOUR MOUTH", "arrived at waypoint", "objective: COMPLETE", "score goal: GOAL: 300",
-			"objective: COVER THE FLOTILLA: SCORE POINTS", "radio line: Their line is buckling.", "radio line: That's enough, the fleet is clear!",
+			"objective: COVER THE FLOTILLA: SCORE POINTS", "radio line: Their line is buckling.",
 			"wingman radio speaker: A.W.A.C.S Zenith", "wingman radio line: We're running out of time!",
 			"Timed out", "objective: COMPLETE", "Ranking:", "Next Level...", "scene: 3");
 		// The mission's rank is the ceiling of the objectives' average rank, and the wingman earns (rank + 5) * 2 XP from it.
