@@ -17,14 +17,6 @@ public class HangarTests
 		return (HangarState)typeof(HangarFlowController).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flow);
 	}
 
-	static void Press(KeyCode key)
-	{
-		EngineLoop.SetKey(key, true);
-		Start.Wait(1f / 60f);
-		EngineLoop.SetKey(key, false);
-		Start.Wait(1f);
-	}
-
 	static bool Shown(string name)
 	{
 		var go = GameObject.Find(name);
@@ -74,37 +66,37 @@ public class HangarTests
 		Assert.Equal(HangarState.craftSelection, State());
 
 		// Ship 2 (Wraith) is locked: Accept does nothing.
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.RightArrow);
+		Start.Press(KeyCode.RightArrow);
+		Start.Press(KeyCode.Return);
 		Assert.False(Shown("loadout selection"));
 		Assert.Equal(HangarState.craftSelection, State());
 
 		// Manta, then Decline on the loadout: back to ship selection, loadout 0.
-		Press(KeyCode.LeftArrow);
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.LeftArrow);
+		Start.Press(KeyCode.Return);
 		Assert.True(Shown("loadout selection"));
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.Backspace);
+		Start.Press(KeyCode.RightArrow);
+		Start.Press(KeyCode.Backspace);
 		Assert.False(Shown("loadout selection"));
 		Assert.Equal(0, GameMaster.Instance.CurrentLoadouts[0]);
 		Assert.True(Object.FindObjectOfType<ShipSelectionRailController>().Active);
 
 		// Accept ship and loadout: wingmen. Decline there: back to craft selection, where the loadout opens again.
-		Press(KeyCode.Return);
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
 		Assert.Equal(HangarState.wingmanSelection, State());
-		Press(KeyCode.Backspace);
+		Start.Press(KeyCode.Backspace);
 		Assert.Equal(HangarState.craftSelection, State());
 		Assert.False(Shown("loadout selection"));
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
 		Assert.True(Shown("loadout selection"));
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
 		Assert.Equal(HangarState.wingmanSelection, State());
 
 		// Wingman 1 has fallen: the cursor reaches him, but Accept does nothing.
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.RightArrow);
+		Start.Press(KeyCode.Return);
 		Assert.Equal(HangarState.wingmanSelection, State());
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -120,8 +112,8 @@ public class HangarTests
 		Assert.False(Shown("deck crew 2"));
 		Assert.True(Shown("wingman 1"));
 
-		Press(KeyCode.Return);
-		Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
+		Start.Press(KeyCode.Return);
 		// Wingman selection is skipped: the living wingmen step out one by one, the player runs once they all have.
 		Assert.Equal(HangarState.runway, State());
 		Start.Wait(3f);

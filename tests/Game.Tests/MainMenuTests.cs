@@ -15,15 +15,6 @@ public class MainMenuTests
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
-	// Holds a key for a few frames, then lets the menu settle.
-	static void Tap(KeyCode key)
-	{
-		EngineLoop.SetKey(key, true);
-		Start.Wait(0.05f);
-		EngineLoop.SetKey(key, false);
-		Start.Wait(0.5f);
-	}
-
 	[Fact]
 	public void NewGameSkippingTrainingWalksOffToThePrologueCrawl()
 	{
@@ -64,9 +55,9 @@ public class MainMenuTests
 		// The top menu reads every player: player 0's Down and Return still count while player 1 (no keys) is idle.
 		Start.Play(ToMenu, 0, Start.Prefs());
 		SceneKit.Set(Find<UITraverser>("main menu"), "allowOtherPlayerInput", true);
-		Tap(KeyCode.DownArrow);
+		Start.Press(KeyCode.DownArrow);
 		Assert.Equal("Replay a mission", Find<SuperTextMesh>("subtitle").text);
-		Tap(KeyCode.Return);
+		Start.Press(KeyCode.Return);
 		Assert.True(Find<UITraverser>("level select").Active);
 
 		// Exit's label and highlight destroyed: Down reaches Level select, lit, and no handler of theirs runs.
@@ -75,7 +66,7 @@ public class MainMenuTests
 		Object.Destroy(exit.GetComponentInChildren<Text>().gameObject);
 		Object.Destroy(exit.GetComponentInChildren<Image>().gameObject);
 		Start.Wait(0.1f);
-		Tap(KeyCode.DownArrow);
+		Start.Press(KeyCode.DownArrow);
 		Assert.Equal("Replay a mission", Find<SuperTextMesh>("subtitle").text);
 		Assert.Equal(Color.yellow, GameObject.Find("main_levelSelect").GetComponentInChildren<Image>().color);
 		Assert.Empty(EngineLoop.Exceptions);

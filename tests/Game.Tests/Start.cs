@@ -31,6 +31,15 @@ public static class Start
 			EngineLoop.Step(Program.FrameTime);
 	}
 
+	// Presses and releases a key for one frame, then lets a second pass.
+	public static void Press(KeyCode key)
+	{
+		EngineLoop.SetKey(key, true);
+		Wait(1f / 60f);
+		EngineLoop.SetKey(key, false);
+		Wait(1f);
+	}
+
 	// Steps the loop until done holds, for at most that much game time.
 	public static void Until(Func<bool> done, float seconds)
 	{

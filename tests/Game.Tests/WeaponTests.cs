@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -151,10 +150,7 @@ public class WeaponTests
 	// A shot's prefab (AutoMove), after a fresh boot: its GameMaster, and its AutoMoveManager that ticks every shot.
 	static GameObject Shot(params object[] fields)
 	{
-		Scenes.Install(new TextScreen(TextWriter.Null, false));
-		EngineLoop.PrefsFile = null;
-		EngineLoop.LoadScene(0);
-		Start.Wait(0.1f);
+		Start.Play("wait 0.1\n");
 		var shot = EngineLoop.Prefab(new GameObject("shot"));
 		shot.AddComponent<BoxCollider>().isTrigger = true;
 		shot.Add<AutoMove>(fields);
