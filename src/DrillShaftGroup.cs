@@ -24,6 +24,11 @@ public class DrillShaftGroup : SetExistingObjToObjectiveTarget
         // pool for top-ups.
         for (int i = 0; i < potentialTargets.Length; i++)
         {
+            // A shaft whose drill is already sunk takes no role.
+            if (potentialTargets[i].target == null)
+            {
+                continue;
+            }
             t = Random.value < 0.5f;
             potentialTargets[i].SetAsTarget(t);
             if (!t)

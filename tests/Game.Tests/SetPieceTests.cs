@@ -61,9 +61,12 @@ public class SetPieceTests : IDisposable
 		ship.position = new Vector3(0, -1000, -3000);
 	}
 
-	void ToObjective2OfMission1(string save = "")
+	// sunk: how many drill shafts are sunk before the blockade.
+	void ToObjective2OfMission1(string save = "", int sunk = 0)
 	{
 		Fly(1, 0, save);
+		foreach (E_DrillShafter shaft in Object.FindObjectsOfType<E_DrillShafter>().Take(sunk))
+			Kill(shaft.target);
 		Start.Wait(0.5f);
 		Kill(D("BLOCKADE GUN A"));
 		Kill(D("BLOCKADE GUN B"));
@@ -84,6 +87,21 @@ public class SetPieceTests : IDisposable
 		Assert.InRange(augers.Count, 4, 6);
 		Assert.All(augers, s => Assert.True(s.target.CompareTag("ObjectiveTarget") && s.augerVis.activeSelf && !s.decoyVis.activeSelf));
 		Assert.All(shafts.Except(augers), s => Assert.True(s.target.name == "decoy" && !s.target.CompareTag("ObjectiveTarget") && s.decoyVis.activeSelf));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// Shafts sunk before objective 2 take no role: of six with five sunk, the one left is the only auger, and COVER THE
+	// FLOTILLA still starts with its own 60 s clock.
+	[Fact]
+	public void ShaftsSunkBeforeObjective2TakeNoRole_AndTheObjectiveStillStartsWithItsClock()
+	{
+		ToObjective2OfMission1(sunk: 5);
+		var shafts = Object.FindObjectsOfType<E_DrillShafter>();
+		Assert.Equal(5, shafts.Count(s => s.target == null));
+		Assert.Equal("auger", shafts.Single(s => s.target != null).target.name);
+		var texts = Object.FindObjectsOfType<SuperTextMesh>();
+		Assert.StartsWith("COVER THE FLOTILLA", texts.Single(t => t.name == "objective").text);
+		Assert.StartsWith("00:59", texts.Single(t => t.name == "time").text);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
