@@ -197,14 +197,13 @@ public class SixDOFFlyer : PlayerControlled
 		{
 			return;
 		}
-		float num = Mathf.Clamp(yawInertia, -1f, 1f);
-		float num2 = Mathf.Clamp(pitchInertia, -1f, 1f);
-		float num3 = Mathf.Clamp(rollInertia, -1f, 1f);
+		float clampedYaw = Mathf.Clamp(yawInertia, -1f, 1f);
+		float clampedPitch = Mathf.Clamp(pitchInertia, -1f, 1f);
 		// Clamping between roll and 10*deltaTime means the result depends on which bound is
 		// larger.
 		rollAmt = Mathf.Clamp(rollAmt, roll, Time.deltaTime * 10f);
-		lX = Mathf.Lerp(lX, num2, 5f * Time.deltaTime);
-		lY = Mathf.Lerp(lY, num, 5f * Time.deltaTime);
+		lX = Mathf.Lerp(lX, clampedPitch, 5f * Time.deltaTime);
+		lY = Mathf.Lerp(lY, clampedYaw, 5f * Time.deltaTime);
 		lR = Mathf.Lerp(lR, 0f - roll, Time.deltaTime * 5f);
 		// Above water lockHeading is true, which doubles turn rates.
 		lockFactor = (lockHeading ? 2f : 1f);
@@ -264,13 +263,11 @@ public class SixDOFFlyer : PlayerControlled
 
 	private void moveRelativeToTarget()
 	{
-		float value = roll;
-		float num = throttleIn;
-		dWX = Consts.Spring(dWX, value, 10f * Time.deltaTime);
-		dWY = Consts.Spring(dWY, num, 10f * Time.deltaTime);
+		dWX = Consts.Spring(dWX, roll, 10f * Time.deltaTime);
+		dWY = Consts.Spring(dWY, throttleIn, 10f * Time.deltaTime);
 		// Normalizing makes the strafe speed always baseSpeed, whatever the input size.
-		Vector3 b = (me.right * dWX + me.up * dWY).normalized * baseSpeed * Time.deltaTime;
-		vel += b;
+		Vector3 strafe = (me.right * dWX + me.up * dWY).normalized * baseSpeed * Time.deltaTime;
+		vel += strafe;
 	}
 
 	private void trackTarget()
@@ -278,13 +275,13 @@ public class SixDOFFlyer : PlayerControlled
 		if (!(target == null))
 		{
 			Vector3 position = me.position;
-			Vector3 zero = Vector3.zero;
+			Vector3 aimOffset = Vector3.zero;
 			// Turn rate toward the target is the angle off target, capped at pivotSpeed.
-			float num = Mathf.Clamp(Mathf.Abs(Vector3.Angle(me.forward, target.position + zero - position)), 0f, pivotSpeed);
-			Vector3 forward = target.position + zero - rollOffsetPoint.position;
-			Quaternion to = Quaternion.LookRotation(forward, Vector3.up);
-			me.rotation = Quaternion.Slerp(me.rotation, to, num * Time.deltaTime);
-			Debug.DrawRay(me.position, forward);
+			float turnRate = Mathf.Clamp(Mathf.Abs(Vector3.Angle(me.forward, target.position + aimOffset - position)), 0f, pivotSpeed);
+			Vector3 toTarget = target.position + aimOffset - rollOffsetPoint.position;
+			Quaternion to = Quaternion.LookRotation(toTarget, Vector3.up);
+			me.rotation = Quaternion.Slerp(me.rotation, to, turnRate * Time.deltaTime);
+			Debug.DrawRay(me.position, toTarget);
 		}
 	}
 
@@ -295,7 +292,7 @@ public class SixDOFFlyer : PlayerControlled
 			return;
 		}
 		RaycastHit hitInfo;
-		bool flag = false;
+		bool hitSurface = false;
 		// The first two casts remove the velocity and inertia components into a hit surface so the
 		// ship slides along it.
 		if (Physics.Raycast(lastPos, vel.normalized, out hitInfo, vel.magnitude, 2097664))
@@ -303,13 +300,13 @@ public class SixDOFFlyer : PlayerControlled
 			vel -= Vector3.Project(vel, hitInfo.normal);
 			ScrapingOffset = hitInfo.normal;
 			scrapePoint = hitInfo.point;
-			flag = true;
+			hitSurface = true;
 		}
 		if (Physics.Raycast(lastPos, outsideInertia.normalized, out hitInfo, outsideInertia.magnitude, 2097664))
 		{
 			outsideInertia -= Vector3.Project(outsideInertia, hitInfo.normal);
 			ScrapingOffset = hitInfo.normal;
-			flag = true;
+			hitSurface = true;
 		}
 		if (lockHeading)
 		{
@@ -325,9 +322,9 @@ public class SixDOFFlyer : PlayerControlled
 			me.position = hitInfo.point + hitInfo.normal;
 			ScrapingOffset = hitInfo.normal;
 			scrapePoint = hitInfo.point;
-			flag = true;
+			hitSurface = true;
 		}
-		scraping = flag;
+		scraping = hitSurface;
 		lastPos = me.position;
 		// Submerged, velocity decays toward zero; airborne, it drifts slowly toward a downward
 		// fall at gravSpeed.
