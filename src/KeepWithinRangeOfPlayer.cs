@@ -37,41 +37,41 @@ public class KeepWithinRangeOfPlayer : MonoBehaviour
 			// With no players spawned the object keeps its position and height is not clamped.
 			return;
 		}
-		Vector3 vector = Vector3.zero;
-		float num = 0f;
-		bool flag = false;
+		Vector3 center = Vector3.zero;
+		float count = 0f;
+		bool hasNullEntries = false;
 		for (int i = 0; i < players.Count; i++)
 		{
 			if (players[i] == null)
 			{
-				flag = true;
+				hasNullEntries = true;
 			}
 			else if (players[i].Trans == null)
 			{
 				// A player whose transform is gone is replaced by a null entry, not removed from
 				// the list.
 				players[i] = null;
-				flag = true;
+				hasNullEntries = true;
 			}
 			else
 			{
-				vector += players[i].Trans.position;
-				num += 1f;
+				center += players[i].Trans.position;
+				count += 1f;
 			}
 		}
-		if (num > 0f)
+		if (count > 0f)
 		{
-			vector /= num;
-			base.transform.position = Vector3.MoveTowards(base.transform.position, vector, speed * Time.deltaTime);
+			center /= count;
+			transform.position = Vector3.MoveTowards(transform.position, center, speed * Time.deltaTime);
 		}
-		if (flag)
+		if (hasNullEntries)
 		{
 			// TrimExcess only shrinks capacity; null entries stay in the list and are skipped each
 			// frame.
 			players.TrimExcess();
 		}
 		// Height is clamped between minY and 400 after the move.
-		base.transform.position = new Vector3(base.transform.position.x, Mathf.Clamp(base.transform.position.y, minY, 400f), base.transform.position.z);
+		transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y, minY, 400f), transform.position.z);
 	}
 
 	private void OnDisable()
