@@ -8,30 +8,30 @@ public class SetTargetToNearby : MonoBehaviour
 
 	public Transform AquireTarget(bool random = true)
 	{
-		Transform transform = null;
+		Transform bestTarget = null;
 		// The sphere is centred half a radius ahead, so it reaches 1.5 radii forward and only 0.5
 		// radii behind.
-		Collider[] array = Physics.OverlapSphere(base.transform.position + base.transform.forward * radius * 0.5f, radius, checkMask);
-		if (array != null && array.Length > 0)
+		Collider[] candidates = Physics.OverlapSphere(transform.position + transform.forward * radius * 0.5f, radius, checkMask);
+		if (candidates != null && candidates.Length > 0)
 		{
-			float num = float.PositiveInfinity;
-			for (int i = 0; i < array.Length; i++)
+			float bestAngle = float.PositiveInfinity;
+			for (int i = 0; i < candidates.Length; i++)
 			{
-				float angle = Mathf.Abs(Vector3.Angle(array[i].transform.position - base.transform.position, base.transform.forward));
+				float angle = Mathf.Abs(Vector3.Angle(candidates[i].transform.position - transform.position, transform.forward));
 				// Keeps the collider with the smallest angle off the nose, within 32 degrees and
 				// in front of the transform.
-				if (angle < num && angle < 32f && base.transform.InverseTransformPoint(array[i].transform.position).z > 0f)
+				if (angle < bestAngle && angle < 32f && transform.InverseTransformPoint(candidates[i].transform.position).z > 0f)
 				{
-					num = angle;
-					transform = array[i].transform;
+					bestAngle = angle;
+					bestTarget = candidates[i].transform;
 				}
 			}
 		}
-		if ((bool)transform)
+		if ((bool)bestTarget)
 		{
-			Debug.Log("Target acquired: " + transform.name);
+			Debug.Log("Target acquired: " + bestTarget.name);
 		}
 		// Returns null when nothing qualifies; the random argument is never read.
-		return transform;
+		return bestTarget;
 	}
 }
