@@ -39,12 +39,12 @@ public class Submersible : MonoBehaviour
 	private void Start()
 	{
 		// Starting inside water counts as an entry; otherwise listeners are told it is airborne.
-		Collider[] array = Physics.OverlapSphere(base.transform.position, 5f, 1 << 28);
-		if (array != null)
+		Collider[] overlaps = Physics.OverlapSphere(base.transform.position, 5f, 1 << 28);
+		if (overlaps != null)
 		{
-			if (array.Length != 0)
+			if (overlaps.Length != 0)
 			{
-				OnTriggerEnter(array[0]);
+				OnTriggerEnter(overlaps[0]);
 			}
 			else
 			{
