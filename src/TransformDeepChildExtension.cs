@@ -12,12 +12,12 @@ public static class TransformDeepChildExtension
 		queue.Enqueue(aParent);
 		while (queue.Count > 0)
 		{
-			Transform transform = queue.Dequeue();
-			if (transform.name == aName)
+			Transform current = queue.Dequeue();
+			if (current.name == aName)
 			{
-				return transform;
+				return current;
 			}
-			foreach (Transform item in transform)
+			foreach (Transform item in current)
 			{
 				queue.Enqueue(item);
 			}
