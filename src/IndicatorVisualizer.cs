@@ -84,7 +84,7 @@ public class IndicatorVisualizer : MonoBehaviour
         if (keys == null) { keys = new List<int>(); }
         // The local player's own Destructible never gets a marker; other player-type units do.
         if (d.unitType == UnitType.player && d == flyer.Me) return;
-        GameObject go = Instantiate(imgPrefab, transform.position, imgPrefab.transform.rotation) as GameObject;
+        GameObject go = Instantiate(imgPrefab, transform.position, imgPrefab.transform.rotation);
         go.transform.SetParent(canvas, false);
         go.transform.localScale = Vector3.one * 0.5f;
         go.transform.SetAsLastSibling();
