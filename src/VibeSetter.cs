@@ -81,8 +81,7 @@ public class VibeSetter : MonoBehaviour
         // assignment.
         volLight.TintColor = volLight.Color = RenderSettings.ambientGroundColor = ambience.GroundColor;
 
-        Color c;
-        RenderSettings.ambientEquatorColor = RenderSettings.fogColor = c = ambience.HorizonColor;
+        RenderSettings.ambientEquatorColor = RenderSettings.fogColor = ambience.HorizonColor;
         volLight.TintColor2 = ambience.SkyColor;
         RenderSettings.ambientSkyColor = ambience.SkyColor;
         RenderSettings.ambientIntensity = ambience.AmbientIntensity;
