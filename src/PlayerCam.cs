@@ -246,14 +246,14 @@ public class PlayerCam : Submersible
         trans.parent = null;
         // Random.Range(int,int) excludes 5, so yaw steps run -25..20 degrees and pitch steps
         // -75..60 degrees around a point 300 ahead.
-        Vector3 nextPos = player.Trans.position + Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5) * 5f, player.Trans.up) * player.Trans.forward * 300f
+        Vector3 wreckPos = player.Trans.position + Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5) * 5f, player.Trans.up) * player.Trans.forward * 300f
                         + Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5) * 15f, player.Trans.right) * player.Trans.up * UnityEngine.Random.Range(50f, 250f);
         // On a layer-9 hit the wreck camera sits 100 units off the surface instead of inside it.
-        if (Physics.Raycast(trans.position, nextPos - trans.position, out var hit, (nextPos - trans.position).magnitude, 512))
+        if (Physics.Raycast(trans.position, wreckPos - trans.position, out var hit, (wreckPos - trans.position).magnitude, 512))
         {
-            nextPos = hit.point + hit.normal * 100f;
+            wreckPos = hit.point + hit.normal * 100f;
         }
-        trans.position = nextPos;
+        trans.position = wreckPos;
     }
 
     float roll;
