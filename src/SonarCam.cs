@@ -71,7 +71,7 @@ public class SonarCam : MonoBehaviour
 		cam.targetTexture = ((player.PlayerID != 0) ? p2RT : p1RT);
 	}
 
-	private void oldAndBusted()
+	private void followPlayer()
 	{
 		cam.cullingMask = (zoomOut ? cullFar : cullClose);
 		// Zoomed out, the orthographic size eases toward zoom times zoomFactor, e.g. 3000*18 =
@@ -89,7 +89,7 @@ public class SonarCam : MonoBehaviour
 		{
 			return;
 		}
-		oldAndBusted();
+		followPlayer();
 		// Only the close-material length is checked; the hazard arrays need at least as many
 		// entries.
 		if (playerSonarCloseMaterial != null && playerSonarCloseMaterial.Length > player.PlayerID)
