@@ -91,20 +91,20 @@ public class HUDEnemyMarker : MonoBehaviour
 
 	public void ClearText()
 	{
-		tNickname.gameObject.SetActive(value: false);
-		tName.gameObject.SetActive(value: false);
+		tNickname.gameObject.SetActive(false);
+		tName.gameObject.SetActive(false);
 	}
 
 	public void SetName(string s, string n)
 	{
 		unitname = s.ToUpper();
 		// An empty nickname stays empty instead of becoming a pair of bare quotes.
-		nickname = ((n == string.Empty) ? string.Empty : ("\"" + n.ToUpper() + "\""));
-		if ((bool)tNickname && tNickname.gameObject.activeInHierarchy)
+		nickname = ((n == string.Empty) ? string.Empty : (preSuffQuote + n.ToUpper() + preSuffQuote));
+		if (tNickname && tNickname.gameObject.activeInHierarchy)
 		{
 			tNickname.Text = nickname;
 		}
-		if ((bool)tName && tName.gameObject.activeInHierarchy)
+		if (tName && tName.gameObject.activeInHierarchy)
 		{
 			// The unit name is only shown when a nickname is given.
 			tName.Text = ((n == string.Empty) ? string.Empty : s);
@@ -156,9 +156,9 @@ public class HUDEnemyMarker : MonoBehaviour
 		// Pushing the anchor to the target distance along local z sets the marker's depth.
 		Anchor.transform.localPosition = new Vector3(Anchor.transform.localPosition.x, Anchor.transform.localPosition.y, dist);
 		Anchor.distance = dist;
-		if (base.gameObject.activeInHierarchy != !offScreen)
+		if (gameObject.activeInHierarchy != !offScreen)
 		{
-			base.gameObject.SetActive(!offScreen);
+			gameObject.SetActive(!offScreen);
 		}
 		if (isTarget)
 		{
@@ -175,7 +175,7 @@ public class HUDEnemyMarker : MonoBehaviour
 		{
 			if (!tNickname.gameObject.activeInHierarchy)
 			{
-				tNickname.gameObject.SetActive(value: true);
+				tNickname.gameObject.SetActive(true);
 				// Text is rebuilt only when it changed, and only on the frame the label is
 				// switched back on.
 				if (tNickname.text != nickname)
@@ -191,7 +191,7 @@ public class HUDEnemyMarker : MonoBehaviour
 			}
 			if (!tName.gameObject.activeInHierarchy)
 			{
-				tName.gameObject.SetActive(value: true);
+				tName.gameObject.SetActive(true);
 				if (tName.text != unitname)
 				{
 					if (unitType != UnitType.enemy && tName.color != COLOR_ALLIES)
