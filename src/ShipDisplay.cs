@@ -31,7 +31,7 @@ public class ShipDisplay : MonoBehaviour
 
 	public void Activate(bool b)
 	{
-		base.gameObject.SetActive(b);
+		gameObject.SetActive(b);
 	}
 
 	public void Throttle(float t)
@@ -56,7 +56,7 @@ public class ShipDisplay : MonoBehaviour
 
 	public void PlayBoost()
 	{
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.SetTrigger("boost");
 		}
