@@ -59,6 +59,6 @@ public class ShipClampTraverseResponder : MonoBehaviour
 		// Eases the spin speed toward 55 degrees per second at full axis, or back to zero when
 		// spinning is off.
 		rotAmt = Consts.Spring(rotAmt, canSpin ? (55f * axis) : 0f, 0.9f * Time.deltaTime);
-		base.transform.Rotate(0f, rotAmt * Time.deltaTime, 0f, Space.World);
+		transform.Rotate(0f, rotAmt * Time.deltaTime, 0f, Space.World);
 	}
 }
