@@ -79,29 +79,27 @@ public class CustomText : MonoBehaviour
         {
             for (int i = 0; i < mSymbols.Length; i++)
             {
-                int x = i;
-                if (x >= content.Length)
+                if (i >= content.Length)
                 {
                     break;
                 }
                 // In 3D, slots past the end of the text keep their previous meshes.
-                mSymbols[x].mesh = mfSymbols[symbolDict[content[x].ToString()]];
+                mSymbols[i].mesh = mfSymbols[symbolDict[content[i].ToString()]];
             }
         }
         else
         {
             for (int i = 0; i < iSymbols.Length; i++)
             {
-                int x = i;
-                if (x >= content.Length)
+                if (i >= content.Length)
                 {
                     // In 2D, unused slots get sprite 63, the space, so shorter text clears old
                     // characters.
-                    iSymbols[x].sprite = sSymbols[63];
+                    iSymbols[i].sprite = sSymbols[63];
                 }
                 else
                 {
-                    iSymbols[x].sprite = sSymbols[symbolDict[content[x].ToString()]];
+                    iSymbols[i].sprite = sSymbols[symbolDict[content[i].ToString()]];
                 }
             }
         }
