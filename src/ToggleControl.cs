@@ -37,15 +37,15 @@ public class ToggleControl :UIControlItem {
 		timeValueChanged = Time.time;
 		// Decreasing at zero gives a step of 0 unless wrapAround is set, in which case it steps to
 		// the last value.
-		int a = increase ? 1 : currentValue > 0 ? -1 : wrapAround? -1 : 0 ;
+		int step = increase ? 1 : currentValue > 0 ? -1 : wrapAround? -1 : 0 ;
 		if (wrapAround) {
 			if (values.Length > 0)
-				currentValue = (currentValue + a) % values.Length;
+				currentValue = (currentValue + step) % values.Length;
 			if (currentValue < 0)
 				currentValue = values.Length - 1;
 		} else {
 			// The inner clamp keeps the upper bound at zero or above when values is empty.
-			currentValue = Mathf.Clamp (currentValue + a, 0, Mathf.Clamp (values.Length - 1, 0, 9999));
+			currentValue = Mathf.Clamp (currentValue + step, 0, Mathf.Clamp (values.Length - 1, 0, 9999));
 		}
 
 		if (values.Length < 1)
