@@ -55,10 +55,10 @@ public class UIControlItem : MonoBehaviour {
 	{
 		UIControlItem ret = null;
 		if (adjacents != null)
-			foreach (UIItemAdjacents d in adjacents)
+			foreach (UIItemAdjacents adjacent in adjacents)
 			{
-				if (d.direction == dir)
-					ret = d.item;
+				if (adjacent.direction == dir)
+					ret = adjacent.item;
 			}
 		return ret;
 	}
