@@ -25,8 +25,8 @@ public class WingmanTraverseResponder : MonoBehaviour {
     {
         // Turn to face the head target on the horizontal plane only, then step half a unit forward
         // over 0.3 s.
-        Vector3 f = runner.HeadTarget.position - transform.position;
-        transform.forward = new Vector3(f.x, 0, f.z);
+        Vector3 toHeadTarget = runner.HeadTarget.position - transform.position;
+        transform.forward = new Vector3(toHeadTarget.x, 0, toHeadTarget.z);
         transform.DOMove(transform.position + transform.forward * .5f, 0.3f).onComplete += tweened;
               
     }
