@@ -66,7 +66,7 @@ public class WingmanUI : MonoBehaviour {
         }
         // HP becomes 0 to 10 segments, integer division truncating: 47 HP shows 4, and negative HP
         // shows 0.
-        health.SetValue(Mathf.Clamp((int)(ship.Me.HP / 10),0,10));
+        health.SetValue(Mathf.Clamp(ship.Me.HP / 10,0,10));
     }
     void Me_onDestroyed(Destructible d, int lastHitLayer)
     {
