@@ -278,7 +278,7 @@ public class UITraverser : Traverser{
         if(!selector)
         {
             if(selectorPrefab)
-                selector = ((GameObject)Instantiate(selectorPrefab, Vector3.zero, Quaternion.identity)).transform;
+                selector = Instantiate(selectorPrefab, Vector3.zero, Quaternion.identity).transform;
             else if(bespokeSelector)                           
                 selector = bespokeSelector.transform;
             
