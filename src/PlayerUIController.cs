@@ -334,11 +334,11 @@ public class PlayerUIController : MonoBehaviour
         mrRank.enabled = true;
         // Mesh index runs opposite to the enum: rank 6 uses mesh 0. Ranks above 6 would give a
         // negative index.
-        var rankInt = (6 - (int)rank);
-        mfRank.mesh = rankingMeshes[rankInt].Split;
+        var meshIndex = 6 - (int)rank;
+        mfRank.mesh = rankingMeshes[meshIndex].Split;
         time = Time.time;
         while (Time.time - time < 0.3f) { yield return null; }
-        mfRank.mesh = rankingMeshes[rankInt].Whole;
+        mfRank.mesh = rankingMeshes[meshIndex].Whole;
         mrRank.transform.DOPunchPosition(Vector3.right * -1, 0.2f);
         time = Time.time;
         while (Time.time - time < 4.0f) { yield return null; }
@@ -469,9 +469,9 @@ public class PlayerUIController : MonoBehaviour
         }
     }
 
-    private void showUI(bool b)
+    private void showUI(bool show)
     {
-        uiActive = b;
+        uiActive = show;
         foreach (var anc in anchors)
         {
             // The anchor named like this object and the two top anchors stay visible even while
@@ -481,10 +481,10 @@ public class PlayerUIController : MonoBehaviour
                 anc.gameObject.SetActive(true);
             } else
             {
-                anc.gameObject.SetActive(b);
+                anc.gameObject.SetActive(show);
                 var stms = anc.GetComponentsInChildren<SuperTextMesh>();
                 // Text under an anchor that was just reactivated is rebuilt so it lays out again.
-                if(b) foreach (var e in stms) e.Rebuild();
+                if(show) foreach (var e in stms) e.Rebuild();
             }
             
             anc.Refresh();
