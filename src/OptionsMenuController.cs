@@ -21,8 +21,7 @@ public class OptionsMenuController : UITraverser
 	}
 
     void initToggles(){
-		int bgmIndex = GameMaster.Instance.BGMVol;
-		bgmVol.SetValue(bgmIndex);
+		bgmVol.SetValue(GameMaster.Instance.BGMVol);
 		sfxVol.SetValue(GameMaster.Instance.SFXVol);
 		bool found = false;
 		for (int i = 0; i < supportedRes.Length; i++)
