@@ -45,9 +45,9 @@ public class MainMenuFlowController : MonoBehaviour
 	/// Switches menus. Each state has a rail offset 12 units apart, e.g. levelSelect is -36, then
 	/// -1.5 more gives a final local x of -37.5.
 	/// </summary>
-	void setState(MainMenuState m){
-		state = m;
-		switch (m)
+	void setState(MainMenuState newState){
+		state = newState;
+		switch (newState)
 		{
 			case MainMenuState.main:
 			requestedTutorial = false;
@@ -76,7 +76,7 @@ public class MainMenuFlowController : MonoBehaviour
 		// ui is indexed by the MainMenuState value, so the array order must match the enum order.
 		for (int i = 0; i < ui.Length; i++)
 		{
-			if((int)m == i){
+			if((int)newState == i){
 				Debug.Log(string.Format("Activate: {0}",i));
 				ui[i].SetActive(true);
 			}else{
