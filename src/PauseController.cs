@@ -37,14 +37,14 @@ public class PauseController : MonoBehaviour
 	/// <summary>
 	/// Id -1 resets the visuals without unpausing, as used on start and level load.
 	/// </summary>
-	private void attemptUnpause(int p){
-		if(p == playerWhoPaused){
+	private void attemptUnpause(int playerId){
+		if(playerId == playerWhoPaused){
 			paused = false;
 			gm.Pause(false);
 			if(Unpaused != null)
 				Unpaused();
 		}
-		if(p == playerWhoPaused || p == -1){
+		if(playerId == playerWhoPaused || playerId == -1){
 			// These angles are the hidden poses that pause() rotates back to zero.
 			rotFrame.localEulerAngles = new Vector3(0,0,170);
 			fillRoot.localEulerAngles = label.localEulerAngles = rotRoot.localEulerAngles = new Vector3(90,0,0);
