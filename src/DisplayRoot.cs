@@ -31,9 +31,9 @@ public class DisplayRoot : MonoBehaviour
     private float timeSpawned;
     private float enginePitch;
 
-    public void SetShip(EnemyBase b)
+    public void SetShip(EnemyBase newShip)
     {
-        ship = b;
+        ship = newShip;
 
         if (ship)
         {
