@@ -70,7 +70,7 @@ namespace Fleece
 		[System.NonSerialized] public List<int> alphaFolderIds;
 		[System.NonSerialized] public List<string> alphaFolders;
 
-		private string[] s;
+		private string[] pathParts;
 
 		private int _maxLinks;
 		/// <summary>
@@ -97,22 +97,22 @@ namespace Fleece
 		/// </summary>
 		public Passage Find(string name)
 		{
-			s = name.Split('/');
+			pathParts = name.Split('/');
 
-			if (s.Length > 1)
+			if (pathParts.Length > 1)
 			{
 				Folder folder = folders[0];
 
-				for (int i = 0; i < s.Length; i++)
+				for (int i = 0; i < pathParts.Length; i++)
 				{
 					folder.Rebuild(this);
 
-					if (i == s.Length - 1)
-						return folder.Find(s[i]);
+					if (i == pathParts.Length - 1)
+						return folder.Find(pathParts[i]);
 
-					if (s[i].Length > 0)
+					if (pathParts[i].Length > 0)
 					{
-						folder = folder.FindFolder(s[i]);
+						folder = folder.FindFolder(pathParts[i]);
 						if (folder == null)
 							break;
 					}
