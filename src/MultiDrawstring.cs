@@ -8,8 +8,8 @@ public class MultiDrawstring : Fleece.Drawstring
 
 	private int defaultContinuationBranch;
 
-	public void SetDefaultContinuationBranch(int d){
-		defaultContinuationBranch = d;
+	public void SetDefaultContinuationBranch(int branch){
+		defaultContinuationBranch = branch;
 	}
 
 	/// <summary>
