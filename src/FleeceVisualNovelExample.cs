@@ -501,20 +501,20 @@ public class FleeceVisualNovelExample : MonoBehaviour, IDrawstring {
 	//###############################
 
 	// Deletes all children of a Transform.
-	public void DestroyAllChildren(Transform t) {
+	public void DestroyAllChildren(Transform parent) {
 		// Destroy is deferred until after the current update, so the children stay in the
 		// hierarchy while they are iterated.
-		foreach (Transform child in t) {
+		foreach (Transform child in parent) {
 			Destroy(child.gameObject);
 		}
 	}
 
 	// Aligns our cursor with the left of our RectTransform.
 	private Vector2 newPos;
-	private void AlignCursor(RectTransform tr) {
+	private void AlignCursor(RectTransform choiceRect) {
 		// Puts the cursor at the left edge of the choice, level with its pivot.
-		newPos.x = tr.position.x + tr.rect.xMin;
-		newPos.y = tr.position.y;
+		newPos.x = choiceRect.position.x + choiceRect.rect.xMin;
+		newPos.y = choiceRect.position.y;
 		choiceCursor.position = newPos;
 	}
 
