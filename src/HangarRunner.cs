@@ -129,7 +129,7 @@ public class HangarRunner : MonoBehaviour
 		currentPointOnPath = 0;
 		// Area mask 1 limits the path to the first NavMesh area; requires mark to be set, or this
 		// throws.
-		NavMesh.CalculatePath(base.transform.position, mark.position, 1, currentPath);
+		NavMesh.CalculatePath(transform.position, mark.position, 1, currentPath);
 		walkThePath = true;
 	}
 
@@ -153,11 +153,11 @@ public class HangarRunner : MonoBehaviour
 		}
 		// Keeps the index valid if the path was recalculated with fewer corners.
 		currentPointOnPath = Mathf.Clamp(currentPointOnPath, 0, currentPath.corners.Length - 1);
-		Vector3 vector = currentPath.corners[currentPointOnPath];
-		Vector3 vector2 = vector - base.transform.position;
+		Vector3 corner = currentPath.corners[currentPointOnPath];
+		Vector3 toCorner = corner - transform.position;
 		// A corner within 0.075 units counts as reached; a larger step per frame than this
 		// tolerance never overshoots because MoveTowards stops exactly on the corner.
-		if (Mathf.Abs(vector2.magnitude) < 0.075f)
+		if (Mathf.Abs(toCorner.magnitude) < 0.075f)
 		{
 			currentPointOnPath++;
 			// Clamping to Length, not Length - 1, lets the index reach one past the last corner,
@@ -183,8 +183,8 @@ public class HangarRunner : MonoBehaviour
 		}
 		// turnSpeed times deltaTime is usually above 1, so Slerp clamps and the body snaps to face
 		// the corner.
-		base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.LookRotation(vector2, Vector3.up), turnSpeed * Time.deltaTime);
-		base.transform.position = Vector3.MoveTowards(base.transform.position, vector, speed * Time.deltaTime);
+		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(toCorner, Vector3.up), turnSpeed * Time.deltaTime);
+		transform.position = Vector3.MoveTowards(transform.position, corner, speed * Time.deltaTime);
 	}
 
 	private void headLook()
@@ -193,12 +193,12 @@ public class HangarRunner : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = Vector3.zero;
+		Vector3 toTarget = Vector3.zero;
 		if ((bool)headTarget)
 		{
-			vector = headTarget.position - head.position;
+			toTarget = headTarget.position - head.position;
 			// The head only tracks targets within 45 degrees of the body's forward direction.
-			targetWithinRange = Vector3.Angle(base.transform.forward, vector) <= 45f;
+			targetWithinRange = Vector3.Angle(transform.forward, toTarget) <= 45f;
 		}
 		else
 		{
@@ -206,16 +206,16 @@ public class HangarRunner : MonoBehaviour
 		}
 		// The look vector is negated, so the head bone's forward axis must point backward in the
 		// rig.
-		Quaternion quaternion = Quaternion.LookRotation((targetWithinRange && allowLook) ? (-vector) : (-base.transform.forward), Vector3.up);
+		Quaternion headRotation = Quaternion.LookRotation((targetWithinRange && allowLook) ? (-toTarget) : (-transform.forward), Vector3.up);
 		if (firstLook)
 		{
 			// The first frame snaps instead of slerping so the head does not swing in from the
 			// bind pose.
-			head.rotation = quaternion;
+			head.rotation = headRotation;
 		}
 		else
 		{
-			head.rotation = Quaternion.Slerp(head.rotation, quaternion, Time.deltaTime * headLookSpeed);
+			head.rotation = Quaternion.Slerp(head.rotation, headRotation, Time.deltaTime * headLookSpeed);
 		}
 		firstLook = false;
 	}
@@ -239,7 +239,7 @@ public class HangarRunner : MonoBehaviour
 		Arrived += arrived;
 		if (!head)
 		{
-			head = base.transform.FindDeepChild("head");
+			head = transform.FindDeepChild("head");
 		}
 	}
 
