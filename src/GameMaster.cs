@@ -236,24 +236,24 @@ public class GameMaster : MonoBehaviour {
     }
 
     private void applySettings() {
-        int aalvl = 0;
+        int msaaSamples = 0;
         // Maps the stored level 0..3 to the MSAA sample count 0, 2, 4 or 8; any other level gives
         // 0.
         switch(aaLevel) {
             case 0:
-            aalvl = 0;
+            msaaSamples = 0;
             break;
             case 1:
-            aalvl = 2;
+            msaaSamples = 2;
             break;
             case 2:
-            aalvl = 4;
+            msaaSamples = 4;
             break;
             case 3:
-            aalvl = 8;
+            msaaSamples = 8;
             break;
         }
-        QualitySettings.antiAliasing = aalvl;
+        QualitySettings.antiAliasing = msaaSamples;
         FMODController.Instance.SetBusVolume("bus:/BGM", bgmVol);
         FMODController.Instance.SetBusVolume("bus:/SFX", sfxVol);
         Screen.SetResolution(screenResX, screenResY, fullScreen);
@@ -643,8 +643,8 @@ public class GameMaster : MonoBehaviour {
                 masterBus.setVolume(Mathf.Lerp(v, 0.0f, Mathf.Clamp01((Time.time - t) / 2.0f)));
                 yield return null;
             }
-            AsyncOperation a = Application.LoadLevelAsync(level);
-            while (!a.isDone) {
+            AsyncOperation loadOperation = Application.LoadLevelAsync(level);
+            while (!loadOperation.isDone) {
                 yield return null;
             }
             // inHangar, the MissionController lookup and the post-processing refresh must run
@@ -697,8 +697,8 @@ public class GameMaster : MonoBehaviour {
 
     float volumeTarget = 1.0f;
 
-    private void PostMissionDecider_PostLevelDecision(PostLevelDecisionType pa) {
-        switch(pa) {
+    private void PostMissionDecider_PostLevelDecision(PostLevelDecisionType decision) {
+        switch(decision) {
             case PostLevelDecisionType.retry: Retry(); break;
             case PostLevelDecisionType.next: NextLevel(); break;
             case PostLevelDecisionType.hangar: ToHangar(); break;
@@ -727,8 +727,7 @@ public class GameMaster : MonoBehaviour {
             return;
         }
 
-        string eventName = songs[song];
-        playBGM(eventName);
+        playBGM(songs[song]);
     }
 
     private IEnumerator playMissionSong() {
