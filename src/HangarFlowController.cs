@@ -93,7 +93,7 @@ public class HangarFlowController : MonoBehaviour {
         }
         // Only states below 5 get a runner target here. Runway sets its own target after a delay,
         // and fin has no mark.
-        if(newState < 5) {
+        if(newState < (int)HangarState.runway) {
             Debug.Log("new state: " + newState);
             runner.SetTarget(playerPositions[newState]);
             runner.BeginPathFollow();
@@ -135,11 +135,11 @@ public class HangarFlowController : MonoBehaviour {
                 // from the end of the array. playerRunWait grows by 0.4s for each one, so the run
                 // to the runway starts only after the last accept. With four controls the waits
                 // are 0, 0.4, 0.8 and 1.2s, and the run delay becomes 0.9 + 1.6 = 2.5s.
-                int rttl = 0;
-                for (int rt = wingmenTraverser.Controls.Length - 1; rt > -1; rt--) {
-                    wingmenTraverser.Controls[rt].GetComponent<WingmanTraverseResponder>().Invoke("Accept", rttl * 0.4f);
+                int acceptOrder = 0;
+                for (int controlIndex = wingmenTraverser.Controls.Length - 1; controlIndex > -1; controlIndex--) {
+                    wingmenTraverser.Controls[controlIndex].GetComponent<WingmanTraverseResponder>().Invoke("Accept", acceptOrder * 0.4f);
                     playerRunWait += 0.4f;
-                    rttl++;
+                    acceptOrder++;
                 }
                 // Wingman selection is skipped, so the flow goes straight on to the runway.
                 skipping = true;
@@ -359,9 +359,8 @@ public class HangarFlowController : MonoBehaviour {
         }
     }
     private void Dc_MadeChoice(int choice) {
-        HangarState hs = state;
         // Only choice 1 in the initial cutscene marks the player as leaving.
-        if ((int)hs == 0 && choice == 1) {
+        if (state == HangarState.initialCutscene && choice == 1) {
             isAChump = true;
             gm.ToMenu();
         }
