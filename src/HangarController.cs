@@ -85,7 +85,7 @@ public class HangarController : MonoBehaviour
     void Start()
     {
         setAmbience(HangarAmbienceType.normal);
-        ppl = FindObjectsOfType<PostProcessLayer>() as PostProcessLayer[];
+        ppl = FindObjectsOfType<PostProcessLayer>();
     }
 
     // Update is called once per frame
@@ -134,7 +134,7 @@ public class HangarController : MonoBehaviour
         lastState = newState;
         newState = (int)hs;
         // The computer is up only in state index 2; any other state closes it.
-        SummonComputer(newState == 2);
+        SummonComputer(newState == (int)HangarState.briefing);
         if(hs == HangarState.wingmanRun)
         {
             fSortieSiren.Play();
@@ -155,7 +155,7 @@ public class HangarController : MonoBehaviour
     private void GameMaster_SetPP(bool b)
     {
         // Searched again on each call to include layers created since Start.
-        ppl = FindObjectsOfType<PostProcessLayer>() as PostProcessLayer[];
+        ppl = FindObjectsOfType<PostProcessLayer>();
         if (ppl.Length == 0)
             return;
         for (int i = 0; i < ppl.Length; i++)
