@@ -45,7 +45,7 @@ public class ConversationManager : MonoBehaviour {
     /// Starts at -1 so no conversation tied to an objective matches until the first update sets
     /// this.
     /// </summary>
-    int obj = -1;
+    int currentObjectiveID = -1;
     List<int> saids;
 
     void Start() {
@@ -205,7 +205,7 @@ public class ConversationManager : MonoBehaviour {
             obj.Type == ObjectiveTypes.stealth_optional)
                 spiked = false;
 
-        this.obj = objectiveID;
+        currentObjectiveID = objectiveID;
     }
 
     //------------------------------------------
@@ -313,7 +313,7 @@ public class ConversationManager : MonoBehaviour {
                 // TimeTilActivate is relative to the objective named in ObjectiveToCountFrom, not
                 // to mission start.
                 if (Time.time - timeObjectiveUpdated > c.TimeTilActivate) {
-                    if (obj == c.ObjectiveToCountFrom) {
+                    if (currentObjectiveID == c.ObjectiveToCountFrom) {
                         //Whether wingman is critical or not doesn't matter in this case
                         if (c.Wingman < 0 || (c.Wingman > -1 && allowedToTry(c.Wingman))) {
                             ArrivedAtPlot?.Invoke(c.Convo, c.isPlot, c.Wingman);

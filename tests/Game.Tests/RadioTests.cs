@@ -35,7 +35,7 @@ public class RadioTests
 
 		Assert.False(allowed());
 		Start.Wait(6.5f);
-		Assert.Equal(0, (int)typeof(ConversationManager).GetField("obj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cm));
+		Assert.Equal(0, (int)typeof(ConversationManager).GetField("currentObjectiveID", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cm));
 		Assert.False(allowed());
 		Start.Wait(5);
 		Assert.True(allowed());
