@@ -294,40 +294,40 @@ public class BriefingComputer : MonoBehaviour
         initTextDone = true;
     }
 
-    IEnumerator loadImage(bool i1)
+    IEnumerator loadImage(bool firstImage)
     {
-        RawImage r = i1 ? img1 : img2;
-        SuperTextMesh t = i1 ? img1Loading : img2Loading;
-        t.text = "ACCESSING...";
+        RawImage image = firstImage ? img1 : img2;
+        SuperTextMesh label = firstImage ? img1Loading : img2Loading;
+        label.text = "ACCESSING...";
 
         // Seven toggles end with the label in the opposite state to its start; it is then hidden
         // explicitly either way.
         for (int i = 0; i < 7; i++)
         {
-            t.gameObject.SetActive(!t.gameObject.activeInHierarchy);
+            label.gameObject.SetActive(!label.gameObject.activeInHierarchy);
             yield return new WaitForSeconds(.1f);
         }
 
-        t.gameObject.SetActive(false);
-        r.enabled = true;
+        label.gameObject.SetActive(false);
+        image.enabled = true;
 
         yield return true;
     }
 
-    IEnumerator closeImage(bool i1)
+    IEnumerator closeImage(bool firstImage)
     {
-        RawImage r = i1 ? img1 : img2;
-        SuperTextMesh t = i1 ? img1Loading : img2Loading;
-        t.text = "DUMPING MEMORY...";
+        RawImage image = firstImage ? img1 : img2;
+        SuperTextMesh label = firstImage ? img1Loading : img2Loading;
+        label.text = "DUMPING MEMORY...";
 
         for (int i = 0; i < 7; i++)
         {
-            t.gameObject.SetActive(!t.gameObject.activeInHierarchy);
+            label.gameObject.SetActive(!label.gameObject.activeInHierarchy);
             yield return new WaitForSeconds(.1f);
         }
 
-        t.gameObject.SetActive(false);
-        r.enabled = false;
+        label.gameObject.SetActive(false);
+        image.enabled = false;
 
         yield return true;
     }
@@ -352,20 +352,20 @@ public class BriefingComputer : MonoBehaviour
     /// Appends one character per letterWait seconds. With clear false, two line breaks go between
     /// the old and the new text.
     /// </summary>
-    IEnumerator typeText(SuperTextMesh text, string t, float letterWait = .05f, bool clear = true)
+    IEnumerator typeText(SuperTextMesh textMesh, string message, float letterWait = .05f, bool clear = true)
     {
         if(clear)
         {
-            text.text = "";
+            textMesh.text = "";
         }
         else
         {
-            text.text += "\n\n";
+            textMesh.text += "\n\n";
         }
 
-        for(int i = 0; i < t.Length; i++)
+        for(int i = 0; i < message.Length; i++)
         {
-            text.text += t[i];
+            textMesh.text += message[i];
             // Uses scaled time, so typing stalls while time is frozen.
             float time = Time.time;
             while(Time.time - time < letterWait)
