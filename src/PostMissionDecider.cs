@@ -27,8 +27,8 @@ public class PostMissionDecider : MonoBehaviour {
 	/// <summary>
 	/// In the tutorial scene a failure raises retry at once and shows no panel.
 	/// </summary>
-	IEnumerator activate(bool b){
-		if (Application.loadedLevel == GameMaster.Instance.TutorialSceneIndex && b) {
+	IEnumerator activate(bool failed){
+		if (Application.loadedLevel == GameMaster.Instance.TutorialSceneIndex && failed) {
 			PostLevelDecision (PostLevelDecisionType.retry);
 			yield break;
 		}
