@@ -330,10 +330,10 @@ public class DialogueController : MonoBehaviour
             BeganReadingTree();
         showCurrentLine();
     }
-    private void begin(Fleece.Passage j)
+    private void begin(Fleece.Passage passage)
     {
         drawstring.SetDefaultContinuationBranch(GameMaster.Instance.CurrentWingmanID);
-        drawstring.Begin(j, GameMaster.Instance.CurrentWingmanID);
+        drawstring.Begin(passage, GameMaster.Instance.CurrentWingmanID);
         waiting = true;
         displaying = true;
         if (BeganReadingTree != null)
