@@ -47,8 +47,8 @@ public class FinalHourController : MonoBehaviour
 
         for (int i = 0; i < 20; i++)
         {
-            GameObject o = Instantiate(boltPrefab, transform.position, boltPrefab.transform.rotation);
-            bolts.Add(o.GetComponent<FinalHourLightning>());
+            GameObject bolt = Instantiate(boltPrefab, transform.position, boltPrefab.transform.rotation);
+            bolts.Add(bolt.GetComponent<FinalHourLightning>());
         }
     }
 
