@@ -109,7 +109,7 @@ public class JusticeRayFirer : MonoBehaviour
 				deathColDepths.enabled = true;
 			}
 			lightOfJustice.enabled = true;
-			enableLightning(b: true);
+			enableLightning(true);
 			lightOfJusticeHalo.gameObject.SetActive(value: true);
 			float t = Time.time;
 			// The ray burns for 3 seconds, redrawing the lightning every frame.
@@ -119,7 +119,7 @@ public class JusticeRayFirer : MonoBehaviour
 				yield return null;
 			}
 			lightOfJusticeHalo.gameObject.SetActive(value: false);
-			enableLightning(b: false);
+			enableLightning(false);
 			fAwooga.Stop();
 			awooga.Stop();
 			lightOfJustice.enabled = false;
@@ -140,7 +140,7 @@ public class JusticeRayFirer : MonoBehaviour
 			fAwooga.Play(isOneShot: false);
 		}
 		lightOfJustice.enabled = true;
-		enableLightning(b: true);
+		enableLightning(true);
 		lightOfJusticeHalo.gameObject.SetActive(value: true);
 	}
 
@@ -171,10 +171,9 @@ public class JusticeRayFirer : MonoBehaviour
 			}
 			if (c == JusticeRayConfig.neutral)
 			{
-				Transform[] array = antennae;
-				foreach (Transform obj in array)
+				foreach (Transform antenna in antennae)
 				{
-					obj.DOLocalRotate(new Vector3(0f, -1f, 0f), 3f).SetEase(Ease.OutBack);
+					antenna.DOLocalRotate(new Vector3(0f, -1f, 0f), 3f).SetEase(Ease.OutBack);
 				}
 				// Neutral waits 4.5 s for the 3 s antenna tween to settle before moving the cannon
 				// parts.
@@ -198,10 +197,9 @@ public class JusticeRayFirer : MonoBehaviour
 			yield return new WaitForSeconds(5.5f);
 			if (c != JusticeRayConfig.neutral)
 			{
-				Transform[] array = antennae;
-				foreach (Transform obj2 in array)
+				foreach (Transform antenna in antennae)
 				{
-					obj2.DOLocalRotate(new Vector3(0f, -90f, 0f), 3f).SetEase(Ease.OutBack);
+					antenna.DOLocalRotate(new Vector3(0f, -90f, 0f), 3f).SetEase(Ease.OutBack);
 				}
 				yield return new WaitForSeconds(5f);
 				// Started by name so it can be stopped by name; this waits until the 3 s burn
@@ -236,30 +234,30 @@ public class JusticeRayFirer : MonoBehaviour
 		{
 			for (int i = 0; i < lightningLines.Length; i++)
 			{
-				Vector3[] array = new Vector3[10];
-				array[0] = lightOfJusticeHalo.position;
+				Vector3[] points = new Vector3[10];
+				points[0] = lightOfJusticeHalo.position;
 				// Spreads the lines evenly around the halo; angRotate slowly spins the whole fan.
-				float num = (float)i / (float)lightningLines.Length;
+				float fanFraction = (float)i / (float)lightningLines.Length;
 				// Each bolt ends 10000 units out and 1000 down for antiAir or 2000 down otherwise.
-				array[array.Length - 1] = array[0] + Quaternion.AngleAxis(360f * num + angRotate, Vector3.up) * Vector3.forward * 10000f + Vector3.up * ((state == JusticeRayConfig.antiAir) ? (-1000f) : (-2000f));
-				for (int j = 0; j < array.Length; j++)
+				points[points.Length - 1] = points[0] + Quaternion.AngleAxis(360f * fanFraction + angRotate, Vector3.up) * Vector3.forward * 10000f + Vector3.up * ((state == JusticeRayConfig.antiAir) ? (-1000f) : (-2000f));
+				for (int j = 0; j < points.Length; j++)
 				{
 					// Point j sits at j/10 of the way, so the last point stops at 90% of the end.
-					array[j] = array[0] + (array[array.Length - 1] - array[0]) * ((float)j / (float)array.Length) + Random.insideUnitSphere * lightningNoise;
+					points[j] = points[0] + (points[points.Length - 1] - points[0]) * ((float)j / (float)points.Length) + Random.insideUnitSphere * lightningNoise;
 				}
-				lightningLines[i].positionCount = (lightningLines[i].positionCount = array.Length);
-				lightningLines[i].SetPositions(array);
+				lightningLines[i].positionCount = (lightningLines[i].positionCount = points.Length);
+				lightningLines[i].SetPositions(points);
 			}
 		}
 	}
 
-	private void enableLightning(bool b)
+	private void enableLightning(bool on)
 	{
 		if (lightningLines != null && lightningLines.Length != 0)
 		{
 			for (int i = 0; i < lightningLines.Length; i++)
 			{
-				lightningLines[i].enabled = b;
+				lightningLines[i].enabled = on;
 			}
 		}
 	}
@@ -299,12 +297,12 @@ public class JusticeRayFirer : MonoBehaviour
 		lightningLines = new LineRenderer[lightningLineCount];
 		for (int i = 0; i < lightningLineCount; i++)
 		{
-			GameObject obj = Object.Instantiate(prefabJusticeLightning, base.transform.position, base.transform.rotation);
-			obj.transform.parent = lightOfJusticeHalo;
-			lightningLines[i] = obj.GetComponent<LineRenderer>();
+			GameObject lightningObj = Object.Instantiate(prefabJusticeLightning, transform.position, transform.rotation);
+			lightningObj.transform.parent = lightOfJusticeHalo;
+			lightningLines[i] = lightningObj.GetComponent<LineRenderer>();
 			lightningLines[i].material = lightningMaterial;
 		}
-		enableLightning(b: false);
+		enableLightning(false);
 		lightOfJusticeHalo.gameObject.SetActive(value: false);
 		StartCoroutine(justiceRayRoutine());
 	}
@@ -314,7 +312,7 @@ public class JusticeRayFirer : MonoBehaviour
 		// Stops the stance cycle, but tweens already started by DOTween keep running.
 		StopAllCoroutines();
 		deathColAA.enabled = (deathColDepths.enabled = false);
-		enableLightning(b: false);
+		enableLightning(false);
 		lightOfJusticeHalo.gameObject.SetActive(value: false);
 		telegraphAA.SetActive(value: false);
 		telegraphBelow.SetActive(value: false);
