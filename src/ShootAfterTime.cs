@@ -26,8 +26,7 @@ public class ShootAfterTime : MonoBehaviour
 		// Fires once per enable after shootWait seconds; disabling re-arms it.
 		if (Time.time - shootTime > shootWait && !shot)
 		{
-			Shooter[] array = shooters;
-			foreach (Shooter shooter in array)
+			foreach (Shooter shooter in shooters)
 			{
 				shooter.ShootImmediate();
 			}
