@@ -13,7 +13,7 @@ public class ShootOnDisable : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if ((bool)auto)
+		if (auto)
 		{
 			auto.Died += died;
 		}
@@ -21,7 +21,7 @@ public class ShootOnDisable : MonoBehaviour
 
 	private void OnDisable()
 	{
-		if ((bool)auto)
+		if (auto)
 		{
 			auto.Died -= died;
 		}
@@ -30,8 +30,7 @@ public class ShootOnDisable : MonoBehaviour
 	private void died()
 	{
 		Debug.Log("???????");
-		Shooter[] array = shooters;
-		foreach (Shooter shooter in array)
+		foreach (Shooter shooter in shooters)
 		{
 			shooter.ShootImmediate();
 		}
