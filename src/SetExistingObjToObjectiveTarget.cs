@@ -30,11 +30,11 @@ public class SetExistingObjToObjectiveTarget : MonoBehaviour
 			foreach (Destructible d in targets)
 			{
 				// Null entries in the array are skipped, so it may contain empty slots.
-				if (!(d == null))
+				if (d != null)
 				{
 					d.enabled = true;
-					d.gameObject.SetActive(value: true);
-					d.SetTarget(t: true);
+					d.gameObject.SetActive(true);
+					d.SetTarget(true);
 				}
 			}
 		}
