@@ -110,7 +110,7 @@ public class JusticeRayFirer : MonoBehaviour
 			}
 			lightOfJustice.enabled = true;
 			enableLightning(true);
-			lightOfJusticeHalo.gameObject.SetActive(value: true);
+			lightOfJusticeHalo.gameObject.SetActive(true);
 			float t = Time.time;
 			// The ray burns for 3 seconds, redrawing the lightning every frame.
 			while (Time.time - t < 3f)
@@ -118,7 +118,7 @@ public class JusticeRayFirer : MonoBehaviour
 				lightning();
 				yield return null;
 			}
-			lightOfJusticeHalo.gameObject.SetActive(value: false);
+			lightOfJusticeHalo.gameObject.SetActive(false);
 			enableLightning(false);
 			fAwooga.Stop();
 			awooga.Stop();
@@ -141,7 +141,7 @@ public class JusticeRayFirer : MonoBehaviour
 		}
 		lightOfJustice.enabled = true;
 		enableLightning(true);
-		lightOfJusticeHalo.gameObject.SetActive(value: true);
+		lightOfJusticeHalo.gameObject.SetActive(true);
 	}
 
 	private void advanceState()
@@ -165,9 +165,9 @@ public class JusticeRayFirer : MonoBehaviour
 		if (!preparing)
 		{
 			preparing = true;
-			if (JusticeRayFirer.Prepared != null)
+			if (Prepared != null)
 			{
-				JusticeRayFirer.Prepared(c);
+				Prepared(c);
 			}
 			if (c == JusticeRayConfig.neutral)
 			{
@@ -303,7 +303,7 @@ public class JusticeRayFirer : MonoBehaviour
 			lightningLines[i].material = lightningMaterial;
 		}
 		enableLightning(false);
-		lightOfJusticeHalo.gameObject.SetActive(value: false);
+		lightOfJusticeHalo.gameObject.SetActive(false);
 		StartCoroutine(justiceRayRoutine());
 	}
 
@@ -313,9 +313,9 @@ public class JusticeRayFirer : MonoBehaviour
 		StopAllCoroutines();
 		deathColAA.enabled = (deathColDepths.enabled = false);
 		enableLightning(false);
-		lightOfJusticeHalo.gameObject.SetActive(value: false);
-		telegraphAA.SetActive(value: false);
-		telegraphBelow.SetActive(value: false);
+		lightOfJusticeHalo.gameObject.SetActive(false);
+		telegraphAA.SetActive(false);
+		telegraphBelow.SetActive(false);
 	}
 
 	private void Update()
