@@ -360,49 +360,49 @@ public class Destructible : MonoBehaviour, IDestructible
         }
     }
 
-    public void SetPointValue(int i)
+    public void SetPointValue(int points)
     {
-        pointValue = i;
+        pointValue = points;
     }
 
     /// <summary>
     /// Resets both current and maximum HP.
     /// </summary>
-    public void SetHP(int i)
+    public void SetHP(int newHP)
     {
-        startHP = hp = i;
+        startHP = hp = newHP;
     }
 
     /// <summary>
     /// With increaseMax false, hp can exceed startHP.
     /// </summary>
-    public void AddHP(int i, bool increaseMax = true)
+    public void AddHP(int amount, bool increaseMax = true)
     {
-        hp += i;
+        hp += amount;
 
         if (increaseMax)
-            startHP += i;
+            startHP += amount;
     }
 
     /// <summary>
     /// Attributes the hit to a caller-given layer, for damage that does not arrive through a
     /// trigger.
     /// </summary>
-    public void Hit(int d, int lastHitLayerSpoof)
+    public void Hit(int damage, int lastHitLayerSpoof)
     {
         if (!this.enabled) return;
 
         lastHitLayer = lastHitLayerSpoof;
 
-        Hit(d);
+        Hit(damage);
     }
 
-    public void Hit(int d = 0)
+    public void Hit(int damage = 0)
     {
         if (!this.enabled) return;
 
         // The cast truncates. 5 × 0.5 deals 2, and 1 × 0.5 deals 0.
-        hp -= (int)(d * damageModifier);
+        hp -= (int)(damage * damageModifier);
 
         tryHitFlash();
 
@@ -456,11 +456,11 @@ public class Destructible : MonoBehaviour, IDestructible
         }
     }
 
-    public void SetTarget(bool t)
+    public void SetTarget(bool isTarget)
     {
 		// SetTarget(false) has no effect. A live target shows yellow indicators, a dead one hides
 		// them.
-		if(t)
+		if(isTarget)
 		{ 
 			gameObject.tag = "ObjectiveTarget";
 
@@ -532,10 +532,10 @@ public class Destructible : MonoBehaviour, IDestructible
 
         // Takes the first NavMesh-layer collider within 1000 units. It is not necessarily the
         // nearest.
-        var space = Physics.OverlapSphere(transform.position, 1000, 1 << LayerMask.NameToLayer("NavMesh"));
-        if (space != null)
-            if (space.Length > 0)
-                startSpace = space[0].GetComponent<NavSpace>();
+        var navColliders = Physics.OverlapSphere(transform.position, 1000, 1 << LayerMask.NameToLayer("NavMesh"));
+        if (navColliders != null)
+            if (navColliders.Length > 0)
+                startSpace = navColliders[0].GetComponent<NavSpace>();
 
         if (NavAgent == null)
             NavAgent = GetComponent<NavSpaceAgent>();
