@@ -134,22 +134,22 @@ public class EnemyBase : Submersible
     /// This will be a key part as to how I can use Unity's nav mesh for smoother flying, but still guide the
     /// aircraft using the system I made
     /// </summary>
-    /// <param name="n"></param>
-    public void RecalculatePath(NavSpace n)
+    /// <param name="destination"></param>
+    public void RecalculatePath(NavSpace destination)
     {
         // An agent that has not been fetched yet, before Start, makes this a no-op.
         if (space == null) return;
-        space.Goal = n;
+        space.Goal = destination;
         space.RecalculatePath();
     }
     /// <summary>
     /// This will translate the weapons to their layers. Since projectile layers depend on who shot them
     /// It's easier to just apply the appropriate layers on entering a scene rather than what they were initialized with
     /// </summary>
-    /// <param name="i"></param>
-    public void SetWeaponLayer(int i)
+    /// <param name="newLayer"></param>
+    public void SetWeaponLayer(int newLayer)
     {
-        weaponLayer = i;
+        weaponLayer = newLayer;
 
         if (shooters != null && shooters.Length > 0)
         {
