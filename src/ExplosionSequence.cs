@@ -28,12 +28,12 @@ public class ExplosionSequence : MonoBehaviour
     /// Activating always restarts from the start delay. The first-cycle flag can only be turned on
     /// here, never cleared, and the index carries over unless reset is set.
     /// </summary>
-    public void Activate(bool b, bool reset = false, bool deactivateAfterFirstCycle = false)
+    public void Activate(bool on, bool reset = false, bool deactivateAfterFirstCycle = false)
     {
         // when activated, determine delay
-        active = b;
+        active = on;
 
-        if (b)
+        if (on)
         {
             timeActivated = Time.time;
             delay = startEndExplosionDelay.x;
