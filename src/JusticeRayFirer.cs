@@ -237,13 +237,13 @@ public class JusticeRayFirer : MonoBehaviour
 				Vector3[] points = new Vector3[10];
 				points[0] = lightOfJusticeHalo.position;
 				// Spreads the lines evenly around the halo; angRotate slowly spins the whole fan.
-				float fanFraction = (float)i / (float)lightningLines.Length;
+				float fanFraction = (float)i / lightningLines.Length;
 				// Each bolt ends 10000 units out and 1000 down for antiAir or 2000 down otherwise.
 				points[points.Length - 1] = points[0] + Quaternion.AngleAxis(360f * fanFraction + angRotate, Vector3.up) * Vector3.forward * 10000f + Vector3.up * ((state == JusticeRayConfig.antiAir) ? (-1000f) : (-2000f));
 				for (int j = 0; j < points.Length; j++)
 				{
 					// Point j sits at j/10 of the way, so the last point stops at 90% of the end.
-					points[j] = points[0] + (points[points.Length - 1] - points[0]) * ((float)j / (float)points.Length) + Random.insideUnitSphere * lightningNoise;
+					points[j] = points[0] + (points[points.Length - 1] - points[0]) * ((float)j / points.Length) + Random.insideUnitSphere * lightningNoise;
 				}
 				lightningLines[i].positionCount = (lightningLines[i].positionCount = points.Length);
 				lightningLines[i].SetPositions(points);
