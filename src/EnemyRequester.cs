@@ -14,14 +14,14 @@ public class EnemyRequest
     public float timeToSpawn;
     public int objectiveToSpawn;
 
-    public EnemyRequest(Transform t, PooledType p, EnemyFormation e, EnemyRequestCriteria c, float time, int obj)
+    public EnemyRequest(Transform t, PooledType p, EnemyFormation e, EnemyRequestCriteria c, float time, int objective)
     {
         trans = t;
         enemy = p;
         formation = e;
         criteria = c;
         timeToSpawn = time;
-        objectiveToSpawn = obj;
+        objectiveToSpawn = objective;
     }
 }
 
