@@ -31,7 +31,7 @@ public class ParticleShooter : Shooter
                 // Always Rewired player 0, whichever ship owns this shooter.
                 player = ReInput.players.GetPlayer(0);
             }
-            float timeElapsed = burstDuration;
+            float timeLeft = burstDuration;
             foreach (ParticleSystem p in weaponParticles)
             {
                 p.Play();
@@ -47,7 +47,7 @@ public class ParticleShooter : Shooter
             // bursts end at random.
             while (heat < maxHeat && (player.GetButton(fireButton) || (layer == 12 && Random.value < 0.6F)) && Ammo > 0)
             {
-                timeElapsed -= Time.deltaTime;
+                timeLeft -= Time.deltaTime;
                 // Heat rises one unit per second held, so the default maxHeat of 1.25 ends a burst
                 // after about 1.25 s.
                 heat += Time.deltaTime;
