@@ -16,20 +16,18 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+        public int width, height;
     }
 
     public static class Screen
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 },
         };
         public static void SetResolution(int width, int height, bool fullscreen) { }
     }
