@@ -53,7 +53,7 @@ namespace UnityEngine
             t.localPosition = src.tr.localPosition; t.localRotation = src.tr.localRotation; t.localScale = src.tr.localScale;
             if (src.tr is RectTransform sr && t is RectTransform r)
             {
-                r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.pivot = sr.pivot; r.sizeDelta = sr.sizeDelta;
+                r.pivot = sr.pivot; r.sizeDelta = sr.sizeDelta;
             }
             foreach (var child in src.tr.children.ToList())
             {

@@ -1,9 +1,9 @@
-// Stand-in for Unity's RectTransform: anchors, pivot and size as state; anchoredPosition is the local x/y.
+// Stand-in for Unity's RectTransform: pivot and size as state; anchoredPosition is the local x/y.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100f, 100f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100f, 100f);
 
         public Vector2 anchoredPosition
         {
