@@ -1,11 +1,10 @@
-// Stand-in for Unity's PlayableDirector (timeline player): a duration and a played flag, no tracks.
+// Stand-in for Unity's PlayableDirector (timeline player): a duration, no tracks; Play does nothing.
 namespace UnityEngine.Playables
 {
     public class PlayableDirector : Behaviour
     {
         public double duration;
-        bool played;
 
-        public void Play() => played = true;
+        public void Play() { }
     }
 }
