@@ -30,7 +30,7 @@ public class MissionTests : IDisposable
 		screen = new TextScreen(output, true);
 		Scenes.Install(screen);
 		EngineLoop.LoadScene(0);
-		EngineLoop.Step(1 / 60f);
+		EngineLoop.Step(Program.FrameTime);
 		setup?.Invoke(GameMaster.Instance);
 		GameMaster.Instance.ToCurrentMission();
 		return Play(script);

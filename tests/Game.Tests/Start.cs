@@ -35,7 +35,7 @@ public static class Start
 	public static void Press(KeyCode key)
 	{
 		EngineLoop.SetKey(key, true);
-		Wait(1f / 60f);
+		Wait(Program.FrameTime);
 		EngineLoop.SetKey(key, false);
 		Wait(1f);
 	}

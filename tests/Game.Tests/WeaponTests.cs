@@ -6,7 +6,7 @@ using Xunit;
 // Damage by tag, the Pooler, the Shooter and its shots, the beam and the death volley, built as objects and run through the engine loop.
 public class WeaponTests
 {
-	const float Frame = 1f / 60f;
+	const float Frame = Program.FrameTime;
 
 	public WeaponTests()
 	{

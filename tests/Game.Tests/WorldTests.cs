@@ -27,13 +27,13 @@ public class WorldTests
 		Submersible.BreachedSurface += splash;
 		try
 		{
-			EngineLoop.Step(1 / 60f);
+			EngineLoop.Step(Program.FrameTime);
 			hull.transform.position = Vector3.zero;
-			EngineLoop.Step(1 / 60f);
+			EngineLoop.Step(Program.FrameTime);
 			Assert.True(sub.Submersed);
 			Assert.Equal(5, sub.WaterSurfacePoint, 3);
 			hull.transform.position = new Vector3(0, 50, 0);
-			EngineLoop.Step(1 / 60f);
+			EngineLoop.Step(Program.FrameTime);
 		}
 		finally
 		{
