@@ -47,7 +47,7 @@ public class SetPieceTests : IDisposable
 		Start.Until(() => objective == until, 40);
 	}
 
-	static Destructible D(string name) => GameObject.Find(name).GetComponent<Destructible>();
+	static Destructible Unit(string name) => GameObject.Find(name).GetComponent<Destructible>();
 
 	static void Kill(Destructible d) => d.Hit(d.HP + 1, 10);
 
@@ -68,8 +68,8 @@ public class SetPieceTests : IDisposable
 		foreach (E_DrillShafter shaft in Object.FindObjectsOfType<E_DrillShafter>().Take(sunk))
 			Kill(shaft.target);
 		Start.Wait(0.5f);
-		Kill(D("BLOCKADE GUN A"));
-		Kill(D("BLOCKADE GUN B"));
+		Kill(Unit("BLOCKADE GUN A"));
+		Kill(Unit("BLOCKADE GUN B"));
 		Start.Until(() => objective == 1, 10);
 		Start.Wait(2.5f);
 		Reach("harbour mouth");
@@ -155,7 +155,7 @@ public class SetPieceTests : IDisposable
 	public void AnAceShotDownStaysDeadOnceTheMissionIsWon()
 	{
 		ToObjective2OfMission1();
-		Destructible ace = D("ACE FIGHTER");
+		Destructible ace = Unit("ACE FIGHTER");
 		Assert.Equal("Shrike", ace.nickname);
 		Kill(ace);
 		GameMaster.Instance.NextLevel();   // where a won mission ends
@@ -172,18 +172,18 @@ public class SetPieceTests : IDisposable
 	public void TheBlockadeFallsWhenBothGunsDieOrWhenItsBridgeDies()
 	{
 		Fly(1, 0);
-		Destructible bridge = D("BLOCKADE BRIDGE");
-		Kill(D("BLOCKADE GUN A"));
+		Destructible bridge = Unit("BLOCKADE BRIDGE");
+		Kill(Unit("BLOCKADE GUN A"));
 		Start.Wait(1);
 		Assert.DoesNotContain("composite destroyed()", log);
-		Kill(D("BLOCKADE GUN B"));
+		Kill(Unit("BLOCKADE GUN B"));
 		Start.Wait(3);
 		Assert.Single(log, "composite destroyed()");
 		Assert.True(bridge == null && GameObject.Find("blockade") == null);
 
 		log.Clear();
 		Fly(1, 0);
-		Kill(D("BLOCKADE BRIDGE"));
+		Kill(Unit("BLOCKADE BRIDGE"));
 		Start.Wait(3);
 		Assert.Single(log, "composite destroyed()");
 		Assert.Contains("Trying to explode", log);   // the bridge's own explosion sequence
@@ -199,8 +199,8 @@ public class SetPieceTests : IDisposable
 		Fly(1, 0);
 		Object.Destroy(GameObject.Find("BLOCKADE BRIDGE"));
 		Start.Wait(0.1f);
-		Kill(D("BLOCKADE GUN A"));
-		Kill(D("BLOCKADE GUN B"));
+		Kill(Unit("BLOCKADE GUN A"));
+		Kill(Unit("BLOCKADE GUN B"));
 		Start.Wait(3);
 		Assert.Single(log, "composite destroyed()");
 		Assert.Null(GameObject.Find("blockade"));
