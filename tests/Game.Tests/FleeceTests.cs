@@ -3,7 +3,7 @@ using Fleece;
 using UnityEngine;
 using Xunit;
 
-// The Fleece rules the dialogue, briefing and sample jobs rest on, through Drawstring and Story as
+// The Fleece rules the dialogue, briefing and sample scenes rest on, through Drawstring and Story as
 // the game calls them. Each test gets its own settings, parser, visited list and active story.
 public class FleeceTests : IDisposable
 {
