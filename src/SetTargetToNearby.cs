@@ -27,7 +27,7 @@ public class SetTargetToNearby : MonoBehaviour
 				}
 			}
 		}
-		if ((bool)bestTarget)
+		if (bestTarget)
 		{
 			Debug.Log("Target acquired: " + bestTarget.name);
 		}

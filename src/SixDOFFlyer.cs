@@ -226,7 +226,7 @@ public class SixDOFFlyer : PlayerControlled
 			// water.
 			noviceHeadingQ = Quaternion.Lerp(Quaternion.LookRotation(xzHeading), Quaternion.LookRotation(Vector3.up * Mathf.Sign(novicePitch), xzHeading * (0f - Mathf.Sign(novicePitch))), Mathf.Abs(novicePitch) * lockFactor);
 			me.rotation = Quaternion.Lerp(me.rotation, noviceHeadingQ, 3f * Time.deltaTime);
-			if ((bool)display)
+			if (display)
 			{
 				displayRoll = Mathf.Lerp(displayRoll, roll * -45f, 3f * Time.deltaTime);
 				display.localEulerAngles = new Vector3(0f, 0f, displayRoll);
@@ -239,7 +239,7 @@ public class SixDOFFlyer : PlayerControlled
 		xzHeadingAng = me.eulerAngles.y;
 		xzHeading = Quaternion.AngleAxis(me.eulerAngles.y, Vector3.up) * Vector3.forward;
 		noviceHeading = Quaternion.AngleAxis(me.eulerAngles.y, Vector3.up) * Vector3.forward;
-		if ((bool)display)
+		if (display)
 		{
 			displayRoll = Mathf.Lerp(displayRoll, 0f, 3f * Time.deltaTime);
 			display.localEulerAngles = new Vector3(0f, 0f, displayRoll);
@@ -272,7 +272,7 @@ public class SixDOFFlyer : PlayerControlled
 
 	private void trackTarget()
 	{
-		if (!(target == null))
+		if (target != null)
 		{
 			Vector3 position = me.position;
 			Vector3 aimOffset = Vector3.zero;
@@ -369,7 +369,7 @@ public class SixDOFFlyer : PlayerControlled
 
 	private void Start()
 	{
-		me = base.transform;
+		me = transform;
 		lastPos = me.position;
 		sub = GetComponent<Submersible>();
 		xzHeadingAng = me.eulerAngles.y;

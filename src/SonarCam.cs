@@ -66,7 +66,7 @@ public class SonarCam : MonoBehaviour
 	private void Awake()
 	{
 		// Unparenting stops the sonar camera from inheriting the ship's pitch and roll.
-		base.transform.parent = null;
+		transform.parent = null;
 		// Player 0 renders to p1RT; every other ID renders to p2RT.
 		cam.targetTexture = ((player.PlayerID != 0) ? p2RT : p1RT);
 	}
@@ -78,8 +78,8 @@ public class SonarCam : MonoBehaviour
 		// 54000.
 		cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, zoomOut ? (zoom * zoomFactor) : zoom, Time.deltaTime * 5f);
 		// Sits 20000 units above the player, looking straight down and turning with its yaw.
-		base.transform.position = new Vector3(player.Trans.position.x, player.Trans.position.y + 20000f, player.Trans.position.z);
-		base.transform.rotation = Quaternion.Euler(90f, player.Trans.eulerAngles.y, 0f);
+		transform.position = new Vector3(player.Trans.position.x, player.Trans.position.y + 20000f, player.Trans.position.z);
+		transform.rotation = Quaternion.Euler(90f, player.Trans.eulerAngles.y, 0f);
 		cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, zoomOut ? (zoom * zoomFactor) : zoom, Time.deltaTime * 5f);
 	}
 

@@ -39,7 +39,7 @@ public class Submersible : MonoBehaviour
 	private void Start()
 	{
 		// Starting inside water counts as an entry; otherwise listeners are told it is airborne.
-		Collider[] overlaps = Physics.OverlapSphere(base.transform.position, 5f, 1 << 28);
+		Collider[] overlaps = Physics.OverlapSphere(transform.position, 5f, 1 << 28);
 		if (overlaps != null)
 		{
 			if (overlaps.Length != 0)
@@ -61,9 +61,9 @@ public class Submersible : MonoBehaviour
 			// The water surface height is taken as the top of the trigger's bounds.
 			waterSurfacePointY = other.bounds.center.y + other.bounds.extents.y;
 			this.Breached?.Invoke(toSurface: false);
-			Submersible.BreachedSurface?.Invoke(base.transform.position, splashSize, toSurface: false);
+			BreachedSurface?.Invoke(transform.position, splashSize, toSurface: false);
 			lastSurfaceBreak = Time.time;
-			if ((bool)fAudioBreach)
+			if (fAudioBreach)
 			{
 				fAudioBreach.Event = eToWater;
 				fAudioBreach.Play(force: true);
@@ -80,9 +80,9 @@ public class Submersible : MonoBehaviour
 		}
 		waterVolume = null;
 		this.Breached?.Invoke(toSurface: true);
-		Submersible.BreachedSurface?.Invoke(base.transform.position, splashSize, toSurface: true);
+		BreachedSurface?.Invoke(transform.position, splashSize, toSurface: true);
 		lastSurfaceBreak = Time.time;
-		if ((bool)fAudioBreach)
+		if (fAudioBreach)
 		{
 			fAudioBreach.Event = eToSurface;
 			fAudioBreach.Play(force: true);
