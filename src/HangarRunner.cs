@@ -104,7 +104,7 @@ public class HangarRunner : MonoBehaviour
 	{
 		mark = null;
 		headTarget = null;
-		if ((bool)animator)
+		if (animator)
 		{
 			animator.Play(aIdle);
 		}
@@ -112,9 +112,9 @@ public class HangarRunner : MonoBehaviour
 
 	private void arrived()
 	{
-		if ((bool)mark)
+		if (mark)
 		{
-			if ((bool)Anim)
+			if (Anim)
 			{
 				Anim.Stop();
 			}
@@ -147,7 +147,7 @@ public class HangarRunner : MonoBehaviour
 			fWalk.Event = ((speed < 7f) ? eWalk : eRun);
 			fWalk.Play(true);
 		}
-		if ((bool)Anim && aWalk != "" && aRun != "")
+		if (Anim && aWalk != "" && aRun != "")
 		{
 			Anim.Play((speed < 7f) ? aWalk : aRun);
 		}
@@ -194,7 +194,7 @@ public class HangarRunner : MonoBehaviour
 			return;
 		}
 		Vector3 toTarget = Vector3.zero;
-		if ((bool)headTarget)
+		if (headTarget)
 		{
 			toTarget = headTarget.position - head.position;
 			// The head only tracks targets within 45 degrees of the body's forward direction.
@@ -231,7 +231,7 @@ public class HangarRunner : MonoBehaviour
 		{
 			fWalk = GetComponent<StudioEventEmitter>();
 		}
-		if ((bool)mark)
+		if (mark)
 		{
 			SetTarget(mark);
 		}
@@ -247,7 +247,7 @@ public class HangarRunner : MonoBehaviour
 	{
 		if (walkThePath)
 		{
-			if ((bool)animator)
+			if (animator)
 			{
 				animator.Play(aRun);
 			}
